@@ -1,0 +1,67 @@
+using UnityEngine;
+
+namespace TMPro.Examples
+{
+    public class Benchmark03 : MonoBehaviour
+    {
+
+        public int SpawnType;
+        public int NumberOfNPC = 12;
+        public Font TheFont;
+
+
+        void Awake()
+        {
+
+        }
+
+
+        // Use this for initialization
+        void Start()
+        {
+
+            // Creates NumberOfNPC objects, all at the origin. SpawnType 0 uses TextMeshPro, and
+            // any other value uses legacy TextMesh with TheFont, which must be assigned.
+            for (int i = 0; i < NumberOfNPC; i++)
+            {
+
+
+                if (SpawnType == 0)
+                {
+                    GameObject go = new GameObject();
+                    go.transform.position = new Vector3(0, 0, 0);
+
+                    TextMeshPro textMeshPro = go.AddComponent<TextMeshPro>();
+                    textMeshPro.alignment = TextAlignmentOptions.Center;
+                    textMeshPro.fontSize = 96;
+                    textMeshPro.text = "@";
+                    textMeshPro.color = new Color32(255, 255, 0, 255);
+                }
+                else
+                {
+                    GameObject go = new GameObject();
+                    go.transform.position = new Vector3(0, 0, 0);
+
+                    TextMesh textMesh = go.AddComponent<TextMesh>();
+                    // The renderer's material comes from the font so the legacy mesh draws with
+                    // the font's texture.
+                    textMesh.GetComponent<Renderer>().sharedMaterial = TheFont.material;
+                    textMesh.font = TheFont;
+                    textMesh.anchor = UnityEngine.TextAnchor.MiddleCenter;
+                    textMesh.fontSize = 96;
+                    textMesh.color = new Color32(255, 255, 0, 255);
+                    textMesh.text = "@";
+
+                }
+
+
+
+            }
+
+
+
+        }
+
+
+    }
+}
