@@ -180,7 +180,7 @@ public class CameraBound : MonoBehaviour
                     player.grav = Vector3.zero;
                     player.steer = Vector3.zero;
 
-                    player.setState(Player.STATE_WAIT);
+                    player.setState(Player.S_WAIT);
                 }
 
                 if (stateFrame > startFrame)
@@ -477,7 +477,7 @@ public class CameraBound : MonoBehaviour
                     player.grav = Vector3.zero;
                     player.steer = Vector3.zero;
 
-                    player.setState(Player.STATE_WAIT);
+                    player.setState(Player.S_WAIT);
                 }
 
                 if (stateFrame > startFrame)
@@ -775,7 +775,7 @@ public class CameraBound : MonoBehaviour
                     player.grav = Vector3.zero;
                     player.steer = Vector3.zero;
 
-                    player.setState(Player.STATE_WAIT);
+                    player.setState(Player.S_WAIT);
                 }
 
                 if (stateFrame > startFrame)
@@ -953,7 +953,7 @@ public class CameraBound : MonoBehaviour
                     player.grav = Vector3.zero;
                     player.steer = Vector3.zero;
 
-                    player.setState(Player.STATE_WAIT);
+                    player.setState(Player.S_WAIT);
                 }
 
                 if (stateFrame > startFrame)

@@ -74,7 +74,7 @@ public partial class GameUI : MonoBehaviour {
 				// Pause menu navigation. Up or left toggles between btnResume and btnChange, and
 				// down or right toggles between btnResume and btnQuit.
 				if ((isControllerControl && Rewired.ReInput.isReady) || isKeyboardControl) {
-					Button tempBtn = selectedButton;
+					Selectable tempBtn = selectedButton;
 					if(!selectedButton) {
 						selectedButton = GameObject.Find("btnResume").GetComponent<Button>();
 					}

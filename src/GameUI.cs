@@ -732,7 +732,7 @@ public partial class GameUI : MonoBehaviour
             {
                 if (ZPlayerPrefs.GetInt("charStatus" + i) != 2 && totalMissionCleared <= 0)
                 {
-                    ZPlayerPrefs.SetInt("_myCoin", ZPlayerPrefs.GetInt("_myCoin") - moneyNeeded);
+                    ZPlayerPrefs.SetInt("myCoin", ZPlayerPrefs.GetInt("myCoin") - moneyNeeded);
                     Debug.Log(" ==== FIX MERGE ==== ");
                 }
                 totalMissionCleared--;

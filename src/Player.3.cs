@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Player : Character
+public partial class Player : Character
 {
 	/// <summary>
 	/// Runs once per tick for a computer-controlled actor and branches on state. The branches are

@@ -7,6 +7,53 @@ using TMPro;
 
 public partial class Player : Character
 {
+	/// <summary>
+	/// The local player's fighter.
+	/// </summary>
+	public static Player player;
+	/// <summary>
+	/// Frames the attack and jump buttons have been held; 1 on the frame they go down.
+	/// </summary>
+	public int kPressA, kPressB;
+	int kPressAFrame;
+	/// <summary>
+	/// Index into GameUI.colors and the "arrow" textures; below 0 means 9.
+	/// </summary>
+	public int colorID;
+	/// <summary>
+	/// The step a cut-scene moves this fighter by each frame.
+	/// </summary>
+	public Vector3 transVel;
+	public GameObject objCharge;
+	/// <summary>
+	/// The pickup within reach, set and cleared by PickupWeapon.
+	/// </summary>
+	public GameObj objPickup;
+	GameObject objPickupCursor;
+	bool isCrawl;
+	bool isAutoInv;
+	int sendWalkTime;
+	float prevGroundHeight;
+	int aiLockWalkFrame;
+	int blockShootFrame;
+	KeyCode keyLeft, keyRight, keyUp, keyDown, keyBtnA, keyBtnB, keyBtnX, keyBtnY, keyBtnUp, keyBtnDown, keySpace;
+
+	public void doAnim(string clip, float speed = 1)
+	{
+	}
+
+	void setAnimSpeed(string clip, float speed)
+	{
+	}
+
+	void doAIFollow()
+	{
+	}
+
+	public void initDamage()
+	{
+	}
+
 	void doSpawn(int spawnType)
 	{
 		Transform dummy = transform.Find("chardummy");

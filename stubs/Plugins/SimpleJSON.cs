@@ -1,0 +1,71 @@
+// Stand-in for the SimpleJSON bundled with I2 Localization: a thin reader over System.Text.Json.
+// A missing key gives an empty node, whose Value is "" and AsInt 0.
+using System.Globalization;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace I2.Loc.SimpleJSON
+{
+    public static class JSON
+    {
+        public static JSONNode Parse(string aJSON)
+        {
+            return new JSONNode(JsonNode.Parse(aJSON));
+        }
+    }
+
+    public class JSONNode
+    {
+        readonly JsonNode node;
+
+        internal JSONNode(JsonNode node)
+        {
+            this.node = node;
+        }
+
+        public JSONNode this[string aKey]
+        {
+            get
+            {
+                JsonObject obj = node as JsonObject;
+                JsonNode child;
+                if (obj != null && obj.TryGetPropertyValue(aKey, out child))
+                {
+                    return new JSONNode(child);
+                }
+                return new JSONNode(null);
+            }
+        }
+
+        public string Value
+        {
+            get
+            {
+                JsonValue value = node as JsonValue;
+                if (value == null)
+                {
+                    return string.Empty;
+                }
+                if (value.GetValueKind() == JsonValueKind.String)
+                {
+                    return value.GetValue<string>();
+                }
+                return value.ToJsonString();
+            }
+        }
+
+        public int AsInt
+        {
+            get
+            {
+                double d;
+                return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (int)d : 0;
+            }
+        }
+
+        public override string ToString()
+        {
+            return node == null ? string.Empty : node.ToJsonString();
+        }
+    }
+}
