@@ -2,6 +2,7 @@
 // commands from standard input, one a line (see README.md). Input ends the game like "quit".
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
@@ -118,7 +119,7 @@ public static class Program
     }
 
     // What the stand-in renderer would show: the screen state, the active buttons and texts, and
-    // what OnGUI drew last frame.
+    // what OnGUI drew last frame, each text once.
     public static string Screen()
     {
         string state = GameUI.state.ToString();
@@ -143,6 +144,16 @@ public static class Program
             if (go.GetComponent<Text>() && go.GetComponent<Text>().enabled && !string.IsNullOrEmpty(go.GetComponent<Text>().text))
             {
                 text += "text " + go.name + ": " + go.GetComponent<Text>().text + "\n";
+            }
+        }
+        List<string> shown = new List<string>();
+        foreach (GUI.Drawn d in GUI.drawn)
+        {
+            string line = "gui " + d.kind + ": " + d.text + (d.color.a < 1 ? " (faded)" : string.Empty);
+            if (d.text.Length > 0 && !shown.Contains(line))
+            {
+                shown.Add(line);
+                text += line + "\n";
             }
         }
         return text.TrimEnd();

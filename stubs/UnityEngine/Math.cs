@@ -202,8 +202,6 @@ namespace UnityEngine
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
@@ -226,8 +224,6 @@ namespace UnityEngine
             this.b = b;
             this.a = a;
         }
-
-        public Color(float r, float g, float b) : this(r, g, b, 1) { }
 
         public static Color white { get { return new Color(1, 1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0, 1); } }
@@ -324,8 +320,7 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random();
 
-        // The int overload excludes max, the float overload includes it.
+        // Excludes max.
         public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
     }
 }
