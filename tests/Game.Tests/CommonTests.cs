@@ -54,4 +54,31 @@ public class CommonTests
         Assert.Equal(1.0f, Common.turnTo(0.5f, 1.0f, 1f), 5);
         Assert.Equal(-0.2f, Common.turnTo(0f, -1f, 0.2f), 5);
     }
+
+    [Fact]
+    public void SoundAndMusicFollowTheSettings()
+    {
+        Start.Game();
+        Start.Frames(2);
+        AudioSource.played.Clear();
+        Common.PlaySound("bgmclear");
+        Common.PlaySound("bgmclear");
+        Common.PlayForcedSound("bgmclear");
+        Assert.Equal(2, AudioSource.played.Count);
+
+        Common.PlayMusic("bgmmap");
+        Common.PlayMusic("bgmmap");
+        Assert.Equal(3, AudioSource.played.Count);
+        Assert.True(Common.music.isPlaying);
+        Common.oldMusicURL = string.Empty;
+        Common.PlayMusic("bgmmap");
+        Assert.Equal(4, AudioSource.played.Count);
+
+        GameSave.instance.hasSound = false;
+        GameSave.instance.hasMusic = false;
+        Common.PlayForcedSound("bgmclear");
+        Common.PlayMusic("bgmboss1");
+        Assert.Equal(4, AudioSource.played.Count);
+        Assert.False(Common.music.isPlaying);
+    }
 }
