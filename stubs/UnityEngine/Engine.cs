@@ -17,7 +17,7 @@ namespace UnityEngine
         static List<KeyValuePair<float, Object>> timedDestroys = new List<KeyValuePair<float, Object>>();
         static List<Object> destroyQueue = new List<Object>();
         static List<Invocation> invokes = new List<Invocation>();
-        static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static double fixedAccumulator;
 
         // Set by Application.Quit; the host's loop ends on it.
@@ -259,7 +259,7 @@ namespace UnityEngine
 
         static MethodInfo FindMethod(Type type, string name, int argCount)
         {
-            string key = type.FullName + ":" + name + ":" + argCount;
+            (Type, string, int) key = (type, name, argCount);
             MethodInfo found;
             if (methods.TryGetValue(key, out found))
             {

@@ -193,20 +193,7 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, true) { }
-
-        internal GameObject(string name, bool inScene)
-        {
-            this.name = name;
-            this.inScene = inScene;
-            Transform t = new Transform();
-            t.go = this;
-            components.Add(t);
-            if (inScene)
-            {
-                Engine.Register(this);
-            }
-        }
+        public GameObject(string name) : this(name, new Transform(), true) { }
 
         internal GameObject(string name, Transform transform, bool inScene)
         {

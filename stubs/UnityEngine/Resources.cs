@@ -220,7 +220,7 @@ namespace UnityEngine
             List<GameObject> all = Engine.SceneObjects();
             foreach (GameObject view in views.Values)
             {
-                all.AddRange(view.GetComponentsInChildren<Transform>(true).ConvertAll(t => t.gameObject));
+                all.AddRange(Array.ConvertAll(view.GetComponentsInChildren<Transform>(true), t => t.gameObject));
             }
             foreach (GameObject go in all)
             {
@@ -231,14 +231,6 @@ namespace UnityEngine
                 found.AddRange(go.GetComponents<T>());
             }
             return found.ToArray();
-        }
-    }
-
-    static class ArrayExtensions
-    {
-        public static List<TOut> ConvertAll<TIn, TOut>(this TIn[] array, Converter<TIn, TOut> converter)
-        {
-            return new List<TIn>(array).ConvertAll(converter);
         }
     }
 
