@@ -369,7 +369,7 @@ namespace UnityEngine
             {
                 co.resumeTime = Time.time + ((WaitForSeconds)y).seconds;
             }
-            else if (y is IEnumerator && !(y is CustomYieldInstruction))
+            else if (y is IEnumerator)
             {
                 y = StartCoroutine(co.owner, (IEnumerator)y);
             }

@@ -727,11 +727,8 @@ namespace UnityEngine
     }
 
     // Yields until keepWaiting turns false.
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
 }
