@@ -85,6 +85,9 @@ public static class Program
                     return 1;
                 case "wait":
                     return int.Parse(arg);
+                case "send":
+                    Send(arg.Split(new char[] { ' ' }, 3));
+                    return 1;
                 case "screen":
                     Console.WriteLine(Screen());
                     return 0;
@@ -92,7 +95,7 @@ public static class Program
                     Application.Quit();
                     return 0;
             }
-            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, wait N, screen, quit");
+            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, wait N, send OBJECT METHOD [ARG], screen, quit");
         }
         catch (Exception e)
         {
@@ -106,16 +109,52 @@ public static class Program
         return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
     }
 
+    // Clicks the first active button of that name or path that a pointer can hit: as with Unity's
+    // raycast, a button whose own image is switched off takes no click.
     static void Click(string name)
     {
-        GameObject go = GameObject.Find(name);
-        Button button = go ? go.GetComponent<Button>() : null;
-        if (!button || !button.IsInteractable())
+        string[] path = name.Split('/');
+        foreach (GameObject go in Engine.SceneObjects())
         {
-            Console.WriteLine("no active button " + name);
+            if (go.activeInHierarchy && Hittable(go) && Named(go.transform, path))
+            {
+                go.GetComponent<Button>().onClick.Invoke();
+                return;
+            }
+        }
+        Console.WriteLine("no active button " + name);
+    }
+
+    static bool Hittable(GameObject go)
+    {
+        Button button = go.GetComponent<Button>();
+        Graphic graphic = go.GetComponent<Graphic>();
+        return button && button.IsInteractable() && (!graphic || graphic.enabled);
+    }
+
+    static bool Named(Transform t, string[] path)
+    {
+        for (int i = path.Length - 1; i >= 0; i--, t = t.parent)
+        {
+            if (t == null || t.name != path[i])
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    // Raises a device callback as the Android side's UnitySendMessage does (the ads' rewards):
+    // METHOD on the active object OBJECT, with ARG if given.
+    static void Send(string[] words)
+    {
+        GameObject go = GameObject.Find(words[0]);
+        if (!go)
+        {
+            Console.WriteLine("no active object " + words[0]);
             return;
         }
-        button.onClick.Invoke();
+        go.SendMessage(words[1], words.Length > 2 ? words[2] : null, SendMessageOptions.RequireReceiver);
     }
 
     // What the stand-in renderer would show: the screen state, the active buttons and texts, and
@@ -139,7 +178,7 @@ public static class Program
             }
             if (go.GetComponent<Button>() && go.GetComponent<Button>().enabled)
             {
-                text += "button " + go.name + (go.GetComponent<Button>().IsInteractable() ? string.Empty : " (off)") + "\n";
+                text += "button " + go.name + (Hittable(go) ? string.Empty : " (off)") + "\n";
             }
             if (go.GetComponent<Text>() && go.GetComponent<Text>().enabled && !string.IsNullOrEmpty(go.GetComponent<Text>().text))
             {

@@ -45,7 +45,8 @@ public static class Scene
         new GameObject("PhotonMenu").AddComponent<PhotonMenu>();
         new GameObject("StartupSettings").AddComponent<StartupSettings>();
         new GameObject("GooglePlaySaveManager").AddComponent<GooglePlaySaveManager>();
-        new GameObject("EnterReward").AddComponent<EnterReward>();
+        Object.Instantiate(Resources.Load("EnterReward")).name = "EnterReward";
+        new GameObject("Purchaser").AddComponent<Purchaser>();
 
         GameObject canvas = (GameObject)Object.Instantiate(Resources.Load("Canvas"));
         canvas.name = "Canvas";

@@ -318,7 +318,7 @@ namespace UnityEngine
             {
                 object a = args[i];
                 Type p = parameters[i].ParameterType;
-                pass[i] = a == null || p.IsInstanceOfType(a) ? a : System.Convert.ChangeType(a, p, System.Globalization.CultureInfo.InvariantCulture);
+                pass[i] = a == null || p.IsInstanceOfType(a) ? a : p.IsEnum ? Enum.Parse(p, a.ToString()) : System.Convert.ChangeType(a, p, System.Globalization.CultureInfo.InvariantCulture);
             }
             return pass;
         }

@@ -9,7 +9,8 @@
 // bool, text ("quoted" when it holds ';' or ')'), a comma list for vectors and colours, #path for
 // an object of this view ('#' alone is the root), $name for a resource, [a b c] for arrays and
 // lists, and Type.method or Type.method(arg) or #path:Type.method(arg) for an event's listeners
-// (the Type is looked for on the object, then its parents).
+// (the Type is looked for on the object, then its parents; GameObject names the object itself,
+// as in #panel:GameObject.SetActive(true)).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -528,6 +529,11 @@ namespace UnityEngine
                 call = call.Substring(0, paren);
             }
             int dot = call.LastIndexOf('.');
+            if (call.Substring(0, dot) == "GameObject")
+            {
+                ev.AddPersistentListener(from, call.Substring(dot + 1), argument);
+                return;
+            }
             Type type = FindType(call.Substring(0, dot), typeof(Component));
             Component target = null;
             for (Transform t = from.transform; t != null && target == null; t = t.parentTransform)
