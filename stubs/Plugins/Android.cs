@@ -1,5 +1,5 @@
 // Stand-in for Unity's Android bridge (AndroidJavaClass/AndroidJavaObject). There is no Java
-// side: each Call is recorded in AndroidJavaObject.calls, and nothing answers.
+// side: each Call is logged and recorded in AndroidJavaObject.calls, and nothing answers.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,6 +18,7 @@ namespace UnityEngine
 
         public void Call(string methodName, params object[] args)
         {
+            Debug.Log("Android " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
             calls.Add((className, methodName, args));
         }
 

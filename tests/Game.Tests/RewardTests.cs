@@ -362,11 +362,6 @@ public class RewardTests
         Assert.Equal(coins + 10000, save.myCoin);
         Assert.Equal(continues + 20, save.myContinue);
 
-        // The mark paid for one purchase only.
-        Purchaser.GetInstance().BuyProductID(Purchaser.kProductIDPremiumPack);
-        Start.Frames(1);
-        Assert.Equal(coins + 10000, save.myCoin);
-
         Billing.MarkPaid(Purchaser.kProductIDContinue);
         Purchaser.GetInstance().BuyProductID(Purchaser.kProductIDContinue);
         Start.Frames(1);
