@@ -1,7 +1,8 @@
 // Stand-in for Unity's WWW: a real GET with HttpClient, started by the constructor; a coroutine
 // that yields it resumes once isDone. The environment variable GAME_HOSTS points host names
 // elsewhere, e.g. "www.example.com=127.0.0.1:8080,other.org=127.0.0.1" (without a port the URL's
-// port stays), so that a run or a test need not leave this machine. Unset, URLs are used as given.
+// port stays; "secure.org=http://127.0.0.1:8080" also changes the scheme), so that a run or a test
+// need not leave this machine. Unset, URLs are used as given.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -68,7 +69,15 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                string[] target = pair[1].Split(':');
+                string to = pair[1];
+                int scheme = to.IndexOf("://", StringComparison.Ordinal);
+                if (scheme > 0)
+                {
+                    uri.Scheme = to.Substring(0, scheme);
+                    uri.Port = -1;
+                    to = to.Substring(scheme + 3);
+                }
+                string[] target = to.Split(':');
                 uri.Host = target[0];
                 if (target.Length > 1)
                 {

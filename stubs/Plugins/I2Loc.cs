@@ -1,9 +1,14 @@
 // Stand-in for I2 Localization: languages and terms come from the language source file
 // Resources/I2Languages ({"languages":[{"name":..,"code":..}],"terms":{"TERM":["text",..]}}),
-// read on first use. Without the file there are no languages and no terms.
+// read on first use, one text a language in the languages' order. A term with no text in the
+// current language reads as the first language's. Without the file there are no languages and no
+// terms. {[NAME]} in a text is filled by the enabled RegisterGlobalParameters components.
+using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace I2.Loc
 {
@@ -14,6 +19,33 @@ namespace I2.Loc
         static List<string> codes = new List<string>();
         static Dictionary<string, string[]> terms = new Dictionary<string, string[]>();
         static int current;
+        internal static List<RegisterGlobalParameters> paramManagers = new List<RegisterGlobalParameters>();
+
+        // Raised when the current language changes; each enabled Localize shows its term again.
+        public static event Action OnLocalizeEvent;
+
+        static LocalizationManager()
+        {
+            Engine.ResetState += () =>
+            {
+                current = 0;
+                paramManagers.Clear();
+                OnLocalizeEvent = null;
+            };
+        }
+
+        static void SetCurrent(int i)
+        {
+            if (i < 0 || i == current)
+            {
+                return;
+            }
+            current = i;
+            if (OnLocalizeEvent != null)
+            {
+                OnLocalizeEvent();
+            }
+        }
 
         static void Load()
         {
@@ -63,11 +95,7 @@ namespace I2.Loc
             set
             {
                 Load();
-                int i = names.IndexOf(value);
-                if (i >= 0)
-                {
-                    current = i;
-                }
+                SetCurrent(names.IndexOf(value));
             }
         }
 
@@ -81,11 +109,7 @@ namespace I2.Loc
             set
             {
                 Load();
-                int i = codes.IndexOf(value);
-                if (i >= 0)
-                {
-                    current = i;
-                }
+                SetCurrent(codes.IndexOf(value));
             }
         }
 
@@ -109,11 +133,23 @@ namespace I2.Loc
         {
             Load();
             string[] texts;
-            if (Term == null || current >= names.Count || !terms.TryGetValue(Term, out texts) || current >= texts.Length)
+            if (Term == null || !terms.TryGetValue(Term, out texts) || texts.Length == 0)
             {
                 return string.Empty;
             }
-            return texts[current];
+            string text = current < texts.Length && texts[current] != string.Empty ? texts[current] : texts[0];
+            return Regex.Replace(text, @"\{\[(.*?)\]\}", m =>
+            {
+                foreach (RegisterGlobalParameters manager in paramManagers)
+                {
+                    string value = manager.GetParameterValue(m.Groups[1].Value);
+                    if (value != null)
+                    {
+                        return value;
+                    }
+                }
+                return m.Value;
+            });
         }
     }
 
@@ -125,10 +161,40 @@ namespace I2.Loc
         }
     }
 
+    // Shows its Term on the object's Text from its start, again at each language change while
+    // enabled. The object's OnModifyLocalization handlers may rewrite MainTranslation first.
     public class Localize : MonoBehaviour
     {
         // The text being localized, which OnModifyLocalization callbacks may rewrite.
         public static string MainTranslation;
+
+        public string Term;
+
+        void OnEnable()
+        {
+            LocalizationManager.OnLocalizeEvent += OnLocalize;
+        }
+
+        void Start()
+        {
+            OnLocalize();
+        }
+
+        void OnDisable()
+        {
+            LocalizationManager.OnLocalizeEvent -= OnLocalize;
+        }
+
+        public void OnLocalize()
+        {
+            MainTranslation = LocalizationManager.GetTermTranslation(Term);
+            gameObject.SendMessage("OnModifyLocalization", SendMessageOptions.DontRequireReceiver);
+            Text text = GetComponent<Text>();
+            if (text)
+            {
+                text.text = MainTranslation;
+            }
+        }
     }
 
     public class LanguageSource : MonoBehaviour
@@ -143,6 +209,11 @@ namespace I2.Loc
     public class ResourceManager
     {
         static ResourceManager mInstance;
+
+        static ResourceManager()
+        {
+            Engine.ResetState += () => mInstance = null;
+        }
 
         public static ResourceManager pInstance
         {
@@ -159,8 +230,19 @@ namespace I2.Loc
         public List<IResourceManager_Bundles> mBundleManagers = new List<IResourceManager_Bundles>();
     }
 
+    // Fills {[NAME]} parameters in every translation while enabled.
     public abstract class RegisterGlobalParameters : MonoBehaviour
     {
+        void OnEnable()
+        {
+            LocalizationManager.paramManagers.Add(this);
+        }
+
+        void OnDisable()
+        {
+            LocalizationManager.paramManagers.Remove(this);
+        }
+
         public virtual string GetParameterValue(string ParamName)
         {
             return null;
