@@ -111,7 +111,7 @@ public class LocalizationTests : IDisposable
     }
 
     [Fact]
-    public void LocalizeCallbacksRewriteTheTranslation()
+    public void CallbackRewritesTheTranslationAndBundlesRegisterWhileEnabled()
     {
         Start.Game();
         GameObject label = new GameObject("label");
@@ -129,6 +129,27 @@ public class LocalizationTests : IDisposable
         Assert.Single(ResourceManager.pInstance.mBundleManagers);
         label.SetActive(false);
         Assert.Empty(ResourceManager.pInstance.mBundleManagers);
+    }
+
+    [Fact]
+    public void TheHiddenHostRunsCoroutinesAndTheToggleKeepsTheLanguage()
+    {
+        Start.Game();
+        int steps = 0;
+        System.Collections.IEnumerator Count()
+        {
+            for (; steps < 3; steps++)
+            {
+                yield return null;
+            }
+        }
+        I2.CoroutineManager.Start(Count());
+        new GameObject("toggle").AddComponent<ToggleLanguage>();
+        Start.Frames(60 * 7);
+
+        Assert.Equal(3, steps);
+        Assert.Equal("English", LocalizationManager.CurrentLanguage);
+        Assert.Empty(Engine.errors);
     }
 
     [Fact]
