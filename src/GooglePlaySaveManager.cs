@@ -43,6 +43,7 @@ public class GooglePlaySaveManager : MonoBehaviour
     /// <summary>
     /// These GPGManager events drive the sign-in state, merging the cloud data and logging the save
     /// result.
+    /// Sign-in is asked for once they are subscribed.
     /// </summary>
     void Awake()
     {
@@ -52,6 +53,7 @@ public class GooglePlaySaveManager : MonoBehaviour
         GPGManager.loadSnapshotSucceededEvent += OnLoadSnapshotSucceeded;
         GPGManager.saveSnapshotSucceededEvent += OnSaveSnapshotSucceeded;
         GPGManager.saveSnapshotFailedEvent += OnSaveSnapshotFailed;
+        GPGManager.authenticate();
     }
 
     #region Get/Set methods
@@ -267,6 +269,7 @@ public class GooglePlaySaveManager : MonoBehaviour
         Debug.Log("GameSaveManager:OnAuthenticationSucceeded()");
 
         Debug.Log("GameSaveManager:loadSnapshot");
+        GPGManager.loadSnapshot();
 
         isSignedIn = true;
         GameUI.showLoadingGamedata();
@@ -298,6 +301,7 @@ public class GooglePlaySaveManager : MonoBehaviour
         {
             Debug.Log("GameSaveManager:DoSaveOnline()");
         }
+        GPGManager.saveSnapshot(GameSave.instance.ToBytes());
     }
 
     void OnSaveSnapshotSucceeded()

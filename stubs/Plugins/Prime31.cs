@@ -1,6 +1,10 @@
-// Stand-in for Prime31's Google Play Game Services plugin: the events the game subscribes to and
-// the snapshot it reads. There is no sign-in or cloud here, so nothing raises the events.
+// Stand-in for Prime31's Google Play Game Services plugin, a sign-in service that is not rebuilt.
+// The player on this device always accepts sign-in. The game's one snapshot is kept in memory, or
+// in the file GPG_SNAPSHOT_FILE names, so that runs of the host share it. As the service does, it
+// answers a request later: its events are raised at the end of the frame.
 using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public static class GPGManager
@@ -9,6 +13,94 @@ public static class GPGManager
     public static event Action<GPGSnapshot> loadSnapshotSucceededEvent;
     public static event Action saveSnapshotSucceededEvent;
     public static event Action<string> saveSnapshotFailedEvent;
+
+    // Stand-in only: the snapshot file, or null to keep the snapshot in memory. Engine.Reset signs
+    // out, forgets the listeners and the in-memory snapshot, and reads the setting again.
+    public static string path;
+    static bool signedIn;
+    static byte[] memory;
+    static List<Action> answers = new List<Action>();
+
+    static GPGManager()
+    {
+        Engine.EndOfFrame += Answer;
+        Engine.ResetState += Reset;
+        Reset();
+    }
+
+    static void Reset()
+    {
+        path = Environment.GetEnvironmentVariable("GPG_SNAPSHOT_FILE");
+        signedIn = false;
+        memory = null;
+        answers.Clear();
+        authenticationSucceededEvent = null;
+        loadSnapshotSucceededEvent = null;
+        saveSnapshotSucceededEvent = null;
+        saveSnapshotFailedEvent = null;
+    }
+
+    public static void authenticate()
+    {
+        answers.Add(() =>
+        {
+            signedIn = true;
+            authenticationSucceededEvent?.Invoke(Environment.UserName);
+        });
+    }
+
+    // A snapshot never saved opens empty.
+    public static void loadSnapshot()
+    {
+        answers.Add(() =>
+        {
+            if (signedIn)
+            {
+                byte[] data = path == null ? memory : File.Exists(path) ? File.ReadAllBytes(path) : null;
+                loadSnapshotSucceededEvent?.Invoke(new GPGSnapshot { snapshotData = data ?? new byte[0] });
+            }
+        });
+    }
+
+    public static void saveSnapshot(byte[] data)
+    {
+        answers.Add(() =>
+        {
+            if (!signedIn)
+            {
+                saveSnapshotFailedEvent?.Invoke("not signed in");
+                return;
+            }
+            if (path == null)
+            {
+                memory = data;
+            }
+            else
+            {
+                File.WriteAllBytes(path, data);
+            }
+            saveSnapshotSucceededEvent?.Invoke();
+        });
+    }
+
+    // The answers due this frame; those they ask for come a frame later. A listener's exception is
+    // logged, as Unity does, and the rest still run.
+    static void Answer()
+    {
+        Action[] due = answers.ToArray();
+        answers.Clear();
+        foreach (Action answer in due)
+        {
+            try
+            {
+                answer();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+    }
 }
 
 public class GPGSnapshot

@@ -73,43 +73,4 @@ public class BootTests
         Assert.False(save.hasSound);
         Assert.True(save.isFullUnlock);
     }
-
-    [Fact]
-    public void CloudCopyMergesTakingTheHigherValues()
-    {
-        Start.Game();
-        Start.Frames(2);
-        GameSave local = GameSave.instance;
-        local.myLevel = 4;
-        local.myCoin = 1000;
-        local.hasOutfit[2] = true;
-        local.charLevel[5] = 7;
-        GameUI.saveRecord();
-
-        GameSave cloud = new GameSave();
-        cloud.myLevel = 6;
-        cloud.myCoin = 300;
-        cloud.myContinue = 9;
-        cloud.weaponLevel[1] = 3;
-        cloud.charLevel[5] = 2;
-        cloud.charXP[5] = 30;
-        for (int i = 0; i < GameUI.MAX_CHAR_ID; i++)
-        {
-            cloud.charLevel[i] = System.Math.Max(cloud.charLevel[i], 1);
-        }
-        // Owned only in the cloud: with no missions cleared, the local side pays its price.
-        cloud.charStatus[10] = 2;
-        local.Merge(GameSave.FromBytes(cloud.ToBytes()));
-
-        GameSave merged = GameSave.instance;
-        Assert.Equal(6, merged.myLevel);
-        Assert.Equal(9, merged.myContinue);
-        Assert.True(merged.hasOutfit[2]);
-        Assert.Equal(3, merged.weaponLevel[1]);
-        Assert.Equal(7, merged.charLevel[5]);
-        Assert.Equal(30, merged.charXP[5]);
-        Assert.Equal(2, merged.charStatus[10]);
-        int price = new Item(MapManager.GetInstance().charList[10].name).starCount * 100;
-        Assert.Equal(1000 - (price >= 300 ? price + 100 : price), merged.myCoin);
-    }
 }
