@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -83,6 +84,13 @@ public static class Program
                     string[] xy = arg.Split(' ');
                     Input.Click(new Vector2(float.Parse(xy[0]), float.Parse(xy[1])));
                     return 1;
+                case "pad":
+                    Input.SetJoystickNames(arg.Length > 0 ? arg.Split(',') : new string[0]);
+                    return 0;
+                case "press":
+                    string[] action = arg.Split(' ');
+                    Rewired.ReInput.players.GetPlayer(action.Length > 1 ? int.Parse(action[1]) : 0).Press(action[0]);
+                    return 1;
                 case "wait":
                     return int.Parse(arg);
                 case "screen":
@@ -92,7 +100,7 @@ public static class Program
                     Application.Quit();
                     return 0;
             }
-            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, wait N, screen, quit");
+            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, screen, quit");
         }
         catch (Exception e)
         {
@@ -110,7 +118,7 @@ public static class Program
     {
         GameObject go = GameObject.Find(name);
         Button button = go ? go.GetComponent<Button>() : null;
-        if (!button || !button.IsInteractable())
+        if (!button || !button.enabled || !button.IsInteractable())
         {
             Console.WriteLine("no active button " + name);
             return;
@@ -131,6 +139,10 @@ public static class Program
             }
         }
         string text = "state " + state + ", frame " + GameUI.stateFrame + "\n";
+        if (EventSystem.current && EventSystem.current.currentSelectedGameObject)
+        {
+            text += "selected " + EventSystem.current.currentSelectedGameObject.name + "\n";
+        }
         foreach (GameObject go in Engine.SceneObjects())
         {
             if (!go.activeInHierarchy)

@@ -40,6 +40,13 @@ public static class Scene
             map.charList[i] = new GameObject("char" + names[i].ToLowerInvariant());
             map.charList[i].transform.SetParent(prefabs.transform);
         }
+        // Plain outfits for GameUI.setOutfit: 0-5 are worn on the body, 6-17 on the head.
+        map.outfitList = new GameObject[GameUI.MAX_OUTFIT];
+        for (int i = 0; i < map.outfitList.Length; i++)
+        {
+            map.outfitList[i] = new GameObject((i < 6 ? "outfitbody" : "outfithead") + i);
+            map.outfitList[i].transform.SetParent(prefabs.transform);
+        }
         map.gameObject.SetActive(true);
 
         new GameObject("PhotonMenu").AddComponent<PhotonMenu>();
@@ -55,6 +62,17 @@ public static class Scene
         ui.uiLetterBox = canvas.transform.Find("uiLetterBox").gameObject;
         ui.objLoading = canvas.transform.Find("objLoading").gameObject;
         ui.objTitle = (GameObject)Resources.Load("objTitle");
+        ui.objOptions = (GameObject)Resources.Load("objOptions");
+        ui.objMulti = (GameObject)Resources.Load("objMulti");
+        ui.objContinue = (GameObject)Resources.Load("objContinue");
+        ui.objDialog = (GameObject)Resources.Load("objDialog");
+        ui.objPause = (GameObject)Resources.Load("objPause");
+        ui.objCharSelectCoin = (GameObject)Resources.Load("objCharSelectCoin");
+        ui.uimessage = (GameObject)Resources.Load("uimessage");
+        ui.uiPromoteIAPObj = (GameObject)Resources.Load("uipromoteIAP");
+        ui.uiPromoteIAPObj2 = (GameObject)Resources.Load("uipromoteIAP2");
+        // The log viewer that the title's secret taps open: not part of the game, a plain object.
+        ui.reporter = Inactive("reporter");
         ui.objRewired = rewired;
         ui.gameObject.SetActive(true);
     }

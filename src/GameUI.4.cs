@@ -658,9 +658,8 @@ public partial class GameUI: MonoBehaviour
 					Button slectedBtn = selectedButton.GetComponent<Button> ();
 					slectedBtn.onClick.Invoke ();
 				}
-				// Here the B action is named "btnB" in lower case, while other screens use "BtnB".
 				// If a No button exists it takes focus first and then gets clicked.
-				if (getButtonDownAny ("btnB")) {
+				if (getButtonDownAny ("BtnB")) {
 					if (GameObject.Find ("btnNo") != null)
 						selectedButton = GameObject.Find ("btnNo").GetComponent<Button> ();
 					Button btn = selectedButton.GetComponent<Button> ();
@@ -783,8 +782,7 @@ public partial class GameUI: MonoBehaviour
 					if (heroCount >= 20) {
 						unlockAchievement ("YOUR_ACHIEVEMENT_ID_2");
 					}
-					string charName2 = "char" + charName;
-					Item itemChar = myItem = new Item (charName2);
+					Item itemChar = myItem = new Item (charName);
 					// The new hero joins the equipped gang only if its stars still fit within the
 					// gang's star limit.
 					if (equippedStarCount + itemChar.starCount <= getMaxStarCount ()) {
@@ -2776,8 +2774,8 @@ public partial class GameUI: MonoBehaviour
 					touchID [0] = -1;
 					touchID [1] = -1;
 					for (int i = 0; i < MAX_JOY; i++) {
-						joyX [0] = joyStartX [0] = joySize + 10;
-						joyY [0] = joyStartY [0] = Screen.height * 1.1f - (joySize + 10);
+						joyX [i] = joyStartX [i] = joySize + 10;
+						joyY [i] = joyStartY [i] = Screen.height * 1.1f - (joySize + 10);
 					}
 				}
 				if (Input.GetMouseButton (0)) {

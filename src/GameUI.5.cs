@@ -174,16 +174,16 @@ public partial class GameUI : MonoBehaviour {
 			{
 			}
 			tempTex = Resources.Load("btnsfx", typeof(Texture)) as Texture;
-			GUI.color = GameSave.instance.hasMusic?alpha100:alpha30;
+			GUI.color = GameSave.instance.hasSound?alpha100:alpha30;
 			if (GUI.Button(new Rect(530,220,120,120),tempTex,"")) 
 			{
-				GameSave.instance.hasMusic = !GameSave.instance.hasMusic;
+				GameSave.instance.hasSound = !GameSave.instance.hasSound;
 			}
 			tempTex = Resources.Load("btnmusic", typeof(Texture)) as Texture;
-			GUI.color = GameSave.instance.hasSound?alpha100:alpha30;
+			GUI.color = GameSave.instance.hasMusic?alpha100:alpha30;
 			if (GUI.Button(new Rect(690,220,120,120),tempTex,"")) 
 			{
-				GameSave.instance.hasSound = !GameSave.instance.hasSound;
+				GameSave.instance.hasMusic = !GameSave.instance.hasMusic;
 			}
 			GUI.color = alpha100;
 			tempTex = Resources.Load ("btngraphics", typeof(Texture)) as Texture;
