@@ -151,7 +151,8 @@ public static class Program
             }
             if (go.GetComponent<Button>() && go.GetComponent<Button>().enabled)
             {
-                text += "button " + go.name + (go.GetComponent<Button>().IsInteractable() ? string.Empty : " (off)") + "\n";
+                Image image = go.GetComponent<Image>();
+                text += "button " + go.name + (go.GetComponent<Button>().IsInteractable() ? string.Empty : " (off)") + (image && image.color.a < 1 ? " (dim)" : string.Empty) + "\n";
             }
             if (go.GetComponent<Text>() && go.GetComponent<Text>().enabled && !string.IsNullOrEmpty(go.GetComponent<Text>().text))
             {
