@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program
@@ -83,6 +84,13 @@ public static class Program
                     string[] xy = arg.Split(' ');
                     Input.Click(new Vector2(float.Parse(xy[0]), float.Parse(xy[1])));
                     return 1;
+                case "pad":
+                    Input.SetJoystickNames(arg.Length > 0 ? arg.Split(',') : new string[0]);
+                    return 0;
+                case "press":
+                    string[] action = arg.Split(' ');
+                    Rewired.ReInput.players.GetPlayer(action.Length > 1 ? int.Parse(action[1]) : 0).Press(action[0]);
+                    return 1;
                 case "wait":
                     return int.Parse(arg);
                 case "send":
@@ -95,7 +103,7 @@ public static class Program
                     Application.Quit();
                     return 0;
             }
-            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, wait N, send OBJECT METHOD [ARG], screen, quit");
+            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, send OBJECT METHOD [ARG], screen, quit");
         }
         catch (Exception e)
         {
@@ -129,7 +137,7 @@ public static class Program
     {
         Button button = go.GetComponent<Button>();
         Graphic graphic = go.GetComponent<Graphic>();
-        return button && button.IsInteractable() && (!graphic || graphic.enabled);
+        return button && button.enabled && button.IsInteractable() && (!graphic || graphic.enabled);
     }
 
     static bool Named(Transform t, string[] path)
@@ -170,6 +178,10 @@ public static class Program
             }
         }
         string text = "state " + state + ", frame " + GameUI.stateFrame + "\n";
+        if (EventSystem.current && EventSystem.current.currentSelectedGameObject)
+        {
+            text += "selected " + EventSystem.current.currentSelectedGameObject.name + "\n";
+        }
         foreach (GameObject go in Engine.SceneObjects())
         {
             if (!go.activeInHierarchy)
@@ -178,7 +190,8 @@ public static class Program
             }
             if (go.GetComponent<Button>() && go.GetComponent<Button>().enabled)
             {
-                text += "button " + go.name + (Hittable(go) ? string.Empty : " (off)") + "\n";
+                Image image = go.GetComponent<Image>();
+                text += "button " + go.name + (Hittable(go) ? string.Empty : " (off)") + (image && image.color.a < 1 ? " (dim)" : string.Empty) + "\n";
             }
             if (go.GetComponent<Text>() && go.GetComponent<Text>().enabled && !string.IsNullOrEmpty(go.GetComponent<Text>().text))
             {

@@ -11,7 +11,7 @@ public class Purchaser : MonoBehaviour, IStoreListener
 {
     public const string kProductIDContinue = "bootclubcontinue";
     public const string kProductIDPremiumPack = "bootclubpremiumpack";
-    public const string kProductIDAllChars = "bootclubunlockall";
+    public const string kProductIDAllChars = "bootcluballchars";
     // The continue pack holds 20 ("BUY 20 CONTINUE").
     const int continuesPerPack = 20;
     const string charPrefix = "bootclub";
