@@ -35,10 +35,11 @@ public static class Scene
         MapManager map = Inactive("MapManager").AddComponent<MapManager>();
         string[] names = Enum.GetNames(typeof(Character.CharNames));
         map.charList = new GameObject[names.Length];
+        Object fighter = Resources.Load("fighter");
         for (int i = 0; i < names.Length; i++)
         {
-            map.charList[i] = new GameObject("char" + names[i].ToLowerInvariant());
-            map.charList[i].transform.SetParent(prefabs.transform);
+            map.charList[i] = (GameObject)Object.Instantiate(fighter, prefabs.transform);
+            map.charList[i].name = "char" + names[i].ToLowerInvariant();
         }
         map.gameObject.SetActive(true);
 

@@ -135,8 +135,17 @@ public class Common : MonoBehaviour
         return angle + (diff > 0 ? maxStep : -maxStep);
     }
 
+    /// <summary>
+    /// The top of the nearest solid box straight below from; with none, -9999, which reads as a
+    /// drop.
+    /// </summary>
     public static float getGroundHeight(Vector3 from)
     {
+        RaycastHit hit;
+        if (Physics.Raycast(from, Vector3.down, out hit, float.PositiveInfinity))
+        {
+            return hit.point.y;
+        }
         return -9999;
     }
 

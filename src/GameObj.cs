@@ -993,7 +993,7 @@ public class GameObj : MonoBehaviour
 			hp -= objAttack.damage * hurtRatio;
 			if (Player.GetMyPlayer() == objAttack)
 			{
-				myDamage += objAttack.damage * hurtRatio;
+				GameUI.myDamage += objAttack.damage * hurtRatio;
 			}
 		}
 		// fallPoint is a knockdown meter; each hit spends the attacker's fallDamage (reset to 50

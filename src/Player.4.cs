@@ -28,7 +28,7 @@ public partial class Player : Character
 		}
 		// The block lasts at least ten frames and cannot end in the air.
 		if(stateFrame>10 && control.isGrounded ){
-			if(isHuman && GameUI.joyAngle[controllerID]< -0.3f){
+			if(isHuman && Mathf.Cos(GameUI.joyAngle[controllerID]) <= -0.3f){
 				setState(GameObj.S_CRAWL); // Hold back to crawl
 			}else{
 				setState(defaultState);

@@ -38,20 +38,65 @@ public partial class Player : Character
 	int blockShootFrame;
 	KeyCode keyLeft, keyRight, keyUp, keyDown, keyBtnA, keyBtnB, keyBtnX, keyBtnY, keyBtnUp, keyBtnDown, keySpace;
 
+	/// <summary>
+	/// Plays clip at speed (0 holds it): a clip already playing carries on, so a call every frame
+	/// only changes its speed.
+	/// </summary>
 	public void doAnim(string clip, float speed = 1)
 	{
+		Animation anim = GetComponent<Animation>();
+		if (!anim || string.IsNullOrEmpty(clip))
+			return;
+		if (clip != animName || !anim[clip].enabled)
+			anim.Play(clip);
+		animName = clip;
+		setAnimSpeed(clip, speed);
 	}
 
+	/// <summary>
+	/// Sets the speed of the playing clip only; during a shake or a delay the clip stays frozen
+	/// and updateShake or updateDelay gives it this speed afterwards.
+	/// </summary>
 	void setAnimSpeed(string clip, float speed)
 	{
+		Animation anim = GetComponent<Animation>();
+		if (!anim || string.IsNullOrEmpty(clip) || clip != animName)
+			return;
+		animSpeed = speed;
+		if (shakeFrame <= 0 && delayFrame <= 0)
+			anim[clip].normalizedSpeed = speed / anim[clip].length;
 	}
 
+	/// <summary>
+	/// With no live target the AI walks back to within 3 units of its owner's fighter, or of the
+	/// main player when the owner has none here; an AI carrying an object keeps it overhead.
+	/// </summary>
 	void doAIFollow()
 	{
+		GameObj owner = ownerID != null ? (GameObj)MapManager.objectMap[ownerID] : null;
+		if (!owner)
+			owner = GetMainPlayer();
+		vel.x = vel.z = 0;
+		if (owner && owner != this && Common.getDist(owner.pos.x - pos.x, owner.pos.z - pos.z) > 3)
+		{
+			angle = Mathf.Atan2(owner.pos.x - pos.x, owner.pos.z - pos.z);
+			vel.x = Mathf.Sin(angle) * defaultWalkSpeed;
+			vel.z = Mathf.Cos(angle) * defaultWalkSpeed;
+			transform.eulerAngles = new Vector3(0, angle / Mathf.PI * 180f, 0);
+		}
+		if (control.isGrounded)
+			vel.y = -0.1f;
+		GameObj carried = state == AI_CARRY && grabbedID != null ? (GameObj)MapManager.objectMap[grabbedID] : null;
+		if (carried)
+			carried.transform.position = carried.pos = transform.position + Vector3.up * 2.2f * transform.localScale.y;
 	}
 
+	/// <summary>
+	/// A team-1 fighter's damage: 10, and a point more for each level its character has.
+	/// </summary>
 	public void initDamage()
 	{
+		baseDamage = damage = 10f + level;
 	}
 
 	void doSpawn(int spawnType)

@@ -1,7 +1,7 @@
-// Stand-in for Unity's physics: Collider, BoxCollider, CharacterController, CollisionFlags and
-// Rigidbody. Plain: bounds are axis-aligned world boxes, CharacterController.Move does not collide
-// yet, Rigidbody integrates velocity with gravity and drag, and each physics step sends
-// OnTriggerEnter/Stay/Exit for overlapping boxes.
+// Stand-in for Unity's physics: Collider, BoxCollider, CharacterController, CollisionFlags,
+// Rigidbody and Physics.Raycast. Plain: bounds are axis-aligned world boxes, CharacterController.Move
+// stops at the solid boxes (non-trigger colliders) in its way, Rigidbody integrates velocity with
+// gravity and drag, and each physics step sends OnTriggerEnter/Stay/Exit for overlapping boxes.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -66,21 +66,62 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float height { get; set; } = 2;
         public float radius { get; set; } = 0.5f;
+        const float Skin = 1e-4f;
+
         public bool isGrounded { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
 
-        // Moves the transform by motion; collision is not resolved yet, so nothing is touched.
-        // A disabled controller does not move, as in Unity.
+        // Moves the transform by motion, one axis at a time (y, then x, then z), stopping at the
+        // face of any solid box of another object in the way; a box it already overlaps does not
+        // hold it. isGrounded is true when the move was stopped from below. A disabled controller
+        // does not move, as in Unity.
         public CollisionFlags Move(Vector3 motion)
         {
             if (!enabled)
             {
                 return CollisionFlags.None;
             }
-            transform.position += motion;
-            collisionFlags = CollisionFlags.None;
-            isGrounded = false;
-            return collisionFlags;
+            List<Bounds> solids = PhysicsWorld.Solids(gameObject);
+            Bounds b = WorldBounds();
+            float[] lo = { b.min.x, b.min.y, b.min.z };
+            float[] hi = { b.max.x, b.max.y, b.max.z };
+            float[] step = { motion.x, motion.y, motion.z };
+            CollisionFlags flags = CollisionFlags.None;
+            foreach (int axis in new[] { 1, 0, 2 })
+            {
+                float d = step[axis];
+                foreach (Bounds s in solids)
+                {
+                    float[] slo = { s.min.x, s.min.y, s.min.z };
+                    float[] shi = { s.max.x, s.max.y, s.max.z };
+                    bool across = true;
+                    for (int o = 0; o < 3; o++)
+                    {
+                        across &= o == axis || lo[o] < shi[o] - Skin && hi[o] > slo[o] + Skin;
+                    }
+                    if (!across)
+                    {
+                        continue;
+                    }
+                    if (d > 0 && hi[axis] <= slo[axis] + Skin && hi[axis] + d > slo[axis])
+                    {
+                        d = Math.Max(0, slo[axis] - hi[axis]);
+                        flags |= axis == 1 ? CollisionFlags.Above : CollisionFlags.Sides;
+                    }
+                    else if (d < 0 && lo[axis] >= shi[axis] - Skin && lo[axis] + d < shi[axis])
+                    {
+                        d = Math.Min(0, shi[axis] - lo[axis]);
+                        flags |= axis == 1 ? CollisionFlags.Below : CollisionFlags.Sides;
+                    }
+                }
+                lo[axis] += d;
+                hi[axis] += d;
+                step[axis] = d;
+            }
+            transform.position += new Vector3(step[0], step[1], step[2]);
+            collisionFlags = flags;
+            isGrounded = (flags & CollisionFlags.Below) != 0;
+            return flags;
         }
 
         // An upright capsule: it keeps its axis vertical whatever the rotation, the radius scaled
@@ -194,6 +235,7 @@ namespace UnityEngine
             }
             List<Collider> colliders = new List<Collider>();
             List<bool> bodies = new List<bool>();
+            List<GameObject> attached = new List<GameObject>();
             foreach (GameObject go in scene)
             {
                 if (!go.activeInHierarchy)
@@ -205,17 +247,20 @@ namespace UnityEngine
                 {
                     body |= cc.enabled;
                 }
+                GameObject rb = Body(go);
                 foreach (Collider c in go.GetComponents<Collider>())
                 {
                     if (c.enabled)
                     {
                         colliders.Add(c);
-                        bodies.Add(body);
+                        bodies.Add(body || rb != null);
+                        attached.Add(rb);
                     }
                 }
             }
             // Unity's rule: a trigger on one side, and a Rigidbody or an enabled
-            // CharacterController on one side's GameObject. Colliders of one GameObject never meet.
+            // CharacterController on one side's GameObject; a collider under a Rigidbody belongs to
+            // it. Colliders of one GameObject, or of one Rigidbody, never meet.
             HashSet<Pair> now = new HashSet<Pair>();
             List<Pair> order = new List<Pair>();
             for (int i = 0; i < colliders.Count; i++)
@@ -225,11 +270,11 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider b = colliders[j];
-                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger) || !(bodies[i] || bodies[j]))
+                    if (a.gameObject == b.gameObject || attached[i] != null && attached[i] == attached[j] || !(a.isTrigger || b.isTrigger) || !(bodies[i] || bodies[j]))
                     {
                         continue;
                     }
-                    if (ab.Intersects(b.bounds))
+                    if (Overlaps(ab, b.bounds))
                     {
                         Pair p = new Pair();
                         p.a = a;
@@ -263,17 +308,137 @@ namespace UnityEngine
         }
 
         // Every MonoBehaviour of each side gets the message with the other side's collider,
-        // disabled ones included, as in Unity.
+        // disabled ones included, as in Unity; so does the Rigidbody's GameObject a side belongs to.
         static void Send(Pair p, string message)
         {
-            foreach (MonoBehaviour mb in p.a.gameObject.GetComponents<MonoBehaviour>())
+            Send(p.a, p.b, message);
+            Send(p.b, p.a, message);
+        }
+
+        static void Send(Collider self, Collider other, string message)
+        {
+            GameObject rb = Body(self.gameObject);
+            Deliver(self.gameObject, other, message);
+            if (rb != null && rb != self.gameObject)
             {
-                Engine.Call(mb, message, new object[] { p.b });
+                Deliver(rb, other, message);
             }
-            foreach (MonoBehaviour mb in p.b.gameObject.GetComponents<MonoBehaviour>())
+        }
+
+        static void Deliver(GameObject go, Collider other, string message)
+        {
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             {
-                Engine.Call(mb, message, new object[] { p.a });
+                Engine.Call(mb, message, new object[] { other });
             }
+        }
+
+        // Boxes that only touch do not meet, so bodies stopped against each other stay apart.
+        static bool Overlaps(Bounds a, Bounds b)
+        {
+            Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
+            return amin.x < bmax.x && amax.x > bmin.x && amin.y < bmax.y && amax.y > bmin.y && amin.z < bmax.z && amax.z > bmin.z;
+        }
+
+        // The nearest GameObject with a Rigidbody at or above go, or null.
+        static GameObject Body(GameObject go)
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+            {
+                if (t.GetComponent<Rigidbody>() != null)
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
+        }
+
+        // The world boxes of the enabled solid (non-trigger) colliders of active objects other than
+        // self: what a CharacterController stops at.
+        internal static List<Bounds> Solids(GameObject self)
+        {
+            List<Bounds> list = new List<Bounds>();
+            foreach (Collider c in SolidColliders())
+            {
+                if (c.gameObject != self)
+                {
+                    list.Add(c.bounds);
+                }
+            }
+            return list;
+        }
+
+        internal static List<Collider> SolidColliders()
+        {
+            List<Collider> list = new List<Collider>();
+            foreach (GameObject go in Engine.SceneObjects())
+            {
+                if (go.activeInHierarchy)
+                {
+                    foreach (Collider c in go.GetComponents<Collider>())
+                    {
+                        if (c.enabled && !c.isTrigger)
+                        {
+                            list.Add(c);
+                        }
+                    }
+                }
+            }
+            return list;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point;
+        public float distance;
+        public Collider collider;
+    }
+
+    public static class Physics
+    {
+        // The nearest solid box the ray enters within maxDistance (a slab test on each box); a box
+        // around the origin is not hit, as in Unity.
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            Vector3 dir = direction / direction.magnitude;
+            float[] o = { origin.x, origin.y, origin.z };
+            float[] d = { dir.x, dir.y, dir.z };
+            bool found = false;
+            foreach (Collider c in PhysicsWorld.SolidColliders())
+            {
+                if (!(c is BoxCollider))
+                {
+                    continue;
+                }
+                Bounds b = c.bounds;
+                float[] lo = { b.min.x, b.min.y, b.min.z };
+                float[] hi = { b.max.x, b.max.y, b.max.z };
+                float near = float.NegativeInfinity, far = maxDistance;
+                for (int i = 0; i < 3 && near <= far; i++)
+                {
+                    if (d[i] == 0)
+                    {
+                        if (o[i] < lo[i] || o[i] > hi[i])
+                        {
+                            far = -1;
+                        }
+                        continue;
+                    }
+                    float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+                    near = Math.Max(near, Math.Min(t1, t2));
+                    far = Math.Min(far, Math.Max(t1, t2));
+                }
+                if (near >= 0 && near <= far && (!found || near < hitInfo.distance))
+                {
+                    found = true;
+                    hitInfo.distance = near;
+                    hitInfo.point = origin + dir * near;
+                    hitInfo.collider = c;
+                }
+            }
+            return found;
         }
     }
 }

@@ -75,6 +75,11 @@ namespace Rewired
             return down.Contains(actionName);
         }
 
+        public bool GetButton(string actionName)
+        {
+            return held.Contains(actionName);
+        }
+
         public float GetAxis(string actionName)
         {
             float value;
