@@ -127,6 +127,13 @@ public class PlayerTests
         Assert.Equal(e.maxFallPoint, e.fallPoint);
         Assert.True(e.wakeFrame > 0);
 
+        // Thrown or launched, a fighter flies and is knocked down where it lands.
+        e.setState(GameObj.S_FLY);
+        e.vel = new Vector3(0.1f, 0.2f, 0);
+        Start.Frames(60);
+        Assert.Equal(GameObj.S_FALL, e.state);
+        Start.Frames(80);
+
         while (e.hp > 0)
         {
             Hit(p, e);
@@ -144,12 +151,17 @@ public class PlayerTests
         foe.setState(GameObj.S_ATTACK);
         p.setState(GameObj.S_STAND);
         p.hp = 1;
+        p.objDie = Blanks("corpse", 1)[0];
+        p.objDie.AddComponent<Corpse>();
         Hit(foe, p);
-        Start.Frames(1);
         Assert.Equal(GameObj.S_DIE, p.state);
         Assert.Equal(0, p.hp);
+        Start.Frames(1);
         Assert.Equal(1, GameUI.myDeath);
         Assert.InRange(Common.FrameCount() - GameUI.playerDieFrame, 0, 2);
+        // Its corpse takes its place at once, carrying the hit.
+        Assert.False(p);
+        Assert.Equal(p.hurtVel * 60, GameObject.Find("corpse0(Clone)").GetComponent<Corpse>().vel);
         Assert.Empty(Engine.errors);
     }
 
@@ -336,7 +348,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void ABlockHeldBackTurnsToACrawlAndAnIdleAllyFollowsItsOwner()
+    public void ABlockHeldBackCrawlsUpAtALadderClimbsAndAnIdleAllyFollowsItsOwner()
     {
         Player p = Hero();
         p.setState(GameObj.S_BLOCK);
@@ -346,6 +358,20 @@ public class PlayerTests
         GameUI.joyAngle[0] = 0;
         Start.Frames(2);
         Assert.Equal(GameObj.S_STAND, p.state);
+
+        // Up at a ladder climbs it, once its block has passed.
+        Ladder ladder = new GameObject("ladder").AddComponent<Ladder>();
+        p.objLadder = ladder;
+        p.blockLadderFrame = Common.FrameCount() + 5;
+        Input.HoldKey(KeyCode.W);
+        Start.Frames(3);
+        Assert.Equal(GameObj.S_STAND, p.state);
+        Start.Frames(15);
+        Input.ReleaseKey(KeyCode.W);
+        Assert.Equal(GameObj.S_CLIMB, p.state);
+        Assert.True(p.pos.y > 0.3f);
+        p.objLadder = null;
+        Start.Frames(2);
 
         Player ally = Fighter(Character.CharNames.Vest, new Vector3(-10, 0, 0), 1);
         Start.Frames(400);
