@@ -35,10 +35,11 @@ public static class Scene
         MapManager map = Inactive("MapManager").AddComponent<MapManager>();
         string[] names = Enum.GetNames(typeof(Character.CharNames));
         map.charList = new GameObject[names.Length];
+        Object fighter = Resources.Load("fighter");
         for (int i = 0; i < names.Length; i++)
         {
-            map.charList[i] = new GameObject("char" + names[i].ToLowerInvariant());
-            map.charList[i].transform.SetParent(prefabs.transform);
+            map.charList[i] = (GameObject)Object.Instantiate(fighter, prefabs.transform);
+            map.charList[i].name = "char" + names[i].ToLowerInvariant();
         }
         // Plain outfits for GameUI.setOutfit: 0-5 are worn on the body, 6-17 on the head.
         map.outfitList = new GameObject[GameUI.MAX_OUTFIT];
