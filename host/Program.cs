@@ -91,8 +91,11 @@ public static class Program
                 case "quit":
                     Application.Quit();
                     return 0;
+                case "upload":
+                    Everyplay.FinishUpload();
+                    return 1;
             }
-            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, wait N, screen, quit");
+            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, wait N, screen, upload, quit");
         }
         catch (Exception e)
         {
@@ -145,6 +148,10 @@ public static class Program
             {
                 text += "text " + go.name + ": " + go.GetComponent<Text>().text + "\n";
             }
+        }
+        if (Everyplay.IsRecording() || Everyplay.shown != null)
+        {
+            text += "everyplay " + (Everyplay.IsRecording() ? Everyplay.IsPaused() ? "paused" : "recording" : "idle") + (Everyplay.shown != null ? ", showing " + Everyplay.shown : string.Empty) + (Everyplay.uploading != 0 ? ", uploading" : string.Empty) + "\n";
         }
         List<string> shown = new List<string>();
         foreach (GUI.Drawn d in GUI.drawn)

@@ -56,6 +56,7 @@ public static class Scene
         ui.objLoading = canvas.transform.Find("objLoading").gameObject;
         ui.objTitle = (GameObject)Resources.Load("objTitle");
         ui.objRewired = rewired;
+        ui.uiEveryPlayObj = (GameObject)Resources.Load("uiEveryPlayObj");
         ui.gameObject.SetActive(true);
     }
 

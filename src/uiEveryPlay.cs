@@ -140,7 +140,7 @@ public class uiEveryPlay : MonoBehaviour
 
     }
 
-    void Destroy ()
+    void OnDestroy ()
     {
         Everyplay.UploadDidStart -= UploadDidStart;
         Everyplay.UploadDidProgress -= UploadDidProgress;

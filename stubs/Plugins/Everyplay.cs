@@ -1,6 +1,11 @@
-// Stand-in for the Everyplay SDK (video recording and sharing). This device has no recorder and
-// no face camera: recording and session state are plain fields that only a supported device
-// could turn on, and nothing is ever uploaded.
+// Stand-in for the Everyplay SDK, a video recording and sharing service that is not rebuilt. It is
+// a plain recorder: it becomes ready at the end of the first frame, records while started (pausing
+// and resuming), keeps the last recording, a video with its own id, for the player and the sharing
+// modal, and starts uploading it when the sharing modal opens. There is no server, so a test or
+// the host ("upload") calls FinishUpload to complete the upload. The face camera session is a flag
+// that needs the permission; the microphone hears nothing. Events are raised as the state changes.
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Everyplay
@@ -21,23 +26,65 @@ public static class Everyplay
     public static event UploadDidCompleteDelegate UploadDidComplete;
     public static event FaceCamRecordingPermissionDelegate FaceCamRecordingPermission;
 
+    // Stand-in only: what the SDK last put over the game ("video", "hub" or "sharing"), the
+    // metadata and thumbnail of the current recording, the video being uploaded (0 when none), and
+    // the player's answer when the face camera asks for the microphone.
+    public static string shown;
+    public static Dictionary<string, object> metadata = new Dictionary<string, object>();
+    public static bool hasThumbnail;
+    public static int uploading;
+    public static bool allowMicrophone;
+
+    static bool ready;
     static bool recording;
     static bool paused;
+    static int lastVideoId;
+    static bool permission;
     static bool faceCamSessionRunning;
+
+    static Everyplay()
+    {
+        Engine.EndOfFrame += () =>
+        {
+            if (!ready)
+            {
+                ready = true;
+                ReadyForRecording?.Invoke(true);
+            }
+        };
+        Engine.ResetState += Reset;
+        Reset();
+    }
+
+    static void Reset()
+    {
+        ready = recording = paused = permission = faceCamSessionRunning = hasThumbnail = false;
+        allowMicrophone = true;
+        shown = null;
+        uploading = lastVideoId = 0;
+        metadata.Clear();
+        ReadyForRecording = null;
+        RecordingStarted = null;
+        RecordingStopped = null;
+        UploadDidStart = null;
+        UploadDidProgress = null;
+        UploadDidComplete = null;
+        FaceCamRecordingPermission = null;
+    }
 
     public static bool IsSupported()
     {
-        return false;
+        return true;
     }
 
     public static bool IsRecordingSupported()
     {
-        return false;
+        return true;
     }
 
     public static bool IsReadyForRecording()
     {
-        return IsRecordingSupported();
+        return ready;
     }
 
     public static bool IsRecording()
@@ -52,18 +99,19 @@ public static class Everyplay
 
     public static void StartRecording()
     {
-        if (!IsRecordingSupported() || recording)
+        if (!ready || recording)
         {
             return;
         }
         recording = true;
         paused = false;
-        if (RecordingStarted != null)
-        {
-            RecordingStarted();
-        }
+        hasThumbnail = false;
+        metadata.Clear();
+        RecordingStarted?.Invoke();
     }
 
+    // The finished recording is a new video; its id is the time in seconds, so that it differs
+    // from the videos of earlier runs.
     public static void StopRecording()
     {
         if (!recording)
@@ -72,10 +120,8 @@ public static class Everyplay
         }
         recording = false;
         paused = false;
-        if (RecordingStopped != null)
-        {
-            RecordingStopped();
-        }
+        lastVideoId = Math.Max(lastVideoId + 1, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+        RecordingStopped?.Invoke();
     }
 
     public static void PauseRecording()
@@ -93,22 +139,52 @@ public static class Everyplay
 
     public static void PlayLastRecording()
     {
+        if (lastVideoId != 0)
+        {
+            shown = "video";
+        }
     }
 
     public static void TakeThumbnail()
     {
+        if (recording)
+        {
+            hasThumbnail = true;
+        }
     }
 
     public static void Show()
     {
+        shown = "hub";
     }
 
     public static void ShowSharingModal()
     {
+        if (lastVideoId == 0)
+        {
+            return;
+        }
+        shown = "sharing";
+        uploading = lastVideoId;
+        UploadDidStart?.Invoke(uploading);
+    }
+
+    // Stand-in only: the upload in progress reaches the server.
+    public static void FinishUpload()
+    {
+        int videoId = uploading;
+        if (videoId == 0)
+        {
+            return;
+        }
+        uploading = 0;
+        UploadDidProgress?.Invoke(videoId, 1f);
+        UploadDidComplete?.Invoke(videoId);
     }
 
     public static void SetMetadata(string key, object val)
     {
+        metadata[key] = val;
     }
 
     public static void SetMaxRecordingMinutesLength(int minutes)
@@ -125,7 +201,7 @@ public static class Everyplay
 
     public static bool FaceCamIsVideoRecordingSupported()
     {
-        return false;
+        return true;
     }
 
     public static bool FaceCamIsSessionRunning()
@@ -135,10 +211,7 @@ public static class Everyplay
 
     public static void FaceCamStartSession()
     {
-        if (IsRecordingSupported())
-        {
-            faceCamSessionRunning = true;
-        }
+        faceCamSessionRunning = permission;
     }
 
     public static void FaceCamStopSession()
@@ -157,6 +230,8 @@ public static class Everyplay
 
     public static void FaceCamRequestRecordingPermission()
     {
+        permission = allowMicrophone;
+        FaceCamRecordingPermission?.Invoke(permission);
     }
 }
 
