@@ -2,8 +2,9 @@
 // a plain recorder: it becomes ready at the end of the first frame, records while started (pausing
 // and resuming), keeps the last recording, a video with its own id, for the player and the sharing
 // modal, and starts uploading it when the sharing modal opens. There is no server, so a test or
-// the host ("upload") calls FinishUpload to complete the upload. The face camera session is a flag
-// that needs the permission; the microphone hears nothing. Events are raised as the state changes.
+// the host ("upload") calls FinishUpload to complete the upload. The face camera session is a flag;
+// the player on this device always gives it the microphone, which hears nothing. Events are raised
+// as the state changes.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,19 +28,16 @@ public static class Everyplay
     public static event FaceCamRecordingPermissionDelegate FaceCamRecordingPermission;
 
     // Stand-in only: what the SDK last put over the game ("video", "hub" or "sharing"), the
-    // metadata and thumbnail of the current recording, the video being uploaded (0 when none), and
-    // the player's answer when the face camera asks for the microphone.
+    // metadata and thumbnail of the current recording, and the video being uploaded (0 when none).
     public static string shown;
     public static Dictionary<string, object> metadata = new Dictionary<string, object>();
     public static bool hasThumbnail;
     public static int uploading;
-    public static bool allowMicrophone;
 
     static bool ready;
     static bool recording;
     static bool paused;
     static int lastVideoId;
-    static bool permission;
     static bool faceCamSessionRunning;
 
     static Everyplay()
@@ -58,8 +56,7 @@ public static class Everyplay
 
     static void Reset()
     {
-        ready = recording = paused = permission = faceCamSessionRunning = hasThumbnail = false;
-        allowMicrophone = true;
+        ready = recording = paused = faceCamSessionRunning = hasThumbnail = false;
         shown = null;
         uploading = lastVideoId = 0;
         metadata.Clear();
@@ -211,7 +208,7 @@ public static class Everyplay
 
     public static void FaceCamStartSession()
     {
-        faceCamSessionRunning = permission;
+        faceCamSessionRunning = true;
     }
 
     public static void FaceCamStopSession()
@@ -230,8 +227,7 @@ public static class Everyplay
 
     public static void FaceCamRequestRecordingPermission()
     {
-        permission = allowMicrophone;
-        FaceCamRecordingPermission?.Invoke(permission);
+        FaceCamRecordingPermission?.Invoke(true);
     }
 }
 
