@@ -1,6 +1,7 @@
 // The start: builds the scene and runs Unity's frame loop at 60 frames a second, taking typed
 // commands from standard input, one a line (see README.md). Input ends the game like "quit".
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -199,6 +200,19 @@ public static class Program
             if (go.GetComponent<Text>() && go.GetComponent<Text>().enabled && !string.IsNullOrEmpty(go.GetComponent<Text>().text))
             {
                 text += "text " + go.name + ": " + go.GetComponent<Text>().text + "\n";
+            }
+        }
+        // A stage: the current camera bound and what is in it, by its objectID.
+        if (MapManager.rootRoom)
+        {
+            text += "bound " + CameraBound.currentBoundID + (GameUI.bossList.Count > 0 ? ", boss hp " + Mathf.CeilToInt(GameUI.getBossHP()) : string.Empty) + "\n";
+            foreach (DictionaryEntry e in MapManager.objectMap)
+            {
+                GameObj o = e.Value as GameObj;
+                if (o && o.hp > 0 && o.teamID != 0)
+                {
+                    text += "object " + e.Key + " " + o.name + " team " + o.teamID + " hp " + Mathf.CeilToInt(o.hp) + " state " + o.state + (o.isIdle ? " idle" : string.Empty) + " at " + Mathf.RoundToInt(o.transform.position.x) + "," + Mathf.RoundToInt(o.transform.position.y) + "," + Mathf.RoundToInt(o.transform.position.z) + "\n";
+                }
             }
         }
         if (Everyplay.IsRecording() || Everyplay.shown != null)

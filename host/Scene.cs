@@ -48,6 +48,9 @@ public static class Scene
             map.outfitList[i] = new GameObject((i < 6 ? "outfitbody" : "outfithead") + i);
             map.outfitList[i].transform.SetParent(prefabs.transform);
         }
+        map.weaponList = Prefabs("weaponList");
+        map.fxList = Prefabs("fxList");
+        map.spawnList = Prefabs("spawnList");
         map.gameObject.SetActive(true);
 
         new GameObject("PhotonMenu").AddComponent<PhotonMenu>();
@@ -67,6 +70,8 @@ public static class Scene
         ui.objOptions = (GameObject)Resources.Load("objOptions");
         ui.objMulti = (GameObject)Resources.Load("objMulti");
         ui.objContinue = (GameObject)Resources.Load("objContinue");
+        ui.objGameUI = (GameObject)Resources.Load("objGameUI");
+        ui.objKO = (GameObject)Resources.Load("objKO");
         ui.objDialog = (GameObject)Resources.Load("objDialog");
         ui.objPause = (GameObject)Resources.Load("objPause");
         ui.objCharSelectCoin = (GameObject)Resources.Load("objCharSelectCoin");
@@ -78,6 +83,18 @@ public static class Scene
         ui.objRewired = rewired;
         ui.uiEveryPlayObj = (GameObject)Resources.Load("uiEveryPlayObj");
         ui.gameObject.SetActive(true);
+    }
+
+    // A list view's children in order: the prefabs of one of MapManager's lists.
+    static GameObject[] Prefabs(string view)
+    {
+        Transform list = ((GameObject)Resources.Load(view)).transform;
+        GameObject[] prefabs = new GameObject[list.childCount];
+        for (int i = 0; i < prefabs.Length; i++)
+        {
+            prefabs[i] = list.GetChild(i).gameObject;
+        }
+        return prefabs;
     }
 
     static GameObject Inactive(string name)

@@ -2472,6 +2472,13 @@ public partial class GameUI: MonoBehaviour
 				}
 				hitCount = 0;
 				waveID = 1;
+				// The gang's first is the player's own fighter, as the lobby sets it for online
+				// play; an empty gang is Jimothy alone.
+				if (GameSave.instance.equipListChar.Count <= 0) {
+					GameSave.instance.equipListChar.Add ("charjimothy");
+				}
+				myItem = new Item (GameSave.instance.equipListChar [0]);
+				myCharID = mySkinID = getCharID (GameSave.instance.equipListChar [0]);
 				if (mapID == 1 && CameraBound.checkPointID == 0) {
 					Common.music.Stop ();
 				} else {

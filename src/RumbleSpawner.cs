@@ -48,12 +48,8 @@ public class RumbleSpawner : GameObj
         // Spawning stops once every entry of charList has arrived.
         if (Common.FrameCount() > endFrame && spawnID < GameUI.currentMission.charList.Length)
         {
-            if (GameUI.isMulti && PhotonNetwork.player.isMasterClient)
-            {
-                setState(ST_SPAWN);
-                sendAction();
-            }
-            else
+            // Only the master, or a single player, brings in the next arrival.
+            if (PhotonNetwork.player.isMasterClient || !GameUI.isMulti)
             {
                 setState(ST_SPAWN);
                 sendAction();
@@ -89,9 +85,13 @@ public class RumbleSpawner : GameObj
         go.transform.parent = MapManager.rootRoom.transform;
         // Spawn IDs extend the spawner ID, e.g. "12_-3_2".
         go.objectID = objectID + "_" + spawnID;
+        // An arrival already here (brought by another client) is counted, not spawned again.
         if (MapManager.objectMap.ContainsKey(objectID + "_" + spawnID))
         {
             Destroy(chr);
+            spawnID++;
+            setState(ST_RUMBLESPAWNER);
+            return;
         }
         MapManager.GetInstance().addObjectID(go.objectID, go);
         Common.PlayForcedSound(c.name + "name");

@@ -1,10 +1,71 @@
 using UnityEngine;
 
 /// <summary>
-/// The map's roster spawner; its counters restart with every map.
+/// A spawn point of a map. It brings in the mission's next fighter (spawnID counts them through
+/// GameUI.currentMission.charList), or the fighter it names, a special (specialID counts those);
+/// both counters restart with every map. Under a Wave it spawns when the wave comes; on its own it
+/// spawns as the map loads, and the fighter waits idle until the players come near. The mission's
+/// fighters are enemies on team 20, its boss among them when the boss is the first of the list; in
+/// a free-for-all each fights for a team of its own, 6 and up.
 /// </summary>
 public class spawnerBasic : MonoBehaviour
 {
     public static int spawnID;
     public static int specialID;
+    /// <summary>
+    /// The named fighter's name without "char"; empty brings the mission's next.
+    /// </summary>
+    public string charName = string.Empty;
+    public bool isBoss;
+
+    void Start()
+    {
+        if (!GetComponentInParent<Wave>())
+        {
+            spawn(null);
+        }
+    }
+
+    public GameObj spawn(Wave wave)
+    {
+        Mission mission = GameUI.currentMission;
+        string name = charName;
+        bool boss = isBoss;
+        int teamID = 20;
+        string objectID;
+        if (name == string.Empty)
+        {
+            if (spawnID >= mission.charList.Length)
+            {
+                return null;
+            }
+            name = mission.charList[spawnID];
+            boss = spawnID == 0 && name == mission.bossMapName && !GameUI.isFFA;
+            if (GameUI.isFFA)
+            {
+                teamID = 6 + spawnID;
+            }
+            objectID = "sb" + spawnID;
+            spawnID++;
+        }
+        else
+        {
+            objectID = "sp" + specialID;
+            specialID++;
+        }
+        GameObject go = (GameObject)Instantiate(MapManager.GetInstance().charList[GameUI.getCharID("char" + name)], transform.position, transform.rotation);
+        go.transform.parent = MapManager.rootRoom.transform;
+        Player p = go.GetComponent<Player>();
+        p.isAI = true;
+        p.teamID = teamID;
+        p.isBoss = boss;
+        p.nickName = I2.Loc.ScriptLocalization.Get(name.ToUpper());
+        p.wave = wave;
+        if (wave)
+        {
+            p.camBound = wave.camBound;
+        }
+        MapManager.GetInstance().addObjectID(objectID, p);
+        return p;
+    }
 }

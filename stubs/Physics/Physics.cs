@@ -66,7 +66,6 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float height { get; set; } = 2;
         public float radius { get; set; } = 0.5f;
-        const float Skin = 1e-4f;
 
         public bool isGrounded { get; private set; }
         public CollisionFlags collisionFlags { get; private set; }
@@ -81,44 +80,8 @@ namespace UnityEngine
             {
                 return CollisionFlags.None;
             }
-            List<Bounds> solids = PhysicsWorld.Solids(gameObject);
-            Bounds b = WorldBounds();
-            float[] lo = { b.min.x, b.min.y, b.min.z };
-            float[] hi = { b.max.x, b.max.y, b.max.z };
-            float[] step = { motion.x, motion.y, motion.z };
-            CollisionFlags flags = CollisionFlags.None;
-            foreach (int axis in new[] { 1, 0, 2 })
-            {
-                float d = step[axis];
-                foreach (Bounds s in solids)
-                {
-                    float[] slo = { s.min.x, s.min.y, s.min.z };
-                    float[] shi = { s.max.x, s.max.y, s.max.z };
-                    bool across = true;
-                    for (int o = 0; o < 3; o++)
-                    {
-                        across &= o == axis || lo[o] < shi[o] - Skin && hi[o] > slo[o] + Skin;
-                    }
-                    if (!across)
-                    {
-                        continue;
-                    }
-                    if (d > 0 && hi[axis] <= slo[axis] + Skin && hi[axis] + d > slo[axis])
-                    {
-                        d = Math.Max(0, slo[axis] - hi[axis]);
-                        flags |= axis == 1 ? CollisionFlags.Above : CollisionFlags.Sides;
-                    }
-                    else if (d < 0 && lo[axis] >= shi[axis] - Skin && lo[axis] + d < shi[axis])
-                    {
-                        d = Math.Min(0, shi[axis] - lo[axis]);
-                        flags |= axis == 1 ? CollisionFlags.Below : CollisionFlags.Sides;
-                    }
-                }
-                lo[axis] += d;
-                hi[axis] += d;
-                step[axis] = d;
-            }
-            transform.position += new Vector3(step[0], step[1], step[2]);
+            CollisionFlags flags;
+            transform.position += PhysicsWorld.Sweep(WorldBounds(), motion, PhysicsWorld.Solids(gameObject), out flags);
             collisionFlags = flags;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             return flags;
@@ -164,6 +127,44 @@ namespace UnityEngine
             angularVelocity += torque * Time.fixedDeltaTime;
         }
 
+        // A body with solid colliders of its own (on it or under it, not under another body) stops
+        // where its position meets another solid box, so a spinning body rests on the floor by its
+        // pivot; the velocity into the face that stopped it ends, and one resting on a floor slows
+        // by friction (a tenth a step).
+        Vector3 Collide(Vector3 motion)
+        {
+            List<Collider> own = new List<Collider>();
+            foreach (Collider c in GetComponentsInChildren<Collider>())
+            {
+                if (c.GetComponentInParent<Rigidbody>() == this)
+                {
+                    own.Add(c);
+                }
+            }
+            List<Bounds> solids = new List<Bounds>();
+            bool solid = false;
+            foreach (Collider c in PhysicsWorld.SolidColliders())
+            {
+                if (own.Contains(c))
+                {
+                    solid = true;
+                }
+                else
+                {
+                    solids.Add(c.bounds);
+                }
+            }
+            if (!solid)
+            {
+                return motion;
+            }
+            CollisionFlags flags;
+            Vector3 moved = PhysicsWorld.Sweep(new Bounds(transform.position, Vector3.zero), motion, solids, out flags);
+            float friction = (flags & CollisionFlags.Below) != 0 ? 0.9f : 1;
+            velocity = new Vector3(moved.x == motion.x ? velocity.x * friction : 0, moved.y == motion.y ? velocity.y : 0, moved.z == motion.z ? velocity.z * friction : 0);
+            return moved;
+        }
+
         internal void Step(float dt)
         {
             if (useGravity)
@@ -173,7 +174,7 @@ namespace UnityEngine
             velocity *= Math.Max(0, 1 - drag * dt);
             if (velocity.x != 0 || velocity.y != 0 || velocity.z != 0)
             {
-                transform.position += velocity * dt;
+                transform.position += Collide(velocity * dt);
             }
             angularVelocity *= Math.Max(0, 1 - AngularDrag * dt);
             float w = angularVelocity.magnitude;
@@ -188,6 +189,7 @@ namespace UnityEngine
     // trigger messages.
     internal static class PhysicsWorld
     {
+        const float Skin = 1e-4f;
         static HashSet<Pair> touching = new HashSet<Pair>();
 
         struct Pair : IEquatable<Pair>
@@ -351,6 +353,49 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        // Moves box b by motion, one axis at a time (y, then x, then z), stopping at the face of any
+        // of the solids in the way; a solid it already overlaps does not hold it. Gives the move
+        // made and which faces stopped it.
+        internal static Vector3 Sweep(Bounds b, Vector3 motion, List<Bounds> solids, out CollisionFlags flags)
+        {
+            float[] lo = { b.min.x, b.min.y, b.min.z };
+            float[] hi = { b.max.x, b.max.y, b.max.z };
+            float[] step = { motion.x, motion.y, motion.z };
+            flags = CollisionFlags.None;
+            foreach (int axis in new[] { 1, 0, 2 })
+            {
+                float d = step[axis];
+                foreach (Bounds s in solids)
+                {
+                    float[] slo = { s.min.x, s.min.y, s.min.z };
+                    float[] shi = { s.max.x, s.max.y, s.max.z };
+                    bool across = true;
+                    for (int o = 0; o < 3; o++)
+                    {
+                        across &= o == axis || lo[o] < shi[o] - Skin && hi[o] > slo[o] + Skin;
+                    }
+                    if (!across)
+                    {
+                        continue;
+                    }
+                    if (d > 0 && hi[axis] <= slo[axis] + Skin && hi[axis] + d > slo[axis])
+                    {
+                        d = Math.Max(0, slo[axis] - hi[axis]);
+                        flags |= axis == 1 ? CollisionFlags.Above : CollisionFlags.Sides;
+                    }
+                    else if (d < 0 && lo[axis] >= shi[axis] - Skin && lo[axis] + d < shi[axis])
+                    {
+                        d = Math.Min(0, shi[axis] - lo[axis]);
+                        flags |= axis == 1 ? CollisionFlags.Below : CollisionFlags.Sides;
+                    }
+                }
+                lo[axis] += d;
+                hi[axis] += d;
+                step[axis] = d;
+            }
+            return new Vector3(step[0], step[1], step[2]);
         }
 
         // The world boxes of the enabled solid (non-trigger) colliders of active objects other than

@@ -499,7 +499,10 @@ public class MenuTests
         Title();
         GameUI.joyStartX[3] = 5;
         GameUI.crateFrame = int.MaxValue;
-        Enter(GameUI.ST_READY, 2);
+        Enter(GameUI.ST_READY, 1);
+        // The screen's width changes after the stage's first frame.
+        typeof(GameUI).GetField("oldWidth", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameUI.GetInstance(), 0f);
+        Start.Frames(1);
         Assert.Equal(GameUI.joySize + 10, GameUI.joyStartX[3]);
     }
 }
