@@ -30,7 +30,9 @@ public class Wave : MonoBehaviour
                 return;
             }
         }
+        // The fighters it brings start next frame; till then no other wave comes.
         isDone = true;
+        blockWaveFrame = Common.FrameCount() + 1;
         foreach (spawnerBasic spawner in GetComponentsInChildren<spawnerBasic>())
         {
             spawner.spawn(this);
