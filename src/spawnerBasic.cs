@@ -6,7 +6,8 @@ using UnityEngine;
 /// both counters restart with every map. Under a Wave it spawns when the wave comes; on its own it
 /// spawns as the map loads, and the fighter waits idle until the players come near. The mission's
 /// fighters are enemies on team 20, its boss among them when the boss is the first of the list; in
-/// a free-for-all each fights for a team of its own, 6 and up.
+/// a free-for-all each fights for a team of its own, 6 and up; in a rumble, where the
+/// RumbleSpawner brings the rest, every fighter is a boss.
 /// </summary>
 public class spawnerBasic : MonoBehaviour
 {
@@ -40,7 +41,7 @@ public class spawnerBasic : MonoBehaviour
                 return null;
             }
             name = mission.charList[spawnID];
-            boss = spawnID == 0 && name == mission.bossMapName && !GameUI.isFFA;
+            boss = spawnID == 0 && name == mission.bossMapName && !GameUI.isFFA || GameUI.isRumble;
             if (GameUI.isFFA)
             {
                 teamID = 6 + spawnID;

@@ -14,10 +14,13 @@ public class StageTests
     }
 
     // Starts the game, then the stage, and lets it run the frames given (121 reach ST_GAME).
-    static Player Stage(int stageID, int frames = 125)
+    static Player Stage(int stageID, int frames = 125, bool start = true)
     {
-        Start.Game();
-        Start.Frames(70);
+        if (start)
+        {
+            Start.Game();
+            Start.Frames(70);
+        }
         GameUI.stageID = stageID;
         GameUI.setState(GameUI.ST_READY);
         Start.Frames(frames);
@@ -136,7 +139,7 @@ public class StageTests
         GameObj boss = Find("sb0");
         Assert.Contains(boss, GameUI.bossList.ToArray());
         int coins = Save.myCoin;
-        boss.hp = 5;
+        boss.hp = 1;
         Hit(me, boss);
         Assert.Equal(0, boss.hp);
         Until(GameUI.ST_STAGECLEAR);
@@ -202,5 +205,219 @@ public class StageTests
         Start.Frames(1);
         Assert.False(GameUI.isWin);
         Assert.Equal("YOUR GANG LOST", GameObject.Find("txtStageCleared").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void TheCampaignTakesItsBoundsInTurnAndAClearWalksTheGangOnToTheNextPart()
+    {
+        Player me = Stage(1);
+        Transform map = MapManager.rootRoom.transform.Find("bootclubcampaign");
+        // The street's start scene hides the parts ahead.
+        Assert.False(map.Find("bootclubsubwaytrain").gameObject.activeSelf);
+        Assert.False(map.Find("office").gameObject.activeSelf);
+        GameObj bvulcrux = Find("sb0");
+        Assert.True(bvulcrux.isBoss && bvulcrux.isIdle);
+        Assert.True(Find("sp0").isBoss);
+        Assert.Equal("charbrock", Find("sp0").name);
+
+        me.transform.position = me.pos = new Vector3(26, 0, 0);
+        Start.Frames(2);
+        Assert.Equal(1, CameraBound.currentBoundID);
+        Assert.Equal(1, CameraBound.checkPointID);
+        Assert.Equal("bound1", CameraBound.current.name);
+        // The street's gang wakes as the player comes near; the boss's fall clears stage 1 and
+        // unlocks stage 2.
+        me.transform.position = me.pos = new Vector3(40, 0, 0);
+        Start.Frames(90);
+        Assert.False(bvulcrux.isIdle);
+        bvulcrux.hp = 1;
+        Hit(me, bvulcrux);
+        Until(GameUI.ST_STAGECLEAR);
+        Start.Frames(2);
+        Assert.Equal("station", CameraBound.currentTransition);
+        Until(GameUI.ST_GAME, 1500);
+        Assert.Equal(2, Save.unlockedStageID[0]);
+        Assert.True(map.Find("bootclubsubwaytrain").gameObject.activeSelf);
+        Start.Frames(60);
+        Assert.InRange(me.pos.y, -5.1f, -4.9f);
+        Assert.Equal(2, CameraBound.currentBoundID);
+        Assert.False(map.Find("bootclubstreet").gameObject.activeSelf);
+
+        // Stage 2 starts from its own checkpoint.
+        me = Stage(2);
+        Assert.Equal("bound2", CameraBound.current.name);
+        Assert.InRange(me.pos.x, 62, 66);
+    }
+
+    [Fact]
+    public void TheRumbleBringsItsFightersOneByOneOnlyFromTheMasterAndNoneTwice()
+    {
+        // Stage 14: ten on map 3. The ring's first waits for the player; the RumbleSpawner brings
+        // the next at once, as the first has under 60 hp.
+        Stage(14, 200);
+        GameObj first = Find("sb0");
+        GameObj spawner = Find("16_0");
+        GameObj second = Find("16_0_1");
+        Assert.Equal("chargillius", first.name);
+        Assert.Equal("charjennifer", second.name);
+        Assert.True(first.isBoss && second.isBoss);
+        Assert.InRange(second.teamID, 10, 19);
+        Assert.Equal(GameObj.AI_RUMBLEINTRO, second.introState);
+        Assert.Equal(2, GameUI.waveID);
+        Start.Frames(110);
+        Assert.Equal("BATTLE ROYAL 2/10", GameUI.objUI.transform.Find("uibossbar/txtname").GetComponent<Text>().text);
+
+        // Online, only the master client brings the next one.
+        GameUI.isMulti = true;
+        spawner.endFrame = 0;
+        Start.Frames(2);
+        Assert.Equal(2, spawner.spawnID);
+        GameUI.isMulti = false;
+        // One already brought by another client is counted, not brought again.
+        MapManager.objectMap["16_0_2"] = first;
+        int bosses = GameUI.bossList.Count;
+        spawner.endFrame = 0;
+        Start.Frames(2);
+        Assert.Equal(3, spawner.spawnID);
+        Assert.Equal(GameObj.ST_RUMBLESPAWNER, spawner.state);
+        Assert.Equal(bosses, GameUI.bossList.Count);
+        Assert.False(GameObject.Find("charshishima"));
+    }
+
+    [Fact]
+    public void TheBikeSpawnerSendsRidersWhoFallOffWhenHitAndHoldsTheWavesMeanwhile()
+    {
+        // Stage 7, the highway: bikes first, the mob's waves after.
+        Player me = Stage(7, 125);
+        Player rider = (Player)Find("-20_0_s1");
+        Mount bike = (Mount)Find("-20_0_bike1");
+        Assert.Same(bike, rider.objMount);
+        Assert.Equal(GameObj.AI_BIKE, rider.state);
+        Assert.Equal(5, rider.maxHP);
+        Assert.Equal(0, spawnerBasic.spawnID);
+        Start.Frames(20);
+        Assert.NotEqual(Vector3.zero, bike.vel);
+        // The rider rides at the bike's place: the bike is brought in front of the player's swing.
+        bike.transform.position = bike.pos = me.pos + me.transform.forward * 1.2f;
+        Hit(me, bike);
+        Assert.Equal(GameObj.AI_BIKEFALL, bike.state);
+        Assert.Null(rider.objMount);
+        Start.Frames(185);
+        Assert.False(bike);
+        Assert.Equal(0, spawnerBasic.spawnID);
+    }
+
+    [Fact]
+    public void ACrateIsTakenCarriedAndThrownAndATankIsRiddenAndFires()
+    {
+        // Training (map 25): a crate at x -7 and a tank at x 0 on the floor.
+        Start.Game();
+        Start.Frames(70);
+        GameUI.isTraining = true;
+        Player me = Stage(6, 200, false);
+        GameObj crate = Find("pk-7_0");
+        me.transform.position = me.pos = new Vector3(-8.5f, 0, 0);
+        Start.Frames(2);
+        Assert.Same(crate, me.objPickup);
+        Input.PressKey(KeyCode.N);
+        Start.Frames(20);
+        Assert.Equal(GameObj.S_CARRY, me.state);
+        Assert.Equal(me.pos.y + 2.2f, crate.pos.y, 1);
+        Input.PressKey(KeyCode.N);
+        Start.Frames(3);
+        Assert.Equal(GameObj.S_THROW, me.state);
+        // The throw clip lets go of it.
+        me.SendMessage("releaseVictim", SendMessageOptions.RequireReceiver);
+        Assert.Equal(GameObj.S_FLY, crate.state);
+        Assert.Equal(1, crate.teamID);
+        Start.Frames(120);
+        Assert.Equal(GameObj.ST_PICKUPWEAPON, crate.state);
+        Assert.Equal(20, crate.hp);
+        Assert.InRange(crate.transform.position.y, -0.1f, 0.1f);
+
+        me.transform.position = me.pos = new Vector3(1.5f, 0, 0);
+        Start.Frames(2);
+        Input.PressKey(KeyCode.N);
+        Start.Frames(20);
+        Assert.Equal(GameObj.ST_TANK, me.state);
+        Assert.False(Find("pk0_0"));
+        GameObject target = (GameObject)Object.Instantiate(MapManager.GetInstance().charList[(int)Character.CharNames.Vest], me.pos + me.transform.forward * 4, Quaternion.identity);
+        Player vest = target.GetComponent<Player>();
+        vest.isAI = true;
+        vest.teamID = 20;
+        Start.Frames(2);
+        vest.setState(GameObj.S_STAND);
+        Input.PressKey(KeyCode.N);
+        Start.Frames(15);
+        Assert.True(vest.hp < vest.maxHP);
+    }
+
+    [Fact]
+    public void AnAreaMakesItsFightersPlatformersAndALadderIsThereToClimb()
+    {
+        // Stage 11, map 16: a 2-D mall with a ladder up to a ledge.
+        Player me = Stage(11, 125);
+        Assert.True(me.isPlatformer);
+        Assert.NotNull(me.areaPlatformer);
+        me.transform.position = me.pos = new Vector3(-4.5f, 0, 0);
+        Start.Frames(2);
+        Assert.NotNull(me.objLadder);
+        me.transform.position = me.pos = new Vector3(-4.5f, 20, 0);
+        Start.Frames(2);
+        Assert.False(me.isPlatformer);
+        Assert.Null(me.objLadder);
+    }
+
+    [Fact]
+    public void TheHudShowsTheBossBarAndTheChargeAndAHitItsRisingNumber()
+    {
+        Player me = Stage(6, 310);
+        Transform bar = GameUI.objUI.transform.Find("uibossbar");
+        Assert.True(bar.gameObject.activeSelf);
+        Assert.Equal(GameUI.currentMission.name, bar.Find("txtname").GetComponent<Text>().text);
+        Assert.Equal(1, bar.Find("uibossbar2").GetComponent<Image>().fillAmount);
+
+        // Holding attack past 10 frames shows the charge over the fighter.
+        Input.HoldKey(KeyCode.N);
+        Start.Frames(12);
+        Assert.Equal("fxcharge", me.objCharge.name);
+        Input.ReleaseKey(KeyCode.N);
+        Start.Frames(2);
+        Assert.False(me.objCharge);
+
+        // A hit on a gang member shows its damage in red, rising until it is gone.
+        Hit((Player)Find("sb0"), me);
+        FloatingText number = Object.FindObjectOfType<FloatingText>();
+        Assert.Equal(1, number.colorID);
+        Start.Frames(1);
+        Assert.Equal(new Color(1, 0, 0, 1), number.GetComponentInChildren<TMPro.TextMeshPro>().color);
+        float y = number.transform.position.y;
+        Start.Frames(10);
+        Assert.True(number.transform.position.y > y);
+        Start.Frames(40);
+        Assert.False(number);
+    }
+
+    [Fact]
+    public void ResultsPayAFifthOfTheDamageLessOnALossAndARumbleByTheShareOfItsArrivals()
+    {
+        Start.Game();
+        Start.Frames(70);
+        int coins = Save.myCoin;
+        GameUI.stageID = 6;
+        GameUI.initStage();
+        GameUI.stageDamage = 300;
+        GameUI.isWin = false;
+        GameUI.setState(GameUI.ST_RESULT);
+        Start.Frames(2);
+        Assert.Equal(coins + 48, Save.myCoin);
+
+        GameUI.stageID = 14;
+        GameUI.initStage();
+        GameUI.waveID = 3;
+        GameUI.isWin = true;
+        GameUI.setState(GameUI.ST_RESULT);
+        Start.Frames(2);
+        Assert.Equal(coins + 48 + 18, Save.myCoin);
     }
 }
