@@ -310,13 +310,13 @@ public class StageTests
     [Fact]
     public void ACrateIsTakenCarriedAndThrownAndATankIsRiddenAndFires()
     {
-        // Training (map 25): a crate at x -7 and a tank at x 0 on the floor.
+        // Training (map 25): a tank at x -8 and a crate at x -3 on the floor.
         Start.Game();
         Start.Frames(70);
         GameUI.isTraining = true;
         Player me = Stage(6, 200, false);
-        GameObj crate = Find("pk-7_0");
-        me.transform.position = me.pos = new Vector3(-8.5f, 0, 0);
+        GameObj crate = Find("pk-3_0");
+        me.transform.position = me.pos = new Vector3(-4.5f, 0, 0);
         Start.Frames(2);
         Assert.Same(crate, me.objPickup);
         Input.PressKey(KeyCode.N);
@@ -335,12 +335,12 @@ public class StageTests
         Assert.Equal(20, crate.hp);
         Assert.InRange(crate.transform.position.y, -0.1f, 0.1f);
 
-        me.transform.position = me.pos = new Vector3(1.5f, 0, 0);
+        me.transform.position = me.pos = new Vector3(-9.5f, 0, 0);
         Start.Frames(2);
         Input.PressKey(KeyCode.N);
         Start.Frames(20);
         Assert.Equal(GameObj.ST_TANK, me.state);
-        Assert.False(Find("pk0_0"));
+        Assert.False(Find("pk-8_0"));
         GameObject target = (GameObject)Object.Instantiate(MapManager.GetInstance().charList[(int)Character.CharNames.Vest], me.pos + me.transform.forward * 4, Quaternion.identity);
         Player vest = target.GetComponent<Player>();
         vest.isAI = true;
