@@ -5,7 +5,8 @@ using UnityEngine;
 /// GameUI.currentMission.charList), or the fighter it names, a special (specialID counts those);
 /// both counters restart with every map. Under a Wave it spawns when the wave comes; on its own it
 /// spawns as the map loads, and the fighter waits idle until the players come near. The mission's
-/// fighters are enemies on team 20, its boss among them when the boss is the first of the list; in
+/// fighters are enemies on team 20, a boss when the spawner says so or when the mission's boss is
+/// the first of the list; in
 /// a free-for-all each fights for a team of its own, 6 and up; in a rumble, where the
 /// RumbleSpawner brings the rest, every fighter is a boss.
 /// </summary>
@@ -41,7 +42,7 @@ public class spawnerBasic : MonoBehaviour
                 return null;
             }
             name = mission.charList[spawnID];
-            boss = spawnID == 0 && name == mission.bossMapName && !GameUI.isFFA || GameUI.isRumble;
+            boss |= spawnID == 0 && name == mission.bossMapName && !GameUI.isFFA || GameUI.isRumble;
             if (GameUI.isFFA)
             {
                 teamID = 6 + spawnID;
