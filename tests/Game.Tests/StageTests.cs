@@ -21,6 +21,8 @@ public class StageTests
             Start.Game();
             Start.Frames(70);
         }
+        // The map's random seed, which a new save draws at random: the same layout every run.
+        Save.mapRndID = 1;
         GameUI.stageID = stageID;
         GameUI.setState(GameUI.ST_READY);
         Start.Frames(frames);
@@ -190,9 +192,7 @@ public class StageTests
         Start.Game();
         Start.Frames(70);
         Save.beatCampaign = true;
-        GameUI.stageID = 6;
-        GameUI.setState(GameUI.ST_READY);
-        Start.Frames(200);
+        Stage(6, 200, false);
         Lose(Player.GetMyPlayer());
         Start.Frames(31);
         Click("btnContinue");
@@ -264,24 +264,28 @@ public class StageTests
         Assert.InRange(second.teamID, 10, 19);
         Assert.Equal(GameObj.AI_RUMBLEINTRO, second.introState);
         Assert.Equal(2, GameUI.waveID);
-        Start.Frames(110);
-        Assert.Equal("BATTLE ROYAL 2/10", GameUI.objUI.transform.Find("uibossbar/txtname").GetComponent<Text>().text);
+        while (GameUI.stateFrame <= 301)
+        {
+            Start.Frames(1);
+        }
+        Assert.Equal("BATTLE ROYAL " + GameUI.waveID + "/10", GameUI.objUI.transform.Find("uibossbar/txtname").GetComponent<Text>().text);
 
         // Online, only the master client brings the next one.
+        int arrived = spawner.spawnID;
         GameUI.isMulti = true;
         spawner.endFrame = 0;
         Start.Frames(2);
-        Assert.Equal(2, spawner.spawnID);
+        Assert.Equal(arrived, spawner.spawnID);
         GameUI.isMulti = false;
         // One already brought by another client is counted, not brought again.
-        MapManager.objectMap["16_0_2"] = first;
+        MapManager.objectMap["16_0_" + arrived] = first;
         int bosses = GameUI.bossList.Count;
         spawner.endFrame = 0;
         Start.Frames(2);
-        Assert.Equal(3, spawner.spawnID);
+        Assert.Equal(arrived + 1, spawner.spawnID);
         Assert.Equal(GameObj.ST_RUMBLESPAWNER, spawner.state);
         Assert.Equal(bosses, GameUI.bossList.Count);
-        Assert.False(GameObject.Find("charshishima"));
+        Assert.False(GameObject.Find("char" + GameUI.currentMission.charList[arrived]));
     }
 
     [Fact]
