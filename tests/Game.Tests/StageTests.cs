@@ -18,8 +18,7 @@ public class StageTests
     {
         if (start)
         {
-            Start.Game();
-            Start.Frames(70);
+            Title();
         }
         // The map's random seed, which a new save draws at random: the same layout every run.
         Save.mapRndID = 1;
@@ -27,6 +26,12 @@ public class StageTests
         GameUI.setState(GameUI.ST_READY);
         Start.Frames(frames);
         return Player.GetMyPlayer();
+    }
+
+    static void Title()
+    {
+        Start.Game();
+        Start.Frames(70);
     }
 
     // What an attack clip does: the attacker's hit box comes on in front of it for a new swing.
@@ -189,8 +194,7 @@ public class StageTests
     [Fact]
     public void OnceTheCampaignIsBeatenAStageHasOneContinueThenEndsInALoss()
     {
-        Start.Game();
-        Start.Frames(70);
+        Title();
         Save.beatCampaign = true;
         Stage(6, 200, false);
         Lose(Player.GetMyPlayer());
@@ -315,8 +319,7 @@ public class StageTests
     public void ACrateIsTakenCarriedAndThrownAndATankIsRiddenAndFires()
     {
         // Training (map 25): a tank at x -8 and a crate at x -3 on the floor.
-        Start.Game();
-        Start.Frames(70);
+        Title();
         GameUI.isTraining = true;
         Player me = Stage(6, 200, false);
         GameObj crate = Find("pk-3_0");
@@ -405,8 +408,7 @@ public class StageTests
     [Fact]
     public void ResultsPayAFifthOfTheDamageLessOnALossAndARumbleByTheShareOfItsArrivals()
     {
-        Start.Game();
-        Start.Frames(70);
+        Title();
         int coins = Save.myCoin;
         GameUI.stageID = 6;
         GameUI.initStage();
