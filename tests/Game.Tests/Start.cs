@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -11,12 +15,56 @@ static class Start
     public static string Game(string prefsFile = null)
     {
         Engine.Reset();
+        FreshStatics();
         PlayerPrefs.path = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
-        GameSave.instance = null;
-        GameUI.state = GameUI.ST_TITLE;
-        GameUI.stateFrame = 0;
         Scene.Build();
         return PlayerPrefs.path;
+    }
+
+    // The game's statics as a new process has them, taken before any test runs.
+    static List<KeyValuePair<FieldInfo, object>> statics;
+
+    [ModuleInitializer]
+    internal static void TakeStatics()
+    {
+        statics = new List<KeyValuePair<FieldInfo, object>>();
+        foreach (Type type in typeof(GameUI).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters)
+            {
+                continue;
+            }
+            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly)
+                {
+                    statics.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null))));
+                }
+            }
+        }
+    }
+
+    // A new process: every static of the game back to its start value, so no test sees another's.
+    static void FreshStatics()
+    {
+        foreach (KeyValuePair<FieldInfo, object> s in statics)
+        {
+            s.Key.SetValue(null, Copy(s.Value));
+        }
+    }
+
+    static object Copy(object value)
+    {
+        if (value is Array)
+        {
+            return ((Array)value).Clone();
+        }
+        if (value is ICollection && value.GetType().IsGenericType)
+        {
+            return Activator.CreateInstance(value.GetType(), value);
+        }
+        return value;
     }
 
     public static void Frames(int count)
