@@ -96,6 +96,12 @@ public static class Program
                 case "send":
                     Send(arg.Split(new char[] { ' ' }, 3));
                     return 1;
+                case "peer":
+                    Peer(arg.Split(' '));
+                    return 1;
+                case "photon":
+                    PhotonServer.online = arg != "off";
+                    return 1;
                 case "screen":
                     Console.WriteLine(Screen());
                     return 0;
@@ -103,7 +109,7 @@ public static class Program
                     Application.Quit();
                     return 0;
             }
-            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, send OBJECT METHOD [ARG], screen, quit");
+            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, send OBJECT METHOD [ARG], peer ..., photon on|off, screen, quit");
         }
         catch (Exception e)
         {
@@ -163,6 +169,63 @@ public static class Program
             return;
         }
         go.SendMessage(words[1], words.Length > 2 ? words[2] : null, SendMessageOptions.RequireReceiver);
+    }
+
+    static PhotonClient peer;
+
+    // The second online player (see README): connect NAME [VERSION], create [MAP], join [ROOM],
+    // spawn [SKIN], walk VX VZ, status STAGE, leave; then what it has.
+    static void Peer(string[] w)
+    {
+        string a = w.Length > 1 ? w[1] : null;
+        string me = peer == null ? null : "p" + peer.player.ID;
+        switch (w[0])
+        {
+            case "connect":
+                if (peer != null)
+                {
+                    peer.Disconnect();
+                }
+                peer = new PhotonClient(a);
+                peer.Connect(w.Length > 2 ? w[2] : "1.0", PhotonNetwork.PhotonServerSettings.PreferredRegion);
+                break;
+            case "create":
+                ExitGames.Client.Photon.Hashtable props = new ExitGames.Client.Photon.Hashtable { { "map", a ?? "stage6" }, { "rating", 1 }, { "maxPlayer", 4 }, { "gameMode", 0 } };
+                peer.CreateRoom(peer.player.name, new RoomOptions { MaxPlayers = 4, CustomRoomProperties = props, CustomRoomPropertiesForLobby = new string[] { "map", "rating", "maxPlayer", "gameMode" } });
+                break;
+            case "join":
+                peer.JoinRoom(a ?? PhotonNetwork.room.name);
+                break;
+            // The messages as Common sends them.
+            case "spawn":
+                peer.RaiseEvent(Common.EV_SPAWNPLAYER, new object[] { me, peer.player.name, a == null ? 0 : int.Parse(a) }, true, null);
+                break;
+            case "walk":
+                GameObj o = MapManager.objectMap[me] as GameObj;
+                Vector3 vel = new Vector3(float.Parse(w[1]), 0, float.Parse(w[2]));
+                peer.RaiseEvent(Common.EV_ACTION, new object[] { me, GameObj.S_WALKTO, o ? o.pos : Vector3.zero, vel, Mathf.Atan2(vel.x, vel.z), vel.x < 0 ? -1f : 1f }, true, null);
+                break;
+            case "status":
+                peer.RaiseEvent(Common.EV_GAMESTATUS, new object[] { GameUI.ST_GAME, int.Parse(a), 0, 0f }, true, null);
+                break;
+            case "leave":
+                peer.Disconnect();
+                break;
+        }
+        string text = "peer " + peer.player.name + (peer.connected ? " connected" : " offline");
+        if (peer.room != null)
+        {
+            text += ", in room " + peer.room.name + " as p" + peer.player.ID + (peer.player.isMasterClient ? " (master)" : string.Empty) + ", players";
+            foreach (PhotonPlayer p in peer.PlayerList())
+            {
+                text += " p" + p.ID + " " + p.name;
+            }
+        }
+        foreach (object[] e in peer.received)
+        {
+            text += "\nreceived event " + e[0] + " from p" + e[2] + ": " + string.Join(", ", (object[])e[1]);
+        }
+        Console.WriteLine(text);
     }
 
     // What the stand-in renderer would show: the screen state, the active buttons and texts, and

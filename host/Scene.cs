@@ -50,7 +50,7 @@ public static class Scene
         }
         map.gameObject.SetActive(true);
 
-        new GameObject("PhotonMenu").AddComponent<PhotonMenu>();
+        PhotonMenu menu = new GameObject("PhotonMenu").AddComponent<PhotonMenu>();
         new GameObject("StartupSettings").AddComponent<StartupSettings>();
         new GameObject("GooglePlaySaveManager").AddComponent<GooglePlaySaveManager>();
         Object.Instantiate(Resources.Load("EnterReward")).name = "EnterReward";
@@ -66,6 +66,7 @@ public static class Scene
         ui.objTitle = (GameObject)Resources.Load("objTitle");
         ui.objOptions = (GameObject)Resources.Load("objOptions");
         ui.objMulti = (GameObject)Resources.Load("objMulti");
+        ui.objLobbyBG = Lobby(menu);
         ui.objContinue = (GameObject)Resources.Load("objContinue");
         ui.objDialog = (GameObject)Resources.Load("objDialog");
         ui.objPause = (GameObject)Resources.Load("objPause");
@@ -77,6 +78,25 @@ public static class Scene
         ui.reporter = Inactive("reporter");
         ui.objRewired = rewired;
         ui.gameObject.SetActive(true);
+    }
+
+    // The lobby, its buttons bound to the scene's PhotonMenu.
+    static GameObject Lobby(PhotonMenu menu)
+    {
+        GameObject lobby = (GameObject)Resources.Load("objLobbyBG");
+        Transform ui = lobby.transform.Find("uiLobby");
+        Bind(ui, "btnNewGame", menu.newGame);
+        Bind(ui, "btnUSA", menu.connectUS);
+        Bind(ui, "btnChina", menu.connectHK);
+        Bind(ui, "btnJapan", menu.connectJP);
+        Bind(ui, "btnUK", menu.connectUK);
+        Bind(ui, "btnBack", menu.back);
+        return lobby;
+    }
+
+    static void Bind(Transform parent, string button, UnityEngine.Events.UnityAction call)
+    {
+        UnityEditor.Events.UnityEventTools.AddPersistentListener(parent.Find(button).GetComponent<Button>().onClick, call);
     }
 
     static GameObject Inactive(string name)

@@ -2239,7 +2239,7 @@ public partial class GameUI: MonoBehaviour
 			// While disconnected, a reconnect is attempted every 180 frames.
 			if (!PhotonNetwork.connected && stateFrame % 180 == 0) {
 				PhotonMenu.getInstance ().connectFailed = false;
-				PhotonNetwork.ConnectUsingSettings ("0.9");
+				PhotonNetwork.ConnectUsingSettings ("1.0");
 			}
 			//controller
 			if (isControllerControl && stateFrame > 20) {

@@ -98,3 +98,16 @@ namespace UnityEngine.Events
         }
     }
 }
+
+namespace UnityEditor.Events
+{
+    // The editor's binding of an event to a method of a scene object, as the inspector saves it;
+    // the start uses it for the buttons that call the scene's objects.
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call)
+        {
+            unityEvent.AddPersistentListener((UnityEngine.Object)call.Target, call.Method.Name, null);
+        }
+    }
+}
