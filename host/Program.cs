@@ -108,8 +108,11 @@ public static class Program
                 case "quit":
                     Application.Quit();
                     return 0;
+                case "upload":
+                    Everyplay.FinishUpload();
+                    return 1;
             }
-            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, send OBJECT METHOD [ARG], peer ..., photon on|off, screen, quit");
+            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, send OBJECT METHOD [ARG], peer ..., photon on|off, screen, upload, quit");
         }
         catch (Exception e)
         {
@@ -260,6 +263,10 @@ public static class Program
             {
                 text += "text " + go.name + ": " + go.GetComponent<Text>().text + "\n";
             }
+        }
+        if (Everyplay.IsRecording() || Everyplay.shown != null)
+        {
+            text += "everyplay " + (Everyplay.IsRecording() ? Everyplay.IsPaused() ? "paused" : "recording" : "idle") + (Everyplay.shown != null ? ", showing " + Everyplay.shown : string.Empty) + (Everyplay.uploading != 0 ? ", uploading" : string.Empty) + "\n";
         }
         List<string> shown = new List<string>();
         foreach (GUI.Drawn d in GUI.drawn)

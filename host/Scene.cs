@@ -77,6 +77,7 @@ public static class Scene
         // The log viewer that the title's secret taps open: not part of the game, a plain object.
         ui.reporter = Inactive("reporter");
         ui.objRewired = rewired;
+        ui.uiEveryPlayObj = (GameObject)Resources.Load("uiEveryPlayObj");
         ui.gameObject.SetActive(true);
     }
 

@@ -340,6 +340,32 @@ public class UICanvases : MonoBehaviour
         GameUI.doRate();
     }
 
+    // Everyplay on or off: the video panel's own handlers, the choice marked like the others.
+    public void btnEveryPlay(bool on)
+    {
+        if (on)
+        {
+            uiEveryPlay.GetInstance().btnEveryPlayOn();
+        }
+        else
+        {
+            uiEveryPlay.GetInstance().btnEveryPlayOff();
+        }
+        mark("btnEveryPlayon", on);
+        mark("btnEveryPlayoff", !on);
+    }
+
+    // Results: the last recording plays, or the sharing modal opens.
+    public void btnReplay()
+    {
+        uiEveryPlay.GetInstance().btnPlayLastRecording();
+    }
+
+    public void btnShare()
+    {
+        uiEveryPlay.GetInstance().btnShare();
+    }
+
     void mark(string buttonName, bool chosen)
     {
         transform.Find(buttonName).GetComponent<Image>().color = new Color(1, 1, 1, chosen ? 1 : 0.5f);
