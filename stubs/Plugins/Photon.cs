@@ -210,7 +210,15 @@ public static class PhotonServer
         answers.Clear();
         foreach (Action answer in now)
         {
-            answer();
+            // As in Unity, a callback that throws is logged and the others still run.
+            try
+            {
+                answer();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 
