@@ -4,16 +4,9 @@ using Xunit;
 
 // Online play: the lobby as the title's Multi and arcade buttons open it, a second client from the
 // Photon stand-in, and Common's messages between them.
-public class MultiplayerTests : System.IDisposable
+public class MultiplayerTests
 {
     static PhotonClient peer;
-
-    // The next tests start offline, as the title leaves the game.
-    public void Dispose()
-    {
-        GameUI.isMulti = false;
-        CameraBound.currentBoundID = 0;
-    }
 
     static void Click(string name)
     {
