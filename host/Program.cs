@@ -111,8 +111,14 @@ public static class Program
                 case "upload":
                     Everyplay.FinishUpload();
                     return 1;
+                case "pause":
+                    Engine.Broadcast("OnApplicationPause", true);
+                    return 1;
+                case "resume":
+                    Engine.Broadcast("OnApplicationPause", false);
+                    return 1;
             }
-            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, send OBJECT METHOD [ARG], peer ..., photon on|off, screen, upload, quit");
+            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, send OBJECT METHOD [ARG], peer ..., photon on|off, screen, upload, pause, resume, quit");
         }
         catch (Exception e)
         {

@@ -75,7 +75,7 @@ public class FX : GameObj {
                 for (int b = 0; b < render.Length; b++){
                     for (int c = 0; c < render[b].materials.Length; c ++){
                         Color col = render[b].materials[c].color;
-                        Color col2 = new Color(col.r - 0.8f, col.g - 1.5f, col.r + 0.2f, 0.6f);
+                        Color col2 = new Color(col.r - 0.8f, col.g - 1.5f, col.b + 0.2f, 0.6f);
                         render[b].material.color = col2;
                     }
                 }

@@ -637,8 +637,13 @@ public class GameObj : MonoBehaviour
 		spawnFrame = Common.FrameCount() + 1;
 	}
 
+	/// <summary>
+	/// Gathers the mesh renderers under this object into render, which the flash and the
+	/// recolouring of a "trail" effect act on.
+	/// </summary>
 	public void initFlash()
 	{
+		render = GetComponentsInChildren<MeshRenderer>();
 	}
 
 	public void sendAction()

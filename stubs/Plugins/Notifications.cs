@@ -1,4 +1,5 @@
-// Stand-in for Unity's iOS local notifications: the scheduled list is kept and nothing is shown.
+// Stand-in for Unity's iOS local notifications: the scheduled list is kept and logged; nothing is
+// shown.
 using System;
 using System.Collections.Generic;
 
@@ -22,11 +23,13 @@ namespace UnityEngine.iOS
         public static void ScheduleLocalNotification(LocalNotification notification)
         {
             scheduled.Add(notification);
+            Debug.Log("Notification at " + notification.fireDate.ToString("yyyy-MM-dd HH:mm") + ": " + notification.alertBody);
         }
 
         public static void CancelAllLocalNotifications()
         {
             scheduled.Clear();
+            Debug.Log("Notifications cancelled");
         }
     }
 }

@@ -69,7 +69,8 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Material material { get; set; }
+        // The material the font's glyphs draw with.
+        public Material material { get; set; } = new Material();
     }
 
     public class TextAsset : Object
