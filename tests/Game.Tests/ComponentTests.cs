@@ -69,7 +69,9 @@ public class ComponentTests
         Assert.True(piece.velocity.x > 1 && piece.velocity.y > 0);
         // The trail takes its material's colour less 0.8 red and 1.5 green, plus 0.2 blue.
         Color c = trailRender.material.color;
-        Assert.Equal(new[] { 0.2f, -0.5f, 0.7f }, new[] { c.r, c.g, c.b }, new Tolerance());
+        Assert.Equal(0.2f, c.r, 4);
+        Assert.Equal(-0.5f, c.g, 4);
+        Assert.Equal(0.7f, c.b, 4);
 
         GameObject[] others = Array.ConvertAll(new[] { "charbuffyheart", "charspongebobballfx", "charhangersonicfx", "fxringyellow", "fxringblue", "charbvulcruxflame", "charangelicaflame", "fx" },
             n => Spawn(Prefab(n, typeof(FX), typeof(MeshRenderer))));
@@ -82,12 +84,6 @@ public class ComponentTests
         Assert.False(trailRender);
         Assert.All(others, o => Assert.False(o));
         Assert.Empty(Engine.errors);
-    }
-
-    class Tolerance : System.Collections.Generic.IEqualityComparer<float>
-    {
-        public bool Equals(float a, float b) { return Math.Abs(a - b) < 1e-4; }
-        public int GetHashCode(float f) { return 0; }
     }
 
     [Fact]
@@ -192,7 +188,7 @@ public class ComponentTests
     public void Benchmark03MakesNumberOfNpcAtLabelsWithTextMeshProOrTheFont()
     {
         Start.Game();
-        TMPro.Examples.Benchmark03 tmp = new GameObject("bench").AddComponent<TMPro.Examples.Benchmark03>();
+        new GameObject("bench").AddComponent<TMPro.Examples.Benchmark03>();
         TMPro.Examples.Benchmark03 legacy = new GameObject("bench1").AddComponent<TMPro.Examples.Benchmark03>();
         legacy.SpawnType = 1;
         legacy.NumberOfNPC = 3;
