@@ -53,7 +53,7 @@ public static class Scene
         map.spawnList = Prefabs("spawnList");
         map.gameObject.SetActive(true);
 
-        new GameObject("PhotonMenu").AddComponent<PhotonMenu>();
+        PhotonMenu menu = new GameObject("PhotonMenu").AddComponent<PhotonMenu>();
         new GameObject("StartupSettings").AddComponent<StartupSettings>();
         new GameObject("GooglePlaySaveManager").AddComponent<GooglePlaySaveManager>();
         Object.Instantiate(Resources.Load("EnterReward")).name = "EnterReward";
@@ -69,6 +69,7 @@ public static class Scene
         ui.objTitle = (GameObject)Resources.Load("objTitle");
         ui.objOptions = (GameObject)Resources.Load("objOptions");
         ui.objMulti = (GameObject)Resources.Load("objMulti");
+        ui.objLobbyBG = Lobby(menu);
         ui.objContinue = (GameObject)Resources.Load("objContinue");
         ui.objGameUI = (GameObject)Resources.Load("objGameUI");
         ui.objKO = (GameObject)Resources.Load("objKO");
@@ -95,6 +96,25 @@ public static class Scene
             prefabs[i] = list.GetChild(i).gameObject;
         }
         return prefabs;
+    }
+
+    // The lobby, its buttons bound to the scene's PhotonMenu.
+    static GameObject Lobby(PhotonMenu menu)
+    {
+        GameObject lobby = (GameObject)Resources.Load("objLobbyBG");
+        Transform ui = lobby.transform.Find("uiLobby");
+        Bind(ui, "btnNewGame", menu.newGame);
+        Bind(ui, "btnUSA", menu.connectUS);
+        Bind(ui, "btnChina", menu.connectHK);
+        Bind(ui, "btnJapan", menu.connectJP);
+        Bind(ui, "btnUK", menu.connectUK);
+        Bind(ui, "btnBack", menu.back);
+        return lobby;
+    }
+
+    static void Bind(Transform parent, string button, UnityEngine.Events.UnityAction call)
+    {
+        UnityEditor.Events.UnityEventTools.AddPersistentListener(parent.Find(button).GetComponent<Button>().onClick, call);
     }
 
     static GameObject Inactive(string name)

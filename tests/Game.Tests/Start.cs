@@ -12,17 +12,30 @@ using Xunit;
 // Starts the game as the program does, on a fresh PlayerPrefs file unless one is given.
 static class Start
 {
-    // The game's static fields as the assembly first had them. A play starts with fresh statics,
-    // so each start of the game here does too.
+    public static string Game(string prefsFile = null)
+    {
+        Engine.Reset();
+        FreshStatics();
+        PlayerPrefs.path = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
+        Scene.Build();
+        return PlayerPrefs.path;
+    }
+
+    // The game's statics as a new process has them, taken before any test runs.
     static List<KeyValuePair<FieldInfo, object>> statics;
 
     [ModuleInitializer]
-    internal static void Snapshot()
+    internal static void TakeStatics()
     {
         statics = new List<KeyValuePair<FieldInfo, object>>();
-        foreach (Type t in typeof(GameUI).Assembly.GetTypes())
+        foreach (Type type in typeof(GameUI).Assembly.GetTypes())
         {
-            foreach (FieldInfo f in t.IsGenericTypeDefinition ? new FieldInfo[0] : t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            if (type.ContainsGenericParameters)
+            {
+                continue;
+            }
+            RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (!f.IsLiteral && !f.IsInitOnly)
                 {
@@ -32,28 +45,26 @@ static class Start
         }
     }
 
-    static object Copy(object value)
+    // A new process: every static of the game back to its start value, so no test sees another's.
+    static void FreshStatics()
     {
-        if (value is ICloneable)
-        {
-            return ((ICloneable)value).Clone();
-        }
-        return value is ICollection ? Activator.CreateInstance(value.GetType(), value) : value;
-    }
-
-    public static string Game(string prefsFile = null)
-    {
-        Engine.Reset();
         foreach (KeyValuePair<FieldInfo, object> s in statics)
         {
             s.Key.SetValue(null, Copy(s.Value));
         }
-        PlayerPrefs.path = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
-        GameSave.instance = null;
-        GameUI.state = GameUI.ST_TITLE;
-        GameUI.stateFrame = 0;
-        Scene.Build();
-        return PlayerPrefs.path;
+    }
+
+    static object Copy(object value)
+    {
+        if (value is Array)
+        {
+            return ((Array)value).Clone();
+        }
+        if (value is ICollection && value.GetType().IsGenericType)
+        {
+            return Activator.CreateInstance(value.GetType(), value);
+        }
+        return value;
     }
 
     public static void Frames(int count)
