@@ -149,6 +149,9 @@ public class StageTests
         boss.hp = 1;
         Hit(me, boss);
         Assert.Equal(0, boss.hp);
+        // It leaves its corpse in its place.
+        Start.Frames(1);
+        Assert.True(GameObject.Find("corpse(Clone)").GetComponent<Corpse>());
         Until(GameUI.ST_STAGECLEAR);
         Start.Frames(70);
         Assert.True(GameObject.Find("objKO(Clone)"));
