@@ -6,9 +6,8 @@ using UnityEngine;
 /// both counters restart with every map. Under a Wave it spawns when the wave comes; on its own it
 /// spawns as the map loads, and the fighter waits idle until the players come near. The mission's
 /// fighters are enemies on team 20, a boss when the spawner says so or when the mission's boss is
-/// the first of the list; in
-/// a free-for-all each fights for a team of its own, 6 and up; in a rumble, where the
-/// RumbleSpawner brings the rest, every fighter is a boss.
+/// the first of the list; in a free-for-all each fights for a team of its own, 6 and up; in a
+/// rumble, where the RumbleSpawner brings the rest, every fighter is a boss.
 /// </summary>
 public class spawnerBasic : MonoBehaviour
 {
