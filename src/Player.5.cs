@@ -98,8 +98,16 @@ public partial class Player : Character
 		base.Start();
 		if (isAI)
 		{
-			// This client owns the AI it starts, so the AI decides here.
+			// One client owns each AI, and only it (or the client whose player the AI targets)
+			// decides and sends its moves: online the room's master, offline this client.
 			ownerID = Common.getMyPlayerID();
+			foreach (PhotonPlayer p in PhotonNetwork.playerList)
+			{
+				if (p.isMasterClient)
+				{
+					ownerID = "p" + p.ID;
+				}
+			}
 			defaultState = item.aiList[0];
 			setState(AIIDLE);
 		}

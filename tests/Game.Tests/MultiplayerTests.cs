@@ -223,4 +223,57 @@ public class MultiplayerTests
         Assert.NotNull(Received(Common.EV_RESTARTMAP));
         Assert.Equal(GameUI.ST_READY, GameUI.state);
     }
+
+    // The master's stage, which the peer joins once the lobby lists it: the master's status names
+    // the stage, both fighters are in it, the peer's walk moves its own, and the master's score
+    // and game over reach the peer.
+    [Fact]
+    public void ThePeerPlaysTheMastersStage()
+    {
+        Lobby();
+        Click("btnNewGame");
+        Click("stage1");
+        Click("btnFight");
+        Click("btnStart");
+        Start.Frames(125);
+        Assert.Equal(GameUI.ST_GAME, GameUI.state);
+        Peer();
+        Assert.Equal("stage1", Assert.Single(peer.GetRoomList()).customProperties["map"]);
+        peer.JoinRoom(PhotonNetwork.room.name);
+        Start.Frames(2);
+        Assert.Equal(new object[] { GameUI.ST_GAME, 1, GameSave.instance.mapRndID, CameraBound.checkPointID }, Received(Common.EV_GAMESTATUS));
+
+        Send(Common.EV_SPAWNPLAYER, "p2", "Bob", 3);
+        GameObj bob = (GameObj)MapManager.objectMap["p2"];
+        Assert.True(Player.GetMyPlayer() && bob.isOtherPlayer);
+        Send(Common.EV_ACTION, "p2", GameObj.S_WALKTO, bob.pos, new Vector3(0.1f, 0, 0), Mathf.PI / 2, 1f);
+        float x = bob.pos.x;
+        Start.Frames(180);
+        Assert.True(bob.pos.x > x + 1);
+        Assert.Equal(new object[] { "p1", 0, 0 }, Received(Common.EV_SCORE));
+
+        // Both fall: the master ends the game for everyone.
+        Player.GetMyPlayer().hp = bob.hp = 0;
+        Start.Frames(2);
+        Assert.Equal(GameUI.ST_GAMEOVER, GameUI.state);
+        Assert.NotNull(Received(Common.EV_GAMEOVER));
+        Assert.Empty(Engine.errors);
+    }
+
+    // In the peer's stage the master owns the AI, so this client decides only for the AI that
+    // targets its player and otherwise follows the master's moves.
+    [Fact]
+    public void InTheMastersStageTheMasterOwnsTheAI()
+    {
+        Lobby();
+        Peer();
+        PeerRoom();
+        Start.Frames(1);
+        Click("btnJoinRoom(Clone)");
+        Send(Common.EV_GAMESTATUS, GameUI.ST_GAME, 1, 5, 0f);
+        Start.Frames(125);
+        Assert.Equal(GameUI.ST_GAME, GameUI.state);
+        Assert.Equal(new object[] { "p2", PhotonNetwork.playerName, GameUI.mySkinID }, Received(Common.EV_SPAWNPLAYER));
+        Assert.Equal("p1", ((GameObj)MapManager.objectMap["sb0"]).ownerID);
+    }
 }
