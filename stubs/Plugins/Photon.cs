@@ -153,18 +153,16 @@ public class RaiseEventOptions
     public ReceiverGroup Receivers;
 }
 
-// Stand-in only: the server's state, its switch, and the answers it has yet to deliver.
+// Stand-in only: the server's state and its switch.
 public static class PhotonServer
 {
     internal static List<Room> rooms = new List<Room>();
     internal static List<PhotonClient> clients = new List<PhotonClient>();
     internal static PhotonClient game;
-    static List<Action> answers = new List<Action>();
     static bool up = true;
 
     static PhotonServer()
     {
-        Engine.EndOfFrame += Answer;
         Engine.ResetState += Reset;
         game = new PhotonClient(string.Empty) { scene = true };
     }
@@ -173,7 +171,6 @@ public static class PhotonServer
     {
         rooms.Clear();
         clients.Clear();
-        answers.Clear();
         up = true;
         PhotonNetwork.OnEventCall = null;
         game = new PhotonClient(string.Empty) { scene = true };
@@ -199,28 +196,7 @@ public static class PhotonServer
         }
     }
 
-    internal static void Later(Action answer)
-    {
-        answers.Add(answer);
-    }
 
-    static void Answer()
-    {
-        List<Action> now = new List<Action>(answers);
-        answers.Clear();
-        foreach (Action answer in now)
-        {
-            // As in Unity, a callback that throws is logged and the others still run.
-            try
-            {
-                answer();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-        }
-    }
 
     // The clients in a lobby hear that its list of rooms changed.
     internal static void ListChanged(string lobby)
@@ -264,7 +240,7 @@ public class PhotonClient
         {
             return;
         }
-        PhotonServer.Later(() =>
+        Engine.Later(() =>
         {
             foreach (GameObject go in Engine.SceneObjects())
             {
@@ -404,7 +380,7 @@ public class PhotonClient
             }
             object content = eventContent is Array ? ((Array)eventContent).Clone() : eventContent;
             int sender = player.ID;
-            PhotonServer.Later(() =>
+            Engine.Later(() =>
             {
                 if (member.scene)
                 {

@@ -19,11 +19,9 @@ public static class GPGManager
     public static string path;
     static bool signedIn;
     static byte[] memory;
-    static List<Action> answers = new List<Action>();
 
     static GPGManager()
     {
-        Engine.EndOfFrame += Answer;
         Engine.ResetState += Reset;
         Reset();
     }
@@ -33,7 +31,6 @@ public static class GPGManager
         path = Environment.GetEnvironmentVariable("GPG_SNAPSHOT_FILE");
         signedIn = false;
         memory = null;
-        answers.Clear();
         authenticationSucceededEvent = null;
         loadSnapshotSucceededEvent = null;
         saveSnapshotSucceededEvent = null;
@@ -42,7 +39,7 @@ public static class GPGManager
 
     public static void authenticate()
     {
-        answers.Add(() =>
+        Engine.Later(() =>
         {
             signedIn = true;
             authenticationSucceededEvent?.Invoke(Environment.UserName);
@@ -52,7 +49,7 @@ public static class GPGManager
     // A snapshot never saved opens empty.
     public static void loadSnapshot()
     {
-        answers.Add(() =>
+        Engine.Later(() =>
         {
             if (signedIn)
             {
@@ -64,7 +61,7 @@ public static class GPGManager
 
     public static void saveSnapshot(byte[] data)
     {
-        answers.Add(() =>
+        Engine.Later(() =>
         {
             if (!signedIn)
             {
@@ -83,24 +80,6 @@ public static class GPGManager
         });
     }
 
-    // The answers due this frame; those they ask for come a frame later. A listener's exception is
-    // logged, as Unity does, and the rest still run.
-    static void Answer()
-    {
-        Action[] due = answers.ToArray();
-        answers.Clear();
-        foreach (Action answer in due)
-        {
-            try
-            {
-                answer();
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-        }
-    }
 }
 
 public class GPGSnapshot

@@ -84,18 +84,12 @@ namespace UnityEngine.Purchasing
     {
         internal const string Price = "￥1.00";
         static readonly HashSet<string> paid = new HashSet<string>();
-        static readonly List<Action> answers = new List<Action>();
 
         readonly IStoreListener listener;
 
         static Billing()
         {
-            Engine.EndOfFrame += Answer;
-            Engine.ResetState += () =>
-            {
-                paid.Clear();
-                answers.Clear();
-            };
+            Engine.ResetState += () => paid.Clear();
         }
 
         internal Billing(IStoreListener listener, List<Product> products)
@@ -116,30 +110,14 @@ namespace UnityEngine.Purchasing
         {
             if (paid.Remove(product.definition.id))
             {
-                answers.Add(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));
+                Engine.Later(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));
             }
             else
             {
-                answers.Add(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
+                Engine.Later(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
             }
         }
 
-        static void Answer()
-        {
-            Action[] due = answers.ToArray();
-            answers.Clear();
-            foreach (Action answer in due)
-            {
-                try
-                {
-                    answer();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-        }
     }
 
     public class ProductCollection

@@ -25,6 +25,7 @@ namespace UnityEngine
         // Every exception thrown by a message, coroutine or invoke, and every Debug.LogError.
         public static List<string> errors = new List<string>();
         public static event Action EndOfFrame;
+        static List<Action> answers = new List<Action>();
         internal static event Action PhysicsStep;
         internal static event Action ResetState;
 
@@ -70,6 +71,32 @@ namespace UnityEngine
             {
                 EndOfFrame();
             }
+            RunAnswers();
+        }
+
+        // A service's answer to a request (sign-in, store, server), delivered at the end of the
+        // frame; those it asks for come a frame later.
+        internal static void Later(Action answer)
+        {
+            answers.Add(answer);
+        }
+
+        // As in Unity, a callback that throws is logged and the others still run.
+        static void RunAnswers()
+        {
+            Action[] due = answers.ToArray();
+            answers.Clear();
+            foreach (Action answer in due)
+            {
+                try
+                {
+                    answer();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
         }
 
         // Empties the scene without running its messages, and restarts time and input; the tests'
@@ -90,6 +117,7 @@ namespace UnityEngine
             timedDestroys.Clear();
             destroyQueue.Clear();
             invokes.Clear();
+            answers.Clear();
             errors.Clear();
             fixedAccumulator = 0;
             quitRequested = false;
