@@ -134,17 +134,29 @@ public static class Program
     }
 
     // Clicks the first active button of that name or path that a pointer can hit: as with Unity's
-    // raycast, a button whose own image is switched off takes no click.
+    // raycast, a button whose own image is switched off takes no click, nor one that an open popup
+    // (GameUI.objPopupOverlay) covers. Of buttons sharing a name, the screen's own (objUI) comes first.
     static void Click(string name)
     {
         string[] path = name.Split('/');
+        GameObject popup = GameUI.objPopupOverlay && GameUI.objPopupOverlay.activeInHierarchy ? GameUI.objPopupOverlay : null;
+        GameObject hit = null;
         foreach (GameObject go in Engine.SceneObjects())
         {
-            if (go.activeInHierarchy && Hittable(go) && Named(go.transform, path))
+            if (go.activeInHierarchy && Hittable(go) && Named(go.transform, path) && (!popup || go.transform.IsChildOf(popup.transform)))
             {
-                go.GetComponent<Button>().onClick.Invoke();
-                return;
+                hit = hit ?? go;
+                if (GameUI.objUI && go.transform.IsChildOf(GameUI.objUI.transform))
+                {
+                    hit = go;
+                    break;
+                }
             }
+        }
+        if (hit)
+        {
+            hit.GetComponent<Button>().onClick.Invoke();
+            return;
         }
         Console.WriteLine("no active button " + name);
     }
@@ -283,6 +295,16 @@ public static class Program
                     text += "object " + e.Key + " " + o.name + " team " + o.teamID + " hp " + Mathf.CeilToInt(o.hp) + " state " + o.state + (o.isIdle ? " idle" : string.Empty) + " at " + Mathf.RoundToInt(o.transform.position.x) + "," + Mathf.RoundToInt(o.transform.position.y) + "," + Mathf.RoundToInt(o.transform.position.z) + "\n";
                 }
             }
+            // The effects, damage numbers and corpses on show.
+            string effects = string.Empty;
+            foreach (Type t in new[] { typeof(FX), typeof(FloatingText), typeof(Corpse) })
+            {
+                foreach (Component c in UnityEngine.Object.FindObjectsOfType(t))
+                {
+                    effects += " " + c.name + (c is FloatingText ? " " + c.GetComponentInChildren<TMPro.TextMeshPro>().text : string.Empty);
+                }
+            }
+            text += effects.Length > 0 ? "effects" + effects + "\n" : string.Empty;
         }
         if (Everyplay.IsRecording() || Everyplay.shown != null)
         {

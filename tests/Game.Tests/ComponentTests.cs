@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.iOS;
-using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -310,16 +309,46 @@ public class ComponentTests
         Assert.Empty(NotificationServices.scheduledLocalNotifications);
     }
 
-    [Fact]
-    public void PausingTheAppInAStagePressesTheHudPauseButton()
+    // Starts the game and plays stage 6 into ST_GAME.
+    static Player Stage()
     {
         Start.Game();
         Start.Frames(3);
-        // The HUD's pause button as a stage's objGameUI carries it.
-        GameObject hud = Child(null, "btnPause", typeof(Image), typeof(Button));
-        UICanvases handler = hud.AddComponent<UICanvases>();
-        hud.GetComponent<Button>().onClick.AddListener(handler.btnPause);
-        GameUI.state = GameUI.ST_GAME;
+        GameUI.stageID = 6;
+        GameUI.setState(GameUI.ST_READY);
+        Start.Frames(125);
+        return Player.GetMyPlayer();
+    }
+
+    [Fact]
+    public void AHitInAStageSpawnsEffectsThatGoAndAFallenFightersCorpseGoesAfterItsLifeSpan()
+    {
+        Player me = Stage();
+        GameObj foe = (GameObj)MapManager.objectMap["sb1"];
+        foe.hp = 1;
+        // As the attack clip would: the hit box comes on with the foe in front.
+        foe.transform.position = foe.pos = me.pos + me.transform.forward * 1.2f;
+        me.areaAttackID++;
+        me.areaAttack.SetActive(true);
+        Start.Frames(1);
+        me.areaAttack.SetActive(false);
+        FX fx = Object.FindObjectOfType<FX>();
+        Assert.StartsWith("fx", fx.name);
+        Start.Frames(100);
+        Assert.False(fx);
+
+        Corpse corpse = Object.FindObjectOfType<Corpse>();
+        Start.Frames((int)(corpse.lifeSpan * 60) - 110);
+        Assert.True(corpse);
+        Start.Frames(20);
+        Assert.False(corpse);
+        Assert.Equal(GameUI.ST_GAME, GameUI.state);
+    }
+
+    [Fact]
+    public void PausingTheAppInAStagePressesTheHudPauseButton()
+    {
+        Stage();
         Engine.Broadcast("OnApplicationPause", true);
         Assert.True(GameUI.isPaused);
         Assert.Equal(0, Time.timeScale);

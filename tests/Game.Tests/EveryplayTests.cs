@@ -25,7 +25,8 @@ public class EveryplayTests
         Assert.False(panel.gameObject.activeSelf);
 
         panel.btnEveryPlayOn();
-        Start.Frames(1);
+        // In a stage the panel's start counts down over play.
+        Stage(125);
         Assert.True(GameObject.Find("everyplayIcon"));
         Click("btnStart");
         Start.Frames(1);
@@ -50,6 +51,49 @@ public class EveryplayTests
         GameUI.setState(GameUI.ST_TITLE);
         Start.Frames(2);
         Assert.True(Everyplay.IsRecording());
+    }
+
+    // Plays stage 6 for the frames given (121 reach ST_GAME).
+    static void Stage(int frames)
+    {
+        GameUI.stageID = 6;
+        GameUI.setState(GameUI.ST_READY);
+        Start.Frames(frames);
+    }
+
+    [Fact]
+    public void AutoRecordingStartsAtAStagesStep15FollowsItsPauseAndTheResultsReplayAndShareIt()
+    {
+        Panel(2);
+        int continues = GameSave.instance.myContinue;
+        // The stage's 15th step, while the gang comes in.
+        Stage(14);
+        Assert.False(Everyplay.IsRecording());
+        Start.Frames(1);
+        Assert.True(Everyplay.IsRecording());
+        Start.Frames(110);
+
+        Input.PressKey(KeyCode.Escape);
+        Start.Frames(1);
+        Assert.True(Everyplay.IsPaused());
+        GameUI.objPauseMenu.transform.Find("btnResume").GetComponent<Button>().onClick.Invoke();
+        Start.Frames(1);
+        Assert.False(Everyplay.IsPaused());
+
+        // The boss falls; the results offer the finished recording.
+        ((GameObj)MapManager.objectMap["sb0"]).hp = 0;
+        for (int i = 0; i < 1500 && GameUI.state != GameUI.ST_RESULT; i++)
+        {
+            Start.Frames(1);
+        }
+        Start.Frames(1);
+        Assert.False(Everyplay.IsRecording());
+        Click("btnReplay");
+        Assert.Equal("video", Everyplay.shown);
+        Assert.True(GameObject.Find("btnShare/continue"));
+        Click("btnShare");
+        Everyplay.FinishUpload();
+        Assert.Equal(continues + 1, GameSave.instance.myContinue);
     }
 
     [Fact]

@@ -354,16 +354,17 @@ public class MenuTests
     }
 
     [Fact]
-    public void PauseStopsTimeAndAPadMovesToQuit()
+    public void InAStagePausePressesTheHudsButtonWhoseMenuStopsTimeAndAPadMovesToQuit()
     {
         Title(true);
         Save.unlockedStageID[0] = 2;
-        GameUI.state = GameUI.ST_GAME;
-        new GameObject("objGameUI").AddComponent<UICanvases>().btnPause();
+        GameUI.stageID = 6;
+        Enter(GameUI.ST_READY, 125);
+        Press("PAUSE");
         Assert.True(GameUI.isPaused);
         Assert.Equal(0, Time.timeScale);
         int step = Common.FrameCount();
-        Start.Frames(3);
+        Start.Frames(60);
         Assert.Equal(step, Common.FrameCount());
         Press("DOWN");
         Assert.Equal("btnQuit", GameUI.selectedButton.name);
@@ -373,9 +374,12 @@ public class MenuTests
         Assert.False(GameUI.isPaused);
         Assert.Equal(1, Time.timeScale);
         Assert.False(GameUI.objPauseMenu);
+        Assert.False(MapManager.rootRoom);
 
-        GameUI.state = GameUI.ST_GAME;
-        new GameObject("objGameUI").AddComponent<UICanvases>().btnPause();
+        // Escape presses it too.
+        Enter(GameUI.ST_READY, 125);
+        Input.PressKey(KeyCode.Escape);
+        Start.Frames(1);
         Click("btnChange");
         Assert.Equal(GameUI.ST_SELECT, GameUI.state);
         Assert.Equal(1, Time.timeScale);
