@@ -130,8 +130,8 @@ namespace UnityEngine
         // A body with solid colliders of its own (on it or under it, not under another body) stops
         // where its position meets another solid box, so a spinning body rests on the floor by its
         // pivot; the velocity into the face that stopped it ends, and one resting on a floor slows
-        // by friction (a tenth a step).
-        Vector3 Collide(Vector3 motion)
+        // by friction (a tenth a step). colliders are the step's solid ones.
+        Vector3 Collide(Vector3 motion, List<Collider> colliders)
         {
             List<Collider> own = new List<Collider>();
             foreach (Collider c in GetComponentsInChildren<Collider>())
@@ -143,7 +143,7 @@ namespace UnityEngine
             }
             List<Bounds> solids = new List<Bounds>();
             bool solid = false;
-            foreach (Collider c in PhysicsWorld.SolidColliders())
+            foreach (Collider c in colliders)
             {
                 if (own.Contains(c))
                 {
@@ -165,7 +165,7 @@ namespace UnityEngine
             return moved;
         }
 
-        internal void Step(float dt)
+        internal void Step(float dt, List<Collider> solids)
         {
             if (useGravity)
             {
@@ -174,7 +174,7 @@ namespace UnityEngine
             velocity *= Math.Max(0, 1 - drag * dt);
             if (velocity.x != 0 || velocity.y != 0 || velocity.z != 0)
             {
-                transform.position += Collide(velocity * dt);
+                transform.position += Collide(velocity * dt, solids);
             }
             angularVelocity *= Math.Max(0, 1 - AngularDrag * dt);
             float w = angularVelocity.magnitude;
@@ -225,16 +225,6 @@ namespace UnityEngine
         static void Step()
         {
             List<GameObject> scene = Engine.SceneObjects();
-            foreach (GameObject go in scene)
-            {
-                if (go.activeInHierarchy)
-                {
-                    foreach (Rigidbody rb in go.GetComponents<Rigidbody>())
-                    {
-                        rb.Step(Time.fixedDeltaTime);
-                    }
-                }
-            }
             List<Collider> colliders = new List<Collider>();
             List<bool> bodies = new List<bool>();
             List<GameObject> attached = new List<GameObject>();
@@ -257,6 +247,18 @@ namespace UnityEngine
                         colliders.Add(c);
                         bodies.Add(body || rb != null);
                         attached.Add(rb);
+                    }
+                }
+            }
+            // Moving the bodies changes no collider's state, so one list of solids serves them all.
+            List<Collider> solids = colliders.FindAll(c => !c.isTrigger);
+            foreach (GameObject go in scene)
+            {
+                if (go.activeInHierarchy)
+                {
+                    foreach (Rigidbody rb in go.GetComponents<Rigidbody>())
+                    {
+                        rb.Step(Time.fixedDeltaTime, solids);
                     }
                 }
             }
