@@ -42,14 +42,6 @@ public static class Everyplay
 
     static Everyplay()
     {
-        Engine.EndOfFrame += () =>
-        {
-            if (!ready)
-            {
-                ready = true;
-                ReadyForRecording?.Invoke(true);
-            }
-        };
         Engine.ResetState += Reset;
         Reset();
     }
@@ -67,6 +59,11 @@ public static class Everyplay
         UploadDidProgress = null;
         UploadDidComplete = null;
         FaceCamRecordingPermission = null;
+        Engine.Later(() =>
+        {
+            ready = true;
+            ReadyForRecording?.Invoke(true);
+        });
     }
 
     public static bool IsSupported()
