@@ -301,7 +301,7 @@ namespace UnityEngine
                 line = line.Trim();
                 int colon = line.IndexOf(" :");
                 string name = colon < 0 ? line : line.Substring(0, colon).Trim();
-                List<string> tokens = colon < 0 ? new List<string>() : Tokens(line.Substring(colon + 2));
+                List<string> tokens = colon < 0 ? new List<string>() : Split(line.Substring(colon + 2), ' ');
                 try
                 {
                     Transform transform = tokens.Exists(t => t == "RectTransform" || t.StartsWith("RectTransform(")) ? new RectTransform() : new Transform();
@@ -346,42 +346,6 @@ namespace UnityEngine
                 }
             }
             return root;
-        }
-
-        static List<string> Tokens(string text)
-        {
-            List<string> tokens = new List<string>();
-            int i = 0;
-            while (i < text.Length)
-            {
-                if (char.IsWhiteSpace(text[i]))
-                {
-                    i++;
-                    continue;
-                }
-                int start = i;
-                int depth = 0;
-                bool quoted = false;
-                while (i < text.Length && (depth > 0 || !char.IsWhiteSpace(text[i])))
-                {
-                    char c = text[i];
-                    if (c == '"')
-                    {
-                        quoted = !quoted;
-                    }
-                    else if (!quoted && c == '(')
-                    {
-                        depth++;
-                    }
-                    else if (!quoted && c == ')')
-                    {
-                        depth--;
-                    }
-                    i++;
-                }
-                tokens.Add(text.Substring(start, i - start));
-            }
-            return tokens;
         }
 
         static List<string> Split(string text, char separator)
