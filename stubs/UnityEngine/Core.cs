@@ -266,11 +266,6 @@ namespace UnityEngine
             Values[key] = value;
         }
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();
@@ -338,7 +333,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return held.Contains(key) && !previous.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && previous.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && (mouseHeld || clicked); }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }

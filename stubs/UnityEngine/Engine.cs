@@ -455,11 +455,6 @@ namespace UnityEngine
             invokes.Add(inv);
         }
 
-        internal static void CancelInvokes(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(inv => inv.owner == owner && (method == null || inv.method == method));
-        }
-
         static void RunInvokes()
         {
             foreach (Invocation inv in invokes.ToArray())

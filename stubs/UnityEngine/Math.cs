@@ -20,7 +20,6 @@ namespace UnityEngine
         public static Vector2 zero { get { return new Vector2(0, 0); } }
 
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
         public override string ToString()
         {
@@ -151,7 +150,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Degrees(double radians)
@@ -291,27 +289,9 @@ namespace UnityEngine
             extents = size * 0.5f;
         }
 
-        public Vector3 size { get { return extents * 2; } set { extents = value * 0.5f; } }
-        public Vector3 min { get { return center - extents; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return center + extents; } set { SetMinMax(min, value); } }
-
-        public void SetMinMax(Vector3 min, Vector3 max)
-        {
-            extents = (max - min) * 0.5f;
-            center = min + extents;
-        }
-
-        public bool Intersects(Bounds o)
-        {
-            Vector3 a = min, b = max, c = o.min, d = o.max;
-            return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-        }
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 a = min, b = max;
-            return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
-        }
+        public Vector3 size { get { return extents * 2; } }
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
 
         public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
     }

@@ -121,11 +121,6 @@ namespace UnityEngine
             return Engine.Clone(original, null, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Engine.Clone(original, parent, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
@@ -139,11 +134,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         // Active scene objects only, as Unity does.
@@ -478,32 +468,9 @@ namespace UnityEngine
             Engine.StopCoroutines(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                Engine.StopCoroutines(this, routine.routine);
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Engine.AddInvoke(this, methodName, time);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvokes(this, methodName);
         }
 
         public static void print(object message)
@@ -567,14 +534,8 @@ namespace UnityEngine
             get { return parentTransform == null ? m_LocalScale : Vector3.Scale(parentTransform.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
-        }
-
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {

@@ -52,10 +52,7 @@ namespace UnityEngine
 
     public sealed class Shader : Object { }
 
-    public sealed class AnimationClip : Object
-    {
-        public float length = 1;
-    }
+    public sealed class AnimationClip : Object { }
 
     public sealed class AudioClip : Object
     {
@@ -81,7 +78,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get { return true; } }
-        public float progress { get { return 1; } }
     }
 
     public sealed class ResourceRequest : AsyncOperation
