@@ -52,10 +52,7 @@ namespace UnityEngine
 
     public sealed class Shader : Object { }
 
-    public sealed class AnimationClip : Object
-    {
-        public float length = 1;
-    }
+    public sealed class AnimationClip : Object { }
 
     public sealed class AudioClip : Object
     {
@@ -81,7 +78,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get { return true; } }
-        public float progress { get { return 1; } }
     }
 
     public sealed class ResourceRequest : AsyncOperation
@@ -301,7 +297,7 @@ namespace UnityEngine
                 line = line.Trim();
                 int colon = line.IndexOf(" :");
                 string name = colon < 0 ? line : line.Substring(0, colon).Trim();
-                List<string> tokens = colon < 0 ? new List<string>() : Tokens(line.Substring(colon + 2));
+                List<string> tokens = colon < 0 ? new List<string>() : Split(line.Substring(colon + 2), ' ');
                 try
                 {
                     Transform transform = tokens.Exists(t => t == "RectTransform" || t.StartsWith("RectTransform(")) ? new RectTransform() : new Transform();
@@ -346,42 +342,6 @@ namespace UnityEngine
                 }
             }
             return root;
-        }
-
-        static List<string> Tokens(string text)
-        {
-            List<string> tokens = new List<string>();
-            int i = 0;
-            while (i < text.Length)
-            {
-                if (char.IsWhiteSpace(text[i]))
-                {
-                    i++;
-                    continue;
-                }
-                int start = i;
-                int depth = 0;
-                bool quoted = false;
-                while (i < text.Length && (depth > 0 || !char.IsWhiteSpace(text[i])))
-                {
-                    char c = text[i];
-                    if (c == '"')
-                    {
-                        quoted = !quoted;
-                    }
-                    else if (!quoted && c == '(')
-                    {
-                        depth++;
-                    }
-                    else if (!quoted && c == ')')
-                    {
-                        depth--;
-                    }
-                    i++;
-                }
-                tokens.Add(text.Substring(start, i - start));
-            }
-            return tokens;
         }
 
         static List<string> Split(string text, char separator)
