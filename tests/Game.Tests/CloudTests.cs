@@ -1,19 +1,16 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class CloudTests
 {
     // Starts the game signed in, with the snapshot kept in the given file, and lets the sign-in and
-    // the snapshot load answer. The save throttle is static, so it is set back to its value at a
-    // process start.
+    // the snapshot load answer.
     static void StartSignedIn(string snapshot)
     {
         Start.Game();
         GPGManager.path = snapshot;
-        typeof(GooglePlaySaveManager).GetField("lastSaveOnlineTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -10f);
         Start.Frames(5);
     }
 

@@ -15,7 +15,6 @@ public class CommonTests
         Time.timeScale = 0;
         Start.Frames(60);
         Assert.Equal(90, Common.FrameCount());
-        Time.timeScale = 1;
     }
 
     [Fact]

@@ -31,10 +31,6 @@ public class LocalizationTests : IDisposable
         {
             server.Close();
         }
-        StartupSettings.UPDATE_INTERVEL = 3600;
-        StartupSettings.ADSRATIO_UNITY = StartupSettings.ADSRATIO_APPLOVIN = 10;
-        StartupSettings.IAP_POPUP_STAGE = 6;
-        StartupSettings.IAP_POPUP_CHANCE = 3;
     }
 
     [Fact]
@@ -168,7 +164,6 @@ public class LocalizationTests : IDisposable
 
         // Within the interval the next start keeps the cached values and asks nothing.
         PlayerPrefs.Save();
-        StartupSettings.IAP_POPUP_STAGE = 6;
         Start.Game(prefs);
         Until("use cached server settings");
         Assert.Equal(1, requests);

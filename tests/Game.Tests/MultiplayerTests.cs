@@ -20,7 +20,6 @@ public class MultiplayerTests
     {
         Start.Game();
         Start.Frames(70);
-        Common.blockSendFrame = 0;
         PhotonServer.online = online;
         Click("btnMulti");
         Click("btnarcade");

@@ -196,36 +196,26 @@ public class PlayerTests
         Assert.Equal(20, p.thinkInterval);
         Assert.Equal(11, p.baseDamage);
 
-        float hpRatio = GameUI.aiHPRatio, bossRatio = GameUI.bossHPRatio, think = GameUI.aiThinkRatio;
         GameUI.aiHPRatio = 2;
         GameUI.bossHPRatio = 3;
         GameUI.aiThinkRatio = 0.01f;
-        try
-        {
-            Player e = Fighter(Character.CharNames.Raven, new Vector3(5, 0, 0), 20);
-            Player boss = Fighter(Character.CharNames.Vest, new Vector3(5, 0, 5), 20);
-            boss.isBoss = true;
-            Player rider = Fighter(Character.CharNames.Cap, new Vector3(5, 0, -5), 20);
-            rider.hp = rider.maxHP = 5;
-            Player ally = Fighter(Character.CharNames.Simon, new Vector3(-5, 0, 0), 1);
-            Start.Frames(1);
-            Assert.Equal("chargouwalk", e.walkAnim);
-            Assert.Equal("charravenhurt", e.hurtAnim);
-            Assert.Equal(e.item.aiHP * 2, e.maxHP);
-            Assert.Equal(boss.item.aiHP * 3, boss.maxHP);
-            Assert.Equal(5, rider.maxHP);
-            Assert.Equal(ally.item.aiHP, ally.maxHP);
-            Assert.Equal(2, e.thinkInterval);
-            Assert.Equal(Common.getMyPlayerID(), e.ownerID);
-            Assert.Equal(GameObj.AIIDLE, e.state);
-            Assert.Equal(e.item.aiList[0], e.defaultState);
-        }
-        finally
-        {
-            GameUI.aiHPRatio = hpRatio;
-            GameUI.bossHPRatio = bossRatio;
-            GameUI.aiThinkRatio = think;
-        }
+        Player e = Fighter(Character.CharNames.Raven, new Vector3(5, 0, 0), 20);
+        Player boss = Fighter(Character.CharNames.Vest, new Vector3(5, 0, 5), 20);
+        boss.isBoss = true;
+        Player rider = Fighter(Character.CharNames.Cap, new Vector3(5, 0, -5), 20);
+        rider.hp = rider.maxHP = 5;
+        Player ally = Fighter(Character.CharNames.Simon, new Vector3(-5, 0, 0), 1);
+        Start.Frames(1);
+        Assert.Equal("chargouwalk", e.walkAnim);
+        Assert.Equal("charravenhurt", e.hurtAnim);
+        Assert.Equal(e.item.aiHP * 2, e.maxHP);
+        Assert.Equal(boss.item.aiHP * 3, boss.maxHP);
+        Assert.Equal(5, rider.maxHP);
+        Assert.Equal(ally.item.aiHP, ally.maxHP);
+        Assert.Equal(2, e.thinkInterval);
+        Assert.Equal(Common.getMyPlayerID(), e.ownerID);
+        Assert.Equal(GameObj.AIIDLE, e.state);
+        Assert.Equal(e.item.aiList[0], e.defaultState);
     }
 
     [Fact]
@@ -265,21 +255,15 @@ public class PlayerTests
         Player p = Hero();
         GameUI.isControllerControl = true;
         GameUI.controllerPlayer[0] = Rewired.ReInput.players.GetPlayer(0);
-        try
-        {
-            GameUI.controllerPlayer[0].Hold("BtnA");
-            Start.Frames(3);
-            Assert.Equal(3, p.kPressA);
-            GameUI.controllerPlayer[0].Release("BtnA");
-            p.setState(GameObj.S_STAND);
-            GameUI.controllerPlayer[0].Press("BtnB");
-            Start.Frames(2);
-            Assert.Equal(GameObj.S_JUMP, p.state);
-        }
-        finally
-        {
-            GameUI.isControllerControl = false;
-        }
+        GameUI.controllerPlayer[0].Hold("BtnA");
+        Start.Frames(3);
+        Assert.Equal(3, p.kPressA);
+        GameUI.controllerPlayer[0].Release("BtnA");
+        p.setState(GameObj.S_STAND);
+        GameUI.controllerPlayer[0].Press("BtnB");
+        Start.Frames(2);
+        Assert.Equal(GameObj.S_JUMP, p.state);
+        GameUI.isControllerControl = false;
         Start.Frames(60);
 
         // With no key held, the virtual stick of the controller steers.
@@ -320,7 +304,6 @@ public class PlayerTests
         Start.Frames(1);
         Assert.Equal(0, p.kPressA);
         Assert.Equal(GameObj.S_STAND, p.state);
-        GameUI.freezePlayerFrame = 0;
     }
 
     [Fact]

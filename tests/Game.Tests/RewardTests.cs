@@ -330,7 +330,6 @@ public class RewardTests
     public void UnpaidPurchasesChangeNothing()
     {
         TitleUp();
-        GameUI.hasPurchased = false;
         string before = string.Join(",", save.charStatus) + save.myCoin + "/" + save.myContinue + save.isFullUnlock;
         foreach (string id in new[] { "bootclubeagle2", "bootclubsimon", Purchaser.kProductIDContinue, Purchaser.kProductIDPremiumPack, Purchaser.kProductIDAllChars })
         {
