@@ -245,7 +245,9 @@ public class MultiplayerTests
         Send(Common.EV_SPAWNPLAYER, "p2", "Bob", 3);
         GameObj bob = (GameObj)MapManager.objectMap["p2"];
         Assert.True(Player.GetMyPlayer() && bob.isOtherPlayer);
-        Send(Common.EV_ACTION, "p2", GameObj.S_WALKTO, bob.pos, new Vector3(0.1f, 0, 0), Mathf.PI / 2, 1f);
+        // From a lane beside the master's fighter, whose controller would stop a walk into it.
+        Vector3 from = new Vector3(bob.pos.x, bob.pos.y, Player.GetMyPlayer().pos.z + 2);
+        Send(Common.EV_ACTION, "p2", GameObj.S_WALKTO, from, new Vector3(0.1f, 0, 0), Mathf.PI / 2, 1f);
         float x = bob.pos.x;
         Start.Frames(180);
         Assert.True(bob.pos.x > x + 1);
