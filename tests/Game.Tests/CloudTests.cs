@@ -110,8 +110,7 @@ public class CloudTests
         Assert.Equal(7, merged.charLevel[5]);
         Assert.Equal(30, merged.charXP[5]);
         Assert.Equal(2, merged.charStatus[10]);
-        int price = new Item(MapManager.GetInstance().charList[10].name).starCount * 100;
-        Assert.Equal(1000 - (price >= 300 ? price + 100 : price), merged.myCoin);
+        Assert.Equal(1000 - Price(10), merged.myCoin);
     }
 
     // The "FIX MERGE" rule: a character owned on one side only is paid for from the other side's
