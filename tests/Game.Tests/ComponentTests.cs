@@ -326,12 +326,7 @@ public class ComponentTests
         Player me = Stage();
         GameObj foe = (GameObj)MapManager.objectMap["sb1"];
         foe.hp = 1;
-        // As the attack clip would: the hit box comes on with the foe in front.
-        foe.transform.position = foe.pos = me.pos + me.transform.forward * 1.2f;
-        me.areaAttackID++;
-        me.areaAttack.SetActive(true);
-        Start.Frames(1);
-        me.areaAttack.SetActive(false);
+        Start.Hit(me, foe);
         FX fx = Object.FindObjectOfType<FX>();
         Assert.StartsWith("fx", fx.name);
         Start.Frames(100);

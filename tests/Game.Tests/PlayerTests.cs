@@ -59,15 +59,11 @@ public class PlayerTests
         return f;
     }
 
-    // What an attack clip does: the attacker's hitbox comes on in front of it for a new swing.
+    // A new swing's hit 15 steps on.
     static void Hit(Player attacker, GameObj victim)
     {
         Start.Frames(15);
-        victim.transform.position = victim.pos = attacker.pos + attacker.transform.forward * 1.2f;
-        attacker.areaAttackID++;
-        attacker.areaAttack.SetActive(true);
-        Start.Frames(1);
-        attacker.areaAttack.SetActive(false);
+        Start.Hit(attacker, victim);
     }
 
     [Fact]

@@ -5,7 +5,8 @@ using Xunit;
 
 // Stages run from ST_READY as the program runs them: the map from MapManager.spawnMap, the gang
 // from GameUI, the HUD and the stage's fighters. Attacks whose hit boxes only a clip's events
-// would switch on are raised here as the clip would (Hit); code-driven hits land by themselves.
+// would switch on are raised here as the clip would (Start.Hit); code-driven hits land by
+// themselves.
 public class StageTests
 {
     static GameSave Save
@@ -34,16 +35,6 @@ public class StageTests
         Start.Frames(70);
     }
 
-    // What an attack clip does: the attacker's hit box comes on in front of it for a new swing.
-    static void Hit(Player attacker, GameObj victim)
-    {
-        victim.transform.position = victim.pos = attacker.pos + attacker.transform.forward * 1.2f;
-        attacker.areaAttackID++;
-        attacker.areaAttack.SetActive(true);
-        Start.Frames(1);
-        attacker.areaAttack.SetActive(false);
-    }
-
     // Lets frames pass until the screen state is the one given (stage clear runs at half speed).
     static void Until(int state, int frames = 1200)
     {
@@ -64,7 +55,7 @@ public class StageTests
     static void Lose(Player me)
     {
         me.hp = 1;
-        Hit((Player)Find("sb0"), me);
+        Start.Hit((Player)Find("sb0"), me);
         Assert.Equal(GameObj.S_DIE, me.state);
         Until(GameUI.ST_GAMEOVER);
     }
@@ -147,7 +138,7 @@ public class StageTests
         Assert.Contains(boss, GameUI.bossList.ToArray());
         int coins = Save.myCoin;
         boss.hp = 1;
-        Hit(me, boss);
+        Start.Hit(me, boss);
         Assert.Equal(0, boss.hp);
         // It leaves its corpse in its place.
         Start.Frames(1);
@@ -238,7 +229,7 @@ public class StageTests
         Start.Frames(90);
         Assert.False(bvulcrux.isIdle);
         bvulcrux.hp = 1;
-        Hit(me, bvulcrux);
+        Start.Hit(me, bvulcrux);
         Until(GameUI.ST_STAGECLEAR);
         Start.Frames(2);
         Assert.Equal("station", CameraBound.currentTransition);
@@ -310,7 +301,7 @@ public class StageTests
         Assert.NotEqual(Vector3.zero, bike.vel);
         // The rider rides at the bike's place: the bike is brought in front of the player's swing.
         bike.transform.position = bike.pos = me.pos + me.transform.forward * 1.2f;
-        Hit(me, bike);
+        Start.Hit(me, bike);
         Assert.Equal(GameObj.AI_BIKEFALL, bike.state);
         Assert.Null(rider.objMount);
         Start.Frames(185);
@@ -396,7 +387,7 @@ public class StageTests
         Assert.False(me.objCharge);
 
         // A hit on a gang member shows its damage in red, rising until it is gone.
-        Hit((Player)Find("sb0"), me);
+        Start.Hit((Player)Find("sb0"), me);
         FloatingText number = Object.FindObjectOfType<FloatingText>();
         Assert.Equal(1, number.colorID);
         Start.Frames(1);

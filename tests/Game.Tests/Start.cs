@@ -9,7 +9,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Starts the game as the program does, on a fresh PlayerPrefs file unless one is given.
+// Starts the game as the program does, on a fresh PlayerPrefs file unless one is given, runs its
+// frames, and does what the art would where a test needs it.
 static class Start
 {
     public static string Game(string prefsFile = null)
@@ -73,5 +74,15 @@ static class Start
         {
             Engine.Frame();
         }
+    }
+
+    // What an attack clip does: the attacker's hit box comes on in front of it for a new swing.
+    public static void Hit(Player attacker, GameObj victim)
+    {
+        victim.transform.position = victim.pos = attacker.pos + attacker.transform.forward * 1.2f;
+        attacker.areaAttackID++;
+        attacker.areaAttack.SetActive(true);
+        Frames(1);
+        attacker.areaAttack.SetActive(false);
     }
 }
