@@ -386,45 +386,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheContinueScreenSpendsAContinueOrGivesUp()
-    {
-        Title();
-        GameUI.stageID = 2;
-        GameUI.initStage();
-        Enter(GameUI.ST_GAMEOVER, 31);
-        Assert.Equal("continue?", GameUI.msgBoxStatus);
-        Click("btnBack");
-        Start.Frames(1);
-        Assert.Equal(GameUI.ST_READY, GameUI.state);
-
-        Title();
-        Enter(GameUI.ST_GAMEOVER, 31);
-        Click("btnContinue");
-        Start.Frames(1);
-        Assert.Equal(GameUI.ST_GAME, GameUI.state);
-        Assert.Equal(2, Save.myContinue);
-        Assert.Equal(2, ZPlayerPrefs.GetInt("myContinue"));
-    }
-
-    [Fact]
-    public void TheResultsPayAndOKReturnsToTheWorldMap()
-    {
-        Title();
-        Save.unlockedStageID[0] = 3;
-        Save.equipListChar.Add("charjimothy");
-        GameUI.stageID = 2;
-        GameUI.initStage();
-        GameUI.stageDamage = 300;
-        GameUI.isWin = true;
-        Enter(GameUI.ST_RESULT, 2);
-        Assert.Equal(140, Save.myCoin);
-        Assert.True(GameObject.Find("uichar0"));
-        Assert.False(GameObject.Find("uichar1"));
-        Click("btnOK");
-        Assert.Equal(GameUI.ST_WORLDMAP, GameUI.state);
-    }
-
-    [Fact]
     public void DialogsConfirmAndPopupsFadeInAndClose()
     {
         Title();

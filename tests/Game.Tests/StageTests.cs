@@ -159,6 +159,10 @@ public class StageTests
         // Each of the gang gets a fifth of the reward, rounded up, for each of its stars.
         Item jimothy = new Item("charjimothy");
         Assert.Equal(Mathf.CeilToInt(reward / 5f) * jimothy.starCount, Save.charXP[(int)Character.CharNames.Jimothy]);
+        Assert.True(GameObject.Find("uichar0"));
+        Assert.False(GameObject.Find("uichar1"));
+        Click("btnOK");
+        Assert.Equal(GameUI.ST_WORLDMAP, GameUI.state);
         Assert.Empty(Engine.errors);
     }
 
@@ -168,10 +172,12 @@ public class StageTests
         Player me = Stage(6, 200);
         Lose(me);
         Start.Frames(31);
+        Assert.Equal("continue?", GameUI.msgBoxStatus);
         Assert.Equal("Continue       x3", GameObject.Find("btnContinue/txt").GetComponent<Text>().text);
         Click("btnContinue");
         Assert.Equal(GameUI.ST_GAME, GameUI.state);
         Assert.Equal(2, Save.myContinue);
+        Assert.Equal(2, ZPlayerPrefs.GetInt("myContinue"));
         Player again = Player.GetMyPlayer();
         Assert.NotSame(me, again);
         Assert.True(again.hp > 0);
