@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using I2.Loc;
 using UnityEngine;
@@ -15,8 +12,7 @@ public class LocalizationTests : IDisposable
     readonly string hosts = Environment.GetEnvironmentVariable("GAME_HOSTS");
     readonly TextWriter console = Console.Out;
     readonly StringWriter output = new StringWriter();
-    HttpListener server;
-    int requests;
+    LocalServer server;
 
     public LocalizationTests()
     {
@@ -29,7 +25,7 @@ public class LocalizationTests : IDisposable
         Environment.SetEnvironmentVariable("GAME_HOSTS", hosts);
         if (server != null)
         {
-            server.Close();
+            server.Dispose();
         }
     }
 
@@ -155,7 +151,7 @@ public class LocalizationTests : IDisposable
         string prefs = Start.Game();
         Until("ADSRATIO_UNITY");
 
-        Assert.Equal(1, requests);
+        Assert.Equal(1, server.requests);
         Assert.Equal(9, StartupSettings.IAP_POPUP_STAGE);
         Assert.Equal(2, StartupSettings.IAP_POPUP_CHANCE);
         Assert.Equal(9, ZPlayerPrefs.GetInt("SS_IAP_POPUP_STAGE"));
@@ -166,7 +162,7 @@ public class LocalizationTests : IDisposable
         PlayerPrefs.Save();
         Start.Game(prefs);
         Until("use cached server settings");
-        Assert.Equal(1, requests);
+        Assert.Equal(1, server.requests);
         Assert.Equal(9, StartupSettings.IAP_POPUP_STAGE);
         Assert.Equal(2, StartupSettings.IAP_POPUP_CHANCE);
     }
@@ -182,10 +178,7 @@ public class LocalizationTests : IDisposable
         }
         else
         {
-            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
-            closed.Start();
-            Environment.SetEnvironmentVariable("GAME_HOSTS", "config.example=http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
-            closed.Stop();
+            Environment.SetEnvironmentVariable("GAME_HOSTS", "config.example=http://127.0.0.1:" + LocalServer.FreePort());
         }
         string prefs = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid() + ".json");
         PlayerPrefs.path = prefs;
@@ -204,31 +197,7 @@ public class LocalizationTests : IDisposable
     // is pointed at.
     void Serve(string body)
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        server = new HttpListener();
-        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        server.Start();
-        Environment.SetEnvironmentVariable("GAME_HOSTS", "config.example=http://127.0.0.1:" + port);
-        new Thread(() =>
-        {
-            try
-            {
-                while (true)
-                {
-                    HttpListenerContext context = server.GetContext();
-                    Interlocked.Increment(ref requests);
-                    byte[] bytes = Encoding.UTF8.GetBytes(body);
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }) { IsBackground = true }.Start();
+        server = new LocalServer("config.example=http://127.0.0.1:{0}") { answer = () => body };
     }
 
     // Runs frames until the game has printed the text, for at most ten seconds.

@@ -1,8 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -412,48 +409,14 @@ public class RewardTests
 
     // The time server the reward panels ask, on this machine: it answers "0=" and the
     // milliseconds since 1970 of `now`.
-    sealed class TimeServer : IDisposable
+    sealed class TimeServer : LocalServer
     {
-        readonly HttpListener listener = new HttpListener();
-        readonly string hosts = Environment.GetEnvironmentVariable("GAME_HOSTS");
         public DateTime now;
 
-        public TimeServer(DateTime now)
+        public TimeServer(DateTime now) : base("config.example=127.0.0.1,www.hko.gov.hk=127.0.0.1:{0}")
         {
             this.now = now;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Serve();
-            Environment.SetEnvironmentVariable("GAME_HOSTS", "config.example=127.0.0.1,www.hko.gov.hk=127.0.0.1:" + port);
-        }
-
-        async void Serve()
-        {
-            while (true)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = await listener.GetContextAsync();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                byte[] body = Encoding.ASCII.GetBytes("0=" + new DateTimeOffset(now).ToUnixTimeMilliseconds());
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
-            }
-        }
-
-        public void Dispose()
-        {
-            listener.Close();
-            Environment.SetEnvironmentVariable("GAME_HOSTS", hosts);
+            answer = () => "0=" + new DateTimeOffset(this.now).ToUnixTimeMilliseconds();
         }
     }
 }
