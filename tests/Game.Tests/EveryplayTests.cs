@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Start;
 
 public class EveryplayTests
 {
@@ -11,11 +12,6 @@ public class EveryplayTests
         ZPlayerPrefs.SetInt("EVERYPLAY", setting);
         Start.Frames(3);
         return uiEveryPlay.GetInstance();
-    }
-
-    static void Click(string name)
-    {
-        GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
     }
 
     [Fact]

@@ -1,22 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Start;
 
 public class MenuTests
 {
     static GameSave Save
     {
         get { return GameSave.instance; }
-    }
-
-    // A player's click: only on an active, enabled, interactable button.
-    static void Click(string name)
-    {
-        GameObject go = GameObject.Find(name);
-        Assert.True(go, name);
-        Button button = go.GetComponent<Button>();
-        Assert.True(button.enabled && button.IsInteractable(), name);
-        button.onClick.Invoke();
     }
 
     static void Enter(int state, int frames = 3)

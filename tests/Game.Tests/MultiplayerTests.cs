@@ -10,9 +10,7 @@ public class MultiplayerTests
 
     static void Click(string name)
     {
-        GameObject go = GameObject.Find(name);
-        Assert.True(go, name);
-        go.GetComponent<Button>().onClick.Invoke();
+        Start.Click(name);
         Start.Frames(2);
     }
 

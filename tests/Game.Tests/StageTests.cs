@@ -47,7 +47,7 @@ public class StageTests
 
     static void Click(string name)
     {
-        GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+        Start.Click(name);
         Start.Frames(1);
     }
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -74,6 +75,16 @@ static class Start
         {
             Engine.Frame();
         }
+    }
+
+    // A player's click: only on an active, enabled, interactable button.
+    public static void Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        Assert.True(go, name);
+        Button button = go.GetComponent<Button>();
+        Assert.True(button.enabled && button.IsInteractable(), name);
+        button.onClick.Invoke();
     }
 
     // What an attack clip does: the attacker's hit box comes on in front of it for a new swing.
