@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
