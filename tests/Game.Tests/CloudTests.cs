@@ -1,19 +1,16 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class CloudTests
 {
     // Starts the game signed in, with the snapshot kept in the given file, and lets the sign-in and
-    // the snapshot load answer. The save throttle is static, so it is set back to its value at a
-    // process start.
+    // the snapshot load answer.
     static void StartSignedIn(string snapshot)
     {
         Start.Game();
         GPGManager.path = snapshot;
-        typeof(GooglePlaySaveManager).GetField("lastSaveOnlineTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -10f);
         Start.Frames(5);
     }
 
@@ -113,8 +110,7 @@ public class CloudTests
         Assert.Equal(7, merged.charLevel[5]);
         Assert.Equal(30, merged.charXP[5]);
         Assert.Equal(2, merged.charStatus[10]);
-        int price = new Item(MapManager.GetInstance().charList[10].name).starCount * 100;
-        Assert.Equal(1000 - (price >= 300 ? price + 100 : price), merged.myCoin);
+        Assert.Equal(1000 - Price(10), merged.myCoin);
     }
 
     // The "FIX MERGE" rule: a character owned on one side only is paid for from the other side's

@@ -1,11 +1,11 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 // Stages run from ST_READY as the program runs them: the map from MapManager.spawnMap, the gang
 // from GameUI, the HUD and the stage's fighters. Attacks whose hit boxes only a clip's events
-// would switch on are raised here as the clip would (Hit); code-driven hits land by themselves.
+// would switch on are raised here as the clip would (Start.Hit); code-driven hits land by
+// themselves.
 public class StageTests
 {
     static GameSave Save
@@ -34,16 +34,6 @@ public class StageTests
         Start.Frames(70);
     }
 
-    // What an attack clip does: the attacker's hit box comes on in front of it for a new swing.
-    static void Hit(Player attacker, GameObj victim)
-    {
-        victim.transform.position = victim.pos = attacker.pos + attacker.transform.forward * 1.2f;
-        attacker.areaAttackID++;
-        attacker.areaAttack.SetActive(true);
-        Start.Frames(1);
-        attacker.areaAttack.SetActive(false);
-    }
-
     // Lets frames pass until the screen state is the one given (stage clear runs at half speed).
     static void Until(int state, int frames = 1200)
     {
@@ -56,7 +46,7 @@ public class StageTests
 
     static void Click(string name)
     {
-        GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+        Start.Click(name);
         Start.Frames(1);
     }
 
@@ -64,7 +54,7 @@ public class StageTests
     static void Lose(Player me)
     {
         me.hp = 1;
-        Hit((Player)Find("sb0"), me);
+        Start.Hit((Player)Find("sb0"), me);
         Assert.Equal(GameObj.S_DIE, me.state);
         Until(GameUI.ST_GAMEOVER);
     }
@@ -147,7 +137,7 @@ public class StageTests
         Assert.Contains(boss, GameUI.bossList.ToArray());
         int coins = Save.myCoin;
         boss.hp = 1;
-        Hit(me, boss);
+        Start.Hit(me, boss);
         Assert.Equal(0, boss.hp);
         // It leaves its corpse in its place.
         Start.Frames(1);
@@ -168,6 +158,10 @@ public class StageTests
         // Each of the gang gets a fifth of the reward, rounded up, for each of its stars.
         Item jimothy = new Item("charjimothy");
         Assert.Equal(Mathf.CeilToInt(reward / 5f) * jimothy.starCount, Save.charXP[(int)Character.CharNames.Jimothy]);
+        Assert.True(GameObject.Find("uichar0"));
+        Assert.False(GameObject.Find("uichar1"));
+        Click("btnOK");
+        Assert.Equal(GameUI.ST_WORLDMAP, GameUI.state);
         Assert.Empty(Engine.errors);
     }
 
@@ -177,10 +171,12 @@ public class StageTests
         Player me = Stage(6, 200);
         Lose(me);
         Start.Frames(31);
+        Assert.Equal("continue?", GameUI.msgBoxStatus);
         Assert.Equal("Continue       x3", GameObject.Find("btnContinue/txt").GetComponent<Text>().text);
         Click("btnContinue");
         Assert.Equal(GameUI.ST_GAME, GameUI.state);
         Assert.Equal(2, Save.myContinue);
+        Assert.Equal(2, ZPlayerPrefs.GetInt("myContinue"));
         Player again = Player.GetMyPlayer();
         Assert.NotSame(me, again);
         Assert.True(again.hp > 0);
@@ -238,7 +234,7 @@ public class StageTests
         Start.Frames(90);
         Assert.False(bvulcrux.isIdle);
         bvulcrux.hp = 1;
-        Hit(me, bvulcrux);
+        Start.Hit(me, bvulcrux);
         Until(GameUI.ST_STAGECLEAR);
         Start.Frames(2);
         Assert.Equal("station", CameraBound.currentTransition);
@@ -310,7 +306,7 @@ public class StageTests
         Assert.NotEqual(Vector3.zero, bike.vel);
         // The rider rides at the bike's place: the bike is brought in front of the player's swing.
         bike.transform.position = bike.pos = me.pos + me.transform.forward * 1.2f;
-        Hit(me, bike);
+        Start.Hit(me, bike);
         Assert.Equal(GameObj.AI_BIKEFALL, bike.state);
         Assert.Null(rider.objMount);
         Start.Frames(185);
@@ -396,7 +392,7 @@ public class StageTests
         Assert.False(me.objCharge);
 
         // A hit on a gang member shows its damage in red, rising until it is gone.
-        Hit((Player)Find("sb0"), me);
+        Start.Hit((Player)Find("sb0"), me);
         FloatingText number = Object.FindObjectOfType<FloatingText>();
         Assert.Equal(1, number.colorID);
         Start.Frames(1);

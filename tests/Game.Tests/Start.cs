@@ -5,11 +5,13 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Starts the game as the program does, on a fresh PlayerPrefs file unless one is given.
+// Starts the game as the program does, on a fresh PlayerPrefs file unless one is given, runs its
+// frames, and does what the art would where a test needs it.
 static class Start
 {
     public static string Game(string prefsFile = null)
@@ -73,5 +75,25 @@ static class Start
         {
             Engine.Frame();
         }
+    }
+
+    // A player's click: only on an active, enabled, interactable button.
+    public static void Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        Assert.True(go, name);
+        Button button = go.GetComponent<Button>();
+        Assert.True(button.enabled && button.IsInteractable(), name);
+        button.onClick.Invoke();
+    }
+
+    // What an attack clip does: the attacker's hit box comes on in front of it for a new swing.
+    public static void Hit(Player attacker, GameObj victim)
+    {
+        victim.transform.position = victim.pos = attacker.pos + attacker.transform.forward * 1.2f;
+        attacker.areaAttackID++;
+        attacker.areaAttack.SetActive(true);
+        Frames(1);
+        attacker.areaAttack.SetActive(false);
     }
 }
