@@ -228,9 +228,6 @@ public class MultiplayerTests
     public void ThePeerPlaysTheMastersStage()
     {
         Lobby();
-        // A fixed map seed: with some seeds Bob's spawn point lies left of the master's fighter,
-        // whose body then stops his walk right.
-        GameSave.instance.mapRndID = 1;
         Click("btnNewGame");
         Click("stage1");
         Click("btnFight");
