@@ -109,6 +109,9 @@ public static class Program
                 case "quit":
                     Application.Quit();
                     return 0;
+                case "type":
+                    TypeLine(arg);
+                    return 1;
                 case "upload":
                     Everyplay.FinishUpload();
                     return 1;
@@ -119,7 +122,7 @@ public static class Program
                     Engine.Broadcast("OnApplicationPause", false);
                     return 1;
             }
-            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], wait N, send OBJECT METHOD [ARG], peer ..., photon on|off, screen, upload, pause, resume, quit");
+            Console.WriteLine("commands: key K, hold K, release K, click NAME, tap X Y, pad NAMES, press ACTION [PAD], type TEXT, wait N, send OBJECT METHOD [ARG], peer ..., photon on|off, screen, upload, pause, resume, quit");
         }
         catch (Exception e)
         {
@@ -178,6 +181,20 @@ public static class Program
             }
         }
         return true;
+    }
+
+    // A player's keyboard: types the line into the focused input field and ends the edit.
+    static void TypeLine(string line)
+    {
+        GameObject go = EventSystem.current.currentSelectedGameObject;
+        InputField field = go ? go.GetComponent<InputField>() : null;
+        if (!field)
+        {
+            Console.WriteLine("no focused input field");
+            return;
+        }
+        field.text = line;
+        field.onEndEdit.Invoke();
     }
 
     // Raises a device callback as the Android side's UnitySendMessage does (the ads' rewards):
@@ -281,6 +298,10 @@ public static class Program
             if (go.GetComponent<Text>() && go.GetComponent<Text>().enabled && !string.IsNullOrEmpty(go.GetComponent<Text>().text))
             {
                 text += "text " + go.name + ": " + go.GetComponent<Text>().text + "\n";
+            }
+            if (go.GetComponent<InputField>())
+            {
+                text += "input " + go.name + ": " + go.GetComponent<InputField>().text + "\n";
             }
         }
         // A stage: the current camera bound and what is in it, by its objectID.

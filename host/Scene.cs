@@ -109,6 +109,8 @@ public static class Scene
         Bind(ui, "btnJapan", menu.connectJP);
         Bind(ui, "btnUK", menu.connectUK);
         Bind(ui, "btnBack", menu.back);
+        Bind(ui, "btnName", menu.rename);
+        UnityEditor.Events.UnityEventTools.AddPersistentListener(ui.Find("inputField").GetComponent<InputField>().onEndEdit, menu.EndReName);
         return lobby;
     }
 

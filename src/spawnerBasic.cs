@@ -60,7 +60,7 @@ public class spawnerBasic : MonoBehaviour
         p.isAI = true;
         p.teamID = teamID;
         p.isBoss = boss;
-        p.nickName = I2.Loc.ScriptLocalization.Get(name.ToUpper());
+        p.nickName = new Item("char" + name).displayName;
         p.wave = wave;
         if (wave)
         {

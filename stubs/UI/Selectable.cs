@@ -100,7 +100,13 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        [Serializable]
+        public class SubmitEvent : UnityEvent { }
+
         public string text { get; set; } = string.Empty;
+
+        // Raised when typing ends; the host's keyboard raises it.
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         // Would open the field for typing; there is no keyboard here, so text changes only when
         // the game or the host sets it.

@@ -75,6 +75,7 @@ public class MenuTests
         Start.Frames(62);
         Assert.Equal(GameUI.ST_STORY0 + 1, GameUI.state);
         Start.Frames(100);
+        Assert.Equal("BETTY", Text("txtName"));
         Click("btnOK");
         Start.Frames(22);
         Click("btnOK");
@@ -285,8 +286,12 @@ public class MenuTests
         Click("btnQuality2");
         Click("btnLayout1");
         Click("btnSize1");
+        Click("btnLanguage");
+        Assert.Equal("Chinese (Simplified)", I2.Loc.LocalizationManager.CurrentLanguage);
         Click("btnBack");
         Assert.Equal(GameUI.ST_TITLE, GameUI.state);
+        Start.Frames(2);
+        Assert.False(GameObject.Find("btnFacebook"));
 
         Start.Game(prefs);
         Start.Frames(3);

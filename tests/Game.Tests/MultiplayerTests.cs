@@ -14,9 +14,9 @@ public class MultiplayerTests
         Start.Frames(2);
     }
 
-    static void Lobby(bool online = true)
+    static void Lobby(bool online = true, string prefs = null)
     {
-        Start.Game();
+        Start.Game(prefs);
         Start.Frames(70);
         PhotonServer.online = online;
         Click("btnMulti");
@@ -105,6 +105,25 @@ public class MultiplayerTests
         Assert.Equal(7, GameUI.stageID);
         Assert.Equal(55, GameSave.instance.mapRndID);
         Assert.True(Common.hasGameStatus);
+    }
+
+    [Fact]
+    public void TheNameTypedInTheLobbyIsKeptAndAnEmptyOneIsDrawnAtRandom()
+    {
+        Lobby();
+        Click("btnName");
+        InputField field = GameObject.Find("inputField").GetComponent<InputField>();
+        Assert.Same(field.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+        field.text = "Bob";
+        field.onEndEdit.Invoke();
+
+        Lobby(true, PlayerPrefs.path);
+        field = GameObject.Find("inputField").GetComponent<InputField>();
+        Assert.Equal("Bob", field.text);
+        Assert.Equal("Bob", PhotonNetwork.playerName);
+        field.text = string.Empty;
+        field.onEndEdit.Invoke();
+        Assert.StartsWith("玩家", field.text);
     }
 
     // The lobby retries a failed connection every 180 frames with the version it first gave, so

@@ -405,6 +405,20 @@ public class RewardTests
         game.SendMessage("onAppLovinEventReceived", "HIDDENREWARDED", SendMessageOptions.RequireReceiver);
         Assert.Equal(continues + 2, save.myContinue);
         Assert.Equal(loads + 1, AppLovin.rewardedInterstitialLoads);
+
+        // The coin reward shows on the world map for 3 s and the coins stay on the title.
+        GameUI.setState(GameUI.ST_WORLDMAP);
+        Start.Frames(3);
+        coins = save.myCoin;
+        game.SendMessage("AdRewordCoin");
+        Assert.InRange(save.myCoin, coins + 50, coins + 100);
+        Assert.Equal(save.myCoin.ToString("0000"), GameObject.Find("txtMoney").GetComponent<Text>().text);
+        Assert.Equal("+" + (save.myCoin - coins), GameObject.Find("AddtxtMoney").GetComponent<Text>().text);
+        Start.Frames(181);
+        Assert.False(GameObject.Find("AddtxtMoney"));
+        GameUI.setState(GameUI.ST_TITLE);
+        Start.Frames(3);
+        Assert.InRange(save.myCoin, coins + 50, coins + 100);
     }
 
     // The time server the reward panels ask, on this machine: it answers "0=" and the

@@ -233,6 +233,9 @@ public class StageTests
         me.transform.position = me.pos = new Vector3(40, 0, 0);
         Start.Frames(90);
         Assert.False(bvulcrux.isIdle);
+        // Past the stage's first 300 frames the boss bar names the boss.
+        Start.Frames(90);
+        Assert.Equal("THE BVULCRUX", GameUI.objUI.transform.Find("uibossbar/txtname").GetComponent<Text>().text);
         bvulcrux.hp = 1;
         Start.Hit(me, bvulcrux);
         Until(GameUI.ST_STAGECLEAR);
