@@ -36,17 +36,25 @@ public class spawnerBasic : MonoBehaviour
         string objectID;
         if (name == string.Empty)
         {
-            if (spawnID >= mission.charList.Length)
+            // The mission's boss, the first of its list, comes with the map's last wave, so the
+            // earlier waves come before its fall clears the stage.
+            int listID = spawnID;
+            if (wave && mission.charList[0] == mission.bossMapName && !GameUI.isFFA && !GameUI.isRumble && !MapManager.objectMap.ContainsKey("sb0"))
+            {
+                Wave[] waves = MapManager.rootRoom.GetComponentsInChildren<Wave>();
+                listID = wave == waves[waves.Length - 1] ? 0 : spawnID + 1;
+            }
+            if (listID >= mission.charList.Length)
             {
                 return null;
             }
-            name = mission.charList[spawnID];
-            boss |= spawnID == 0 && name == mission.bossMapName && !GameUI.isFFA || GameUI.isRumble;
+            name = mission.charList[listID];
+            boss |= listID == 0 && name == mission.bossMapName && !GameUI.isFFA || GameUI.isRumble;
             if (GameUI.isFFA)
             {
                 teamID = 6 + spawnID;
             }
-            objectID = "sb" + spawnID;
+            objectID = "sb" + listID;
             spawnID++;
         }
         else

@@ -84,30 +84,36 @@ public class StageTests
     }
 
     [Fact]
-    public void WavesBringTheMissionsFightersInTurnWhileNoWaveIsHeld()
+    public void WavesBringTheMissionsFightersInTurnAndTheBossWithTheLast()
     {
-        // Stage 8: Damien's mob of 11 on map 2, four to a wave; Damien, the first, is the boss.
+        // Stage 8: Damien's mob of 11 on map 2, four to a wave; Damien, the first and the boss,
+        // comes with the last wave.
         Stage(8);
-        GameObj damien = Find("sb0");
-        Assert.Equal("chardamien", damien.name);
-        Assert.True(damien.isBoss && damien.isAI);
-        Assert.Equal(20, damien.teamID);
+        GameObj mask = Find("sb1");
+        Assert.Equal("charmask", mask.name);
+        Assert.True(mask.isAI && !mask.isBoss);
+        Assert.Equal(20, mask.teamID);
+        Assert.Null(Find("sb0"));
         Assert.Equal(4, spawnerBasic.spawnID);
-        Assert.Same(CameraBound.current, damien.camBound);
+        Assert.Same(CameraBound.current, mask.camBound);
         // A wave's fighters do not hold the camera in their bound.
         Assert.Equal(0, MapManager.getEnemyCountInBound(CameraBound.current));
 
-        Wave.blockWaveFrame = Common.FrameCount() + 30;
-        for (int i = 0; i < 4; i++)
+        for (int wave = 1; wave < 3; wave++)
         {
-            Find("sb" + i).hp = 0;
+            for (int i = wave * 4 - 3; i <= wave * 4; i++)
+            {
+                Find("sb" + i).hp = 0;
+            }
+            Start.Frames(2);
+            Assert.Equal(GameUI.ST_GAME, GameUI.state);
         }
-        Start.Frames(20);
-        Assert.Equal(4, spawnerBasic.spawnID);
-        Start.Frames(15);
-        Assert.Equal(8, spawnerBasic.spawnID);
-        Assert.Equal("charjacket", Find("sb7").name);
-        Assert.False(Find("sb4").isBoss);
+        Assert.Equal(11, spawnerBasic.spawnID);
+        Assert.Equal("charjacket", Find("sb8").name);
+        GameObj damien = Find("sb0");
+        Assert.Equal("chardamien", damien.name);
+        Assert.True(damien.isBoss);
+        Assert.Equal("charcap", Find("sb10").name);
 
         // A retry loads the map again and counts from the mission's first.
         GameUI.setState(GameUI.ST_READY);
