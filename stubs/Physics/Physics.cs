@@ -71,9 +71,9 @@ namespace UnityEngine
         public CollisionFlags collisionFlags { get; private set; }
 
         // Moves the transform by motion, one axis at a time (y, then x, then z), stopping at the
-        // face of any solid box of another object in the way; a box it already overlaps does not
-        // hold it. isGrounded is true when the move was stopped from below. A disabled controller
-        // does not move, as in Unity.
+        // face of any solid box of another object in the way; a box it already overlaps lets it out
+        // but not deeper in. isGrounded is true when the move was stopped from below. A disabled
+        // controller does not move, as in Unity.
         public CollisionFlags Move(Vector3 motion)
         {
             if (!enabled)
@@ -358,8 +358,8 @@ namespace UnityEngine
         }
 
         // Moves box b by motion, one axis at a time (y, then x, then z), stopping at the face of any
-        // of the solids in the way; a solid it already overlaps does not hold it. Gives the move
-        // made and which faces stopped it.
+        // of the solids in the way; a solid it already overlaps from one side lets it out but not
+        // deeper in. Gives the move made and which faces stopped it.
         internal static Vector3 Sweep(Bounds b, Vector3 motion, List<Bounds> solids, out CollisionFlags flags)
         {
             float[] lo = { b.min.x, b.min.y, b.min.z };
@@ -382,12 +382,12 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (d > 0 && hi[axis] <= slo[axis] + Skin && hi[axis] + d > slo[axis])
+                    if (d > 0 && (hi[axis] <= slo[axis] + Skin || lo[axis] < slo[axis] - Skin && hi[axis] < shi[axis] - Skin) && hi[axis] + d > slo[axis])
                     {
                         d = Math.Max(0, slo[axis] - hi[axis]);
                         flags |= axis == 1 ? CollisionFlags.Above : CollisionFlags.Sides;
                     }
-                    else if (d < 0 && lo[axis] >= shi[axis] - Skin && lo[axis] + d < shi[axis])
+                    else if (d < 0 && (lo[axis] >= shi[axis] - Skin || hi[axis] > shi[axis] + Skin && lo[axis] > slo[axis] + Skin) && lo[axis] + d < shi[axis])
                     {
                         d = Math.Min(0, shi[axis] - lo[axis]);
                         flags |= axis == 1 ? CollisionFlags.Below : CollisionFlags.Sides;

@@ -356,6 +356,16 @@ public class StageTests
         Input.PressKey(KeyCode.N);
         Start.Frames(15);
         Assert.True(vest.hp < vest.maxHP);
+
+        // A shot in the air just above the floor tilts the tank, its box into the floor: the
+        // floor still holds it.
+        Start.Frames(25);
+        me.transform.position = me.pos = me.pos + Vector3.up;
+        Start.Frames(1);
+        me.transform.position = me.pos = new Vector3(me.pos.x, 0.02f, me.pos.z);
+        Input.PressKey(KeyCode.N);
+        Start.Frames(2);
+        Assert.InRange(me.pos.y, -0.01f, 0.03f);
     }
 
     [Fact]
