@@ -64,6 +64,17 @@ public class StageTests
         return (GameObj)MapManager.objectMap[objectID];
     }
 
+    // Steps beside the pickup at x, z and presses attack there, once the last pickup's block
+    // (60 frames) is over.
+    static void Take(Player me, float x, float z)
+    {
+        Start.Frames(40);
+        me.transform.position = me.pos = new Vector3(x - 1, 0, z);
+        Start.Frames(2);
+        Input.PressKey(KeyCode.N);
+        Start.Frames(20);
+    }
+
     [Fact]
     public void ReadyLoadsTheMapSpawnsTheGangAndTheHudThenPlayBegins()
     {
@@ -356,6 +367,29 @@ public class StageTests
         Input.PressKey(KeyCode.N);
         Start.Frames(15);
         Assert.True(vest.hp < vest.maxHP);
+    }
+
+    [Fact]
+    public void TrainingsPickupsHealMountAndAreCarried()
+    {
+        // Training's rows beyond the crate: a burger at (2, 3), a sword at (6, 3), a bomb at (2, -3).
+        Title();
+        GameUI.isTraining = true;
+        Player me = Stage(6, 200, false);
+        Save.weaponLevel[3] = 1;
+        me.hp = me.maxHP - 5;
+        Take(me, 2, 3);
+        Assert.Equal(me.maxHP, me.hp);
+        Assert.Equal("+" + Mathf.CeilToInt(me.maxHP * 0.2f + 10), Object.FindObjectOfType<FloatingText>().GetComponentInChildren<TMPro.TextMeshPro>().text);
+        Assert.False(Find("pk2_3"));
+
+        Take(me, 6, 3);
+        Assert.Equal(GameObj.ST_SWORD, me.attackState);
+        Assert.False(Find("pk6_3"));
+
+        Take(me, 2, -3);
+        Assert.Equal(GameObj.S_CARRY, me.state);
+        Assert.Equal(GameObj.S_CARRIED, Find("pk2_-3").state);
     }
 
     [Fact]
