@@ -228,11 +228,17 @@ public class StageTests
         Assert.Equal(1, CameraBound.currentBoundID);
         Assert.Equal(1, CameraBound.checkPointID);
         Assert.Equal("bound1", CameraBound.current.name);
-        // The street's gang wakes as the player comes near; the boss's fall clears stage 1 and
-        // unlocks stage 2.
+        // The street's gang wakes as the player comes near; walking on along the back lane stops
+        // at the street's end, on its floor. The boss's fall clears stage 1 and unlocks stage 2.
         me.transform.position = me.pos = new Vector3(40, 0, 0);
         Start.Frames(90);
         Assert.False(bvulcrux.isIdle);
+        me.transform.position = me.pos = new Vector3(54, 0, 5);
+        Input.HoldKey(KeyCode.D);
+        Start.Frames(150);
+        Input.ReleaseKey(KeyCode.D);
+        Assert.InRange(me.pos.x, 58, 60);
+        Assert.Equal(0, me.pos.y, 2);
         bvulcrux.hp = 1;
         Start.Hit(me, bvulcrux);
         Until(GameUI.ST_STAGECLEAR);
