@@ -276,7 +276,7 @@ public class CameraBound : MonoBehaviour
             // The zone is sent to Common using the spawn point chosen on entry. The zone's own
             // startTransition then begins once this scene is finished.
             CameraBound bnd = CameraBound.current;
-            Bounds sBnds = bnd.spawnBound.GetComponent<MeshRenderer>().bounds;
+            Bounds sBnds = bnd.spawnBound ? bnd.spawnBound.GetComponent<MeshRenderer>().bounds : new Bounds(MapManager.defaultSpawnPos, Vector3.zero);
             Common.GetInstance().sendZone(bnd.b, MapManager.defaultSpawnPos);
 
             if (CameraBound.current.startTransition != null)
@@ -550,24 +550,24 @@ public class CameraBound : MonoBehaviour
                 // and in depth. After that it may leave the zone to follow the walk.
                 if (stateFrame < startFrame + 220)
                 {
-                    if (MapManager.targetCamPos.z < b.min.z + MapManager.camMin.z)
+                    if (MyCamera.pos.z < b.min.z + MapManager.camMin.z)
                     {
-                        MapManager.targetCamPos.z = b.min.z + MapManager.camMin.z;
+                        MyCamera.pos.z = b.min.z + MapManager.camMin.z;
                     }
 
-                    if (MapManager.targetCamPos.z > b.max.z + MapManager.camMax.z)
+                    if (MyCamera.pos.z > b.max.z + MapManager.camMax.z)
                     {
-                        MapManager.targetCamPos.z = b.max.z + MapManager.camMax.z;
+                        MyCamera.pos.z = b.max.z + MapManager.camMax.z;
                     }
 
-                    if (MapManager.targetCamPos.y > b.max.y + MapManager.camMax.y)
+                    if (MyCamera.pos.y > b.max.y + MapManager.camMax.y)
                     {
-                        MapManager.targetCamPos.y = b.max.y + MapManager.camMax.y;
+                        MyCamera.pos.y = b.max.y + MapManager.camMax.y;
                     }
 
-                    if (MapManager.targetCamPos.y < b.min.y + MapManager.camMin.y)
+                    if (MyCamera.pos.y < b.min.y + MapManager.camMin.y)
                     {
-                        MapManager.targetCamPos.y = b.min.y + MapManager.camMin.y;
+                        MyCamera.pos.y = b.min.y + MapManager.camMin.y;
                     }
                 }
 
@@ -583,7 +583,7 @@ public class CameraBound : MonoBehaviour
         if (stateFrame == startFrame + 360)
         {
             CameraBound bnd = CameraBound.current;
-            Bounds sBnds = bnd.spawnBound.GetComponent<MeshRenderer>().bounds;
+            Bounds sBnds = bnd.spawnBound ? bnd.spawnBound.GetComponent<MeshRenderer>().bounds : new Bounds(MapManager.defaultSpawnPos, Vector3.zero);
             Common.GetInstance().sendZone(bnd.b, MapManager.defaultSpawnPos);
 
             if (CameraBound.current.startTransition != null)
@@ -871,7 +871,7 @@ public class CameraBound : MonoBehaviour
         if (stateFrame == startFrame + 220)
         {
             CameraBound bnd = CameraBound.current;
-            Bounds sBnds = bnd.spawnBound.GetComponent<MeshRenderer>().bounds;
+            Bounds sBnds = bnd.spawnBound ? bnd.spawnBound.GetComponent<MeshRenderer>().bounds : new Bounds(MapManager.defaultSpawnPos, Vector3.zero);
             Common.GetInstance().sendZone(bnd.b, MapManager.defaultSpawnPos);
 
 
@@ -1095,7 +1095,7 @@ public class CameraBound : MonoBehaviour
             MapManager.rootRoom.transform.Find("bootclubcampaign/bootclubstreet").gameObject.SetActive(false);
 
             CameraBound bnd = CameraBound.current;
-            Bounds sBnds = bnd.spawnBound.GetComponent<MeshRenderer>().bounds;
+            Bounds sBnds = bnd.spawnBound ? bnd.spawnBound.GetComponent<MeshRenderer>().bounds : new Bounds(MapManager.defaultSpawnPos, Vector3.zero);
             Common.GetInstance().sendZone(bnd.b, MapManager.defaultSpawnPos);
         }
     }

@@ -76,7 +76,7 @@ public class FX : GameObj {
                     for (int c = 0; c < render[b].materials.Length; c ++){
                         Color col = render[b].materials[c].color;
                         Color col2 = new Color(col.r - 0.8f, col.g - 1.5f, col.b + 0.2f, 0.6f);
-                        render[b].material.color = col2;
+                        render[b].materials[c].color = col2;
                     }
                 }
             }

@@ -907,7 +907,10 @@ public class GameObj : MonoBehaviour
 			Common.PlaySound("block0");
 			setState(S_BLOCK);
 			vel.x = hurtVel.x * 1.1f;
-			vel.x *= item.aiSlideRatio;
+			if (item != null)
+			{
+				vel.x *= item.aiSlideRatio;
+			}
 			sendAction();
 			if (flag)
 			{
@@ -1228,7 +1231,7 @@ public class GameObj : MonoBehaviour
 				{
 					// component2 is the Player on the same object; the grab needs it to be a
 					// character and past its blockGrabFrame.
-					if (component2.isChar && Common.FrameCount() > component2.blockGrabFrame)
+					if ((bool)component2 && component2.isChar && Common.FrameCount() > component2.blockGrabFrame)
 					{
 						component2.onGrabbed(this);
 					}

@@ -768,7 +768,7 @@ public class Item {
 				hasAirCombo = true;
 				hasGesture = true;
 				
-				aiGrabAnim = name  + "charge";
+				aiGrabAnim = "charjimothycharge";
 				
 				attackAnim = "charjimothyattack";
 				lowAttackAnim = "charjimothylowattack";

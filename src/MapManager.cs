@@ -109,6 +109,7 @@ public class MapManager : MonoBehaviour
 			CameraBound.bounds = CameraBound.current.GetComponent<MeshRenderer> ().bounds;
 		}
 		CameraBound[] camBounds = mapObj.GetComponentsInChildren<CameraBound> ();
+		checkPointPos = Vector3.zero;
 		for (int i = 0; i < camBounds.Length; i ++) {
 			if (camBounds[i].boundID == CameraBound.checkPointID) {
 				CameraBound.current = camBounds [i];

@@ -60,8 +60,10 @@ public class PickupWeapon : GameObj {
 		// usable pickup.
 		if (name != "weaponLoaded" && name.StartsWith("weapon")) {
 			state = 0;
-			Destroy(this.GetComponent<BoxCollider>());
-			Destroy(this.GetComponent<BoxCollider>());
+			BoxCollider[] colliders = this.GetComponents<BoxCollider>();
+			for (int i = 0; i < colliders.Length; i++) {
+				Destroy(colliders[i]);
+			}
 			Destroy(this.GetComponent<CharacterController>());
 			Destroy(this);
 			return;
@@ -318,10 +320,10 @@ public class PickupWeapon : GameObj {
 			|| attackerState == S_PICKUP || attackerState == S_THROW 
 				|| attackerState == AI_CARRY || attackerState == AI_SHORTJUMP || attackerState == AIDOUBLEJUMP || attackerState == AIJUMP;
 
-		// With ammo and weapon hp both spent, the held weapon is removed and the local player's
-		// attack state is set so a pickup does not take the queue.
+		// With ammo and weapon hp both spent, the held weapon is removed and the holder's attack
+		// state is set so a pickup does not take the queue.
 		if (((Player)g).ammo <= 0 && ((Player)g).weaponHP<=0 && isCarry) { //gun
-			Player.GetMyPlayer().attackState = S_ATTACK; //bugfix: otherwise pickup takes queue
+			g.attackState = S_ATTACK; //bugfix: otherwise pickup takes queue
 			MapManager.GetInstance().removeObject(this);
 			return;
 		}

@@ -162,6 +162,7 @@ public partial class Player : Character
 			control.Move( Vector3.forward * 0.5f );
 			pos = transform.position;
 			setState( defaultState );
+			return;
 		}
 
 		if( kPressB == 1 )

@@ -179,7 +179,7 @@ public partial class Player : Character
 				// Converts the mount's yaw from degrees to radians; 90° becomes π/2. angle and
 				// targetAngle start equal, so no turn happens until a new target angle is set.
 				objMount.angle = objMount.targetAngle = objMount.transform.eulerAngles.y/180*Mathf.PI;
-				objMount.vel.x = Mathf.Sin(angle) * 0.1f;
+				objMount.vel.x = Mathf.Sin(objMount.angle) * 0.1f;
 			}
 			
 			// At frame 40 the heading snaps to pure ±x along the current x velocity: π/2 for +x,

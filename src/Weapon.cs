@@ -804,10 +804,10 @@ public class Weapon : GameObj
 		// Hitting a ceiling or floor flips the vertical speed, so the ball bounces between them;
 		// only side walls, a hit or the time limit end it.
 		if (topGround) {
-			vel.y = 0.07f;
+			vel.y = -0.07f;
 		}
 		if (bottomGround) {
-			vel.y = -0.07f;
+			vel.y = 0.07f;
 		}
 
 		if (attackFrame > 0 || stateFrame > 80 || hitSomething) {
@@ -857,10 +857,10 @@ public class Weapon : GameObj
 		// A ceiling pushes the ball down harder (0.14) than a floor pushes it up (0.07), while
 		// gravity keeps pulling it down.
 		if (topGround) {
-			vel.y = 0.14f;
+			vel.y = -0.14f;
 		}
 		if (bottomGround) {
-			vel.y = -0.07f;
+			vel.y = 0.07f;
 		}
 
 		if (attackFrame > 0 || stateFrame > 80 || hitSomething) {

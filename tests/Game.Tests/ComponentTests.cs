@@ -258,6 +258,35 @@ public class ComponentTests
     }
 
     [Fact]
+    public void TheEnvoysAndRomariosBallsBounceBetweenTheFloorAndTheCeiling()
+    {
+        Start.Game();
+        Start.Frames(2);
+        Solid(new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
+        Solid(new Vector3(0, 1.9f, 0), new Vector3(100, 1, 100));
+        foreach (string name in new[] { "charenvoyball", "charromarioball" })
+        {
+            GameObject prefab = Prefab(name, typeof(Weapon), typeof(CharacterController));
+            CharacterController box = prefab.GetComponent<CharacterController>();
+            box.center = new Vector3(0, 0.5f, 0);
+            box.height = 1;
+            Transform ball = Spawn(prefab).transform;
+            ball.position = new Vector3(0, 0.2f, 0);
+            // Down to the floor, up to the ceiling (0.4 above it) and down again.
+            bool floor = false, ceiling = false, back = false;
+            for (int i = 0; i < 60; i++)
+            {
+                Start.Frames(1);
+                float y = ball.position.y;
+                back |= ceiling && y < 0.01f;
+                floor |= y < 0.01f;
+                ceiling |= floor && y > 0.39f;
+            }
+            Assert.True(back, name);
+        }
+    }
+
+    [Fact]
     public void BrocksChainSpinsOnlyInHisDefaultStateAndHidesInTheFreeze()
     {
         Start.Game();

@@ -43,6 +43,8 @@ public class MissionTests
         Item jimothy = new Item("charjimothy");
         Assert.True(jimothy.isChar);
         Assert.Equal("charjimothyjump", jimothy.jumpAnim);
+        // The easy Jimothy grabs with Jimothy's own charge.
+        Assert.Equal("charjimothycharge", new Item("charjimothy_easy").aiGrabAnim);
         Assert.Equal(GameObj.AIWALK, new Item("nobody").aiList[0]);
         Assert.False(new Item("dog").isChar);
     }

@@ -258,6 +258,7 @@ public class StageTests
         Assert.Equal(0, me.pos.y, 2);
         // Past the stage's first 300 frames the boss bar names the boss.
         Assert.Equal("THE BVULCRUX", GameUI.objUI.transform.Find("uibossbar/txtname").GetComponent<Text>().text);
+        NoSpawnBoxes();
         bvulcrux.hp = 1;
         Start.Hit(me, bvulcrux);
         Until(GameUI.ST_STAGECLEAR);
@@ -270,11 +271,64 @@ public class StageTests
         Assert.InRange(me.pos.y, -5.1f, -4.9f);
         Assert.Equal(2, CameraBound.currentBoundID);
         Assert.False(map.Find("bootclubstreet").gameObject.activeSelf);
+        Assert.Empty(Engine.errors);
 
         // Stage 2 starts from its own checkpoint.
         me = Stage(2);
         Assert.Equal("bound2", CameraBound.current.name);
         Assert.InRange(me.pos.x, 62, 66);
+    }
+
+    // Zones without a spawn box, which take the map's default spawn point when entered.
+    static void NoSpawnBoxes()
+    {
+        foreach (CameraBound bound in MapManager.rootRoom.GetComponentsInChildren<CameraBound>())
+        {
+            bound.spawnBound = null;
+        }
+    }
+
+    // Wakes the campaign stage's boss of that name and fells it, which clears the stage into the
+    // end scene of its zone.
+    static void FellBoss(Player me, string name)
+    {
+        GameObj boss = null;
+        foreach (System.Collections.DictionaryEntry entry in MapManager.objectMap)
+        {
+            if (((GameObj)entry.Value).name == name)
+            {
+                boss = (GameObj)entry.Value;
+            }
+        }
+        me.transform.position = me.pos = boss.pos + Vector3.left * 3;
+        Start.Frames(90);
+        boss.hp = 1;
+        Start.Hit(me, boss);
+        Until(GameUI.ST_STAGECLEAR);
+    }
+
+    [Fact]
+    public void TheForestHoldsTheCameraInItsZoneAndHandsOnToTheCliffsSceneWithoutSpawnBoxes()
+    {
+        // Stage 3 clears at Berfa into the forest, which walks the gang out of the train's zone.
+        Player me = Stage(3);
+        Bounds train = CameraBound.current.b;
+        NoSpawnBoxes();
+        FellBoss(me, "charberfa");
+        Start.Frames(2);
+        Assert.Equal("forest", CameraBound.currentTransition);
+        // For the scene's first 320 steps the camera keeps to the zone's depth.
+        for (int start = Common.FrameCount(); Common.FrameCount() < start + 315;)
+        {
+            Start.Frames(1);
+            Assert.InRange(MyCamera.getInstance().transform.position.z, train.min.z + MapManager.camMin.z, train.max.z + MapManager.camMax.z);
+        }
+        // It ends in the cliff's zone, whose own scene hides the train left behind.
+        Until(GameUI.ST_GAME);
+        Start.Frames(2);
+        Assert.Equal("bound4", CameraBound.current.name);
+        Assert.False(MapManager.rootRoom.transform.Find("bootclubcampaign/bootclubsubwaytrain").gameObject.activeSelf);
+        Assert.Empty(Engine.errors);
     }
 
     [Fact]
