@@ -132,9 +132,10 @@ public class DailyBonus : MonoBehaviour
 		WWW www = new WWW ("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=1");
 		yield return www;
 		            
-		// An empty reply, such as after a network failure, falls back to the device clock, which
-		// the player can change.
-		if (www.text == string.Empty || www.text.Trim () == string.Empty) {
+		// An empty reply, such as after a network failure, or a non-numeric one, such as an error
+		// page, falls back to the device clock, which the player can change.
+		double milliseconds;
+		if (www.text == string.Empty || www.text.Trim () == string.Empty || www.text.Length < 2 || !double.TryParse (www.text.Substring (2), out milliseconds)) {
 			//出错的情况
 			todayDate = DateTime.Now.ToString ("yyyyMMdd"); //为空则取本地时间
 		} else { 
@@ -144,8 +145,7 @@ public class DailyBonus : MonoBehaviour
 			DateTime time = DateTime.MinValue; 
 			// The text after the first two characters is read as milliseconds since 1970; the
 			// epoch is moved to local time before adding, so a reply of "0=1000" gives the local
-			// epoch plus one second. A non-numeric reply throws here and stops the coroutine
-			// before any day is counted.
+			// epoch plus one second.
 			time = TimeZone.CurrentTimeZone.ToLocalTime (new DateTime (1970, 1, 1)).AddMilliseconds (Convert.ToDouble (datetime));
 			datetime = time.ToString (); 
 			todayDate = time.ToString ("yyyyMMdd");
@@ -434,6 +434,9 @@ public class DailyBonus : MonoBehaviour
 				this.Tip.transform.Find ("Tip").Find ("BtnNo").GetComponent<Button> ().onClick.RemoveAllListeners ();
 				this.Tip.transform.Find ("Tip").Find ("BtnNo").GetComponent<Button> ().onClick.AddListener (()=>{ 
 					onNoWatchTheAds (); });
+
+				// A new offer has not shown the give-up prompt yet.
+				isGet = false;
 					
 				break;
 			case 2:

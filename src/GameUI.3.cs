@@ -190,9 +190,9 @@ public partial class GameUI : MonoBehaviour {
 		}
 		if (isRumble){
 			bossHPRatio = 1f + automatic_ratio * 1.2f;
-			// This is a product, not a sum, so a single player (playerCount 0) gets aiHPRatio 0.
-			// Three players give 0.5*2*0.1 = 0.1.
-			aiHPRatio = 0.5f * playerCount * 0.1f;
+			// A single player (playerCount 0) gets aiHPRatio 0.5; three players give 0.5 + 2*0.1 =
+			// 0.7.
+			aiHPRatio = 0.5f + playerCount * 0.1f;
 			aiBaseDamageRatio = aiDamageRatio = 0.7f + automatic_ratio * 0.4f + playerCount * 0.05f;
 			aiStunRatio = 1.5f - automatic_ratio * 0.5f;
 			aiWalkRatio = 0.3f + automatic_ratio*0.2f;
@@ -609,7 +609,8 @@ public partial class GameUI : MonoBehaviour {
 			doContinue = true;
 		}
 
-		// In multiplayer the generic continue is cancelled; progress happens only at frame 185.
+		// In multiplayer the generic continue is cancelled; progress happens only at frame 425,
+		// after the fade from 390.
 		// The campaign map returns early until boundary 5 is reached.
 		if (isMulti){
 			if (mapID == 1 && CameraBound.currentBoundID < 5){
@@ -619,7 +620,7 @@ public partial class GameUI : MonoBehaviour {
 			if (stateFrame == -30 + _stateFrame){
 				targetOpacityWhite = 1.0f;
 			}
-			if (stateFrame == 180 + 5){
+			if (stateFrame == _stateFrame + 5){
 				if (GameSave.instance.unlockedStageID[saveRecordID] < stageID + 1){
 					GameSave.instance.unlockedStageID[saveRecordID] = stageID + 1;
 				}

@@ -1166,10 +1166,12 @@ public partial class GameUI: MonoBehaviour
 							removeOverlay ();
 						}
 						
-						// Expects names of the form btnOutfitN, since nine characters are dropped
-						// before the number. Any other name that gets focus makes int.Parse throw.
-						int outfitID = int.Parse(selectedButton.name.Substring (9));
-						(objUI.GetComponent<UICanvases> ()).btnOutfitHover (outfitID);
+						// Only btnOutfitN hovers an outfit, read from its name past the nine
+						// characters of btnOutfit; Back and Buy take the focus as they are.
+						if (selectedButton.name.StartsWith ("btnOutfit")) {
+							int outfitID = int.Parse(selectedButton.name.Substring (9));
+							(objUI.GetComponent<UICanvases> ()).btnOutfitHover (outfitID);
+						}
 					}
 				}
 			}
@@ -2355,9 +2357,10 @@ public partial class GameUI: MonoBehaviour
 					msgBoxStatus = "earnLife";
 				} else if (msgBoxStatus == "continue") {
 					// With no continues left, this hands off to the Android activity to play an ad
-					// and stays in this state.
+					// once and waits on the continue prompt again.
 					if (GameSave.instance.myContinue <= 0) {
 						print ("continue");
+						msgBoxStatus = "continue?";
 						AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 						AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 						jo.Call("PlayVideoAd", "3");
@@ -2777,7 +2780,7 @@ public partial class GameUI: MonoBehaviour
 				}
 				// On a resolution change the joystick is reset to its default corner position.
 				if (stateFrame > 1 && oldWidth != Screen.width) {
-					joySize = Screen.height * 0.23f;
+					joySize = Screen.height * 0.23f * btnScale;
 					touchID [0] = -1;
 					touchID [1] = -1;
 					for (int i = 0; i < MAX_JOY; i++) {

@@ -307,7 +307,7 @@ public class PhotonMenu:MonoBehaviour {
 	}
 	public void joinRoom (RoomInfo roomInfo) {
 		print ("joinRoom " + roomInfo.name);
-		if (roomInfo.playerCount >= roomMaxPlayer) {
+		if (roomInfo.playerCount >= (int)roomInfo.customProperties ["maxPlayer"]) {
 			GameUI.showDialog ("jimothy", "Too many people");
 		} else {
 			PhotonNetwork.JoinRoom (roomInfo.name);

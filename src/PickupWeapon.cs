@@ -275,6 +275,7 @@ public class PickupWeapon : GameObj {
 			for (int i = 0; i < boxes.Length; i++) {
 				((BoxCollider)boxes[i]).enabled = true;
 			}
+			setState(defaultState);
 
 		}
 	}

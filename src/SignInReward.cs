@@ -50,8 +50,9 @@ public class SignInReward : MonoBehaviour {
 		isCoroutine = true;
 		WWW www = new WWW (@"http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=1");
 		yield return www;
-		// With an empty response the device clock decides the date.
-		if (www.text == string.Empty || www.text.Trim () == string.Empty) {
+		// With an empty or non-numeric response the device clock decides the date.
+		double milliseconds;
+		if (www.text == string.Empty || www.text.Trim () == string.Empty || www.text.Length < 2 || !double.TryParse (www.text.Substring (2), out milliseconds)) {
 			todayDate=DateTime.Now.ToString("yyyyMMdd");
 		} else {
 			// The text from the third character on is read as milliseconds since 1970-01-01, then
@@ -503,6 +504,8 @@ public class SignInReward : MonoBehaviour {
 				ReplenishTip.transform.Find ("Tip").Find ("BtnConfirm").gameObject.SetActive (false);
 				ReplenishTip.transform.Find ("Tip").Find ("BtnYes").gameObject.SetActive (true);
 				ReplenishTip.transform.Find ("Tip").Find ("BtnNo").gameObject.SetActive (true);
+				// A make-up offer is no double offer, whatever an earlier one left.
+				isGet = false;
 				break;
 			case 2:
 				ReplenishTip.transform.Find ("Tip").Find ("TipText").GetComponent<Text> ().text ="　　本月补签次数已上限";
@@ -521,7 +524,7 @@ public class SignInReward : MonoBehaviour {
 				ReplenishTip.transform.Find ("Tip").Find ("BtnConfirm").gameObject.SetActive (false);
 				ReplenishTip.transform.Find ("Tip").Find ("BtnYes").gameObject.SetActive (true);
 				ReplenishTip.transform.Find ("Tip").Find ("BtnNo").gameObject.SetActive (true);
-				// isGet stays set until onGetAward clears it.
+				// isGet stays set until onGetAward or a make-up offer clears it.
 				isGet = true;
 				break;
 			}

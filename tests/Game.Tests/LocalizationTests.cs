@@ -124,7 +124,7 @@ public class LocalizationTests : IDisposable
     }
 
     [Fact]
-    public void TheHiddenHostRunsCoroutinesAndTheToggleKeepsTheLanguage()
+    public void TheHiddenHostRunsCoroutinesAndTheToggleTakesTheNextLanguageEveryThreeSeconds()
     {
         Start.Game();
         int steps = 0;
@@ -140,7 +140,7 @@ public class LocalizationTests : IDisposable
         Start.Frames(60 * 7);
 
         Assert.Equal(3, steps);
-        Assert.Equal("English", LocalizationManager.CurrentLanguage);
+        Assert.Equal("Spanish", LocalizationManager.CurrentLanguage);
         Assert.Empty(Engine.errors);
     }
 

@@ -242,6 +242,22 @@ public class MenuTests
     }
 
     [Fact]
+    public void APadsFocusGoesFromTheOutfitsOnToBackAndBuy()
+    {
+        Title(true);
+        Enter(GameUI.ST_OUTFITS);
+        Assert.Equal("btnOutfit0", GameUI.selectedButton.name);
+        Press("UP");
+        Assert.Equal("btnBack", GameUI.selectedButton.name);
+        Press("DOWN");
+        Assert.Equal("btnOutfit12", GameUI.selectedButton.name);
+        Assert.Equal(12, GameUI.currentOutfitID);
+        Press("DOWN");
+        Assert.Equal("btnBuy", GameUI.selectedButton.name);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
     public void AWeaponIsUpgradedForItsLevelTimesFourHundredUpToFive()
     {
         Title();

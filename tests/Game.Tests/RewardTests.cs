@@ -111,6 +111,22 @@ public class RewardTests
     }
 
     [Fact]
+    public void ATimeReplyThatIsNoNumberCountsTheDeviceDayInBothPanels()
+    {
+        using (new LocalServer("config.example=127.0.0.1,www.hko.gov.hk=127.0.0.1:{0}") { answer = () => "<html>Service Unavailable</html>" })
+        {
+            TitleUp();
+            OpenDaily();
+            Assert.Equal(Today(), PlayerPrefs.GetString("AgoDate"));
+            Assert.Equal(1, PlayerPrefs.GetInt("LoginDay"));
+            Assert.True(Lit(Day(1)));
+            Click("DailyBonus/btnReturn");
+            Assert.True(Lit(OpenSignIn()(DateTime.Now.Day)));
+            Assert.Empty(Engine.errors);
+        }
+    }
+
+    [Fact]
     public void ClaimingDayOneAndDecliningTheAdTwiceGivesFiftyCoinsAndClearsTheRedDot()
     {
         TitleUp();
@@ -232,6 +248,20 @@ public class RewardTests
             Assert.True(cell(4).Find("NoGot").gameObject.activeSelf);
             Assert.False(cell(6).Find("NoGot").gameObject.activeSelf);
             Assert.False(Lit(cell(6)));
+
+            // Today's double offer taken but its ad skipped leaves a missed day's make-up offer
+            // as it is: declined, it gives nothing; watched, it counts toward the month's ten.
+            float xp = save.myXP;
+            Click(cell(5).Find("HighLights"));
+            Click("SignInReward/ReplenishTip/Tip/BtnYes");
+            Click(cell(4).Find("NoGot"));
+            Click("SignInReward/ReplenishTip/Tip/BtnNo");
+            Assert.Equal(0, PlayerPrefs.GetInt("isSignIn3"));
+            Assert.Equal(xp, save.myXP);
+            Click(cell(4).Find("NoGot"));
+            Click("SignInReward/ReplenishTip/Tip/BtnYes");
+            GameObject.Find("SignInReward").SendMessage("SignIncallback");
+            Assert.Equal(1, PlayerPrefs.GetInt("ReplenishNumber"));
 
             Click(cell(5).Find("HighLights"));
             Assert.True(Ui("SignInReward/ReplenishTip/Tip/BtnYes").gameObject.activeInHierarchy);

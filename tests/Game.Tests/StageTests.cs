@@ -205,6 +205,20 @@ public class StageTests
         Click("btnBack");
         Assert.Equal(GameUI.ST_READY, GameUI.state);
         Assert.Equal(2, Save.myContinue);
+
+        // With none left, Continue asks the device for an ad once and waits on its prompt.
+        Start.Frames(125);
+        Save.myContinue = 0;
+        Lose(Player.GetMyPlayer());
+        Start.Frames(31);
+        Assert.Equal("BUY 20 CONTINUE", GameObject.Find("btnContinue/txt").GetComponent<Text>().text);
+        int calls = AndroidJavaObject.calls.Count;
+        Click("btnContinue");
+        Start.Frames(10);
+        Assert.Equal(calls + 1, AndroidJavaObject.calls.Count);
+        Assert.Equal(new object[] { "3" }, AndroidJavaObject.calls[calls].args);
+        Assert.Equal("continue?", GameUI.msgBoxStatus);
+        Assert.Equal(GameUI.ST_GAMEOVER, GameUI.state);
     }
 
     [Fact]
@@ -346,6 +360,8 @@ public class StageTests
         Assert.InRange(second.teamID, 10, 19);
         Assert.Equal(GameObj.AI_RUMBLEINTRO, second.introState);
         Assert.Equal(2, GameUI.waveID);
+        // A single player's rumble gives its fighters half their hp.
+        Assert.Equal(0.5f, GameUI.aiHPRatio);
         while (GameUI.stateFrame <= 301)
         {
             Start.Frames(1);

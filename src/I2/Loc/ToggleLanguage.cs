@@ -23,6 +23,7 @@ namespace I2.Loc
                 index = 0;
             else
             index = (index+1) % AllLanguages.Count;
+            LocalizationManager.CurrentLanguage = AllLanguages[index];
 
             Invoke("test", 3);
         }
