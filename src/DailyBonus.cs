@@ -146,7 +146,7 @@ public class DailyBonus : MonoBehaviour
 			// The text after the first two characters is read as milliseconds since 1970; the
 			// epoch is moved to local time before adding, so a reply of "0=1000" gives the local
 			// epoch plus one second.
-			time = TimeZone.CurrentTimeZone.ToLocalTime (new DateTime (1970, 1, 1)).AddMilliseconds (Convert.ToDouble (datetime));
+			time = TimeZone.CurrentTimeZone.ToLocalTime (new DateTime (1970, 1, 1)).AddMilliseconds (milliseconds);
 			datetime = time.ToString (); 
 			todayDate = time.ToString ("yyyyMMdd");
 

@@ -59,7 +59,7 @@ public class SignInReward : MonoBehaviour {
 			// converted to local time.
 			string timestamp=www.text.Substring(2);
 			DateTime dateTimeStart = DateTime.MinValue;
-			dateTimeStart = System.TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1)).AddMilliseconds (Convert.ToDouble (timestamp));
+			dateTimeStart = System.TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1)).AddMilliseconds (milliseconds);
 			timestamp=dateTimeStart.ToString();
 			todayDate=dateTimeStart.ToString ("yyyyMMdd");
 		}
