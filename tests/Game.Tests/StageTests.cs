@@ -302,25 +302,6 @@ public class StageTests
         }
     }
 
-    // Wakes the campaign stage's boss of that name and fells it, which clears the stage into the
-    // end scene of its zone.
-    static void FellBoss(Player me, string name)
-    {
-        GameObj boss = null;
-        foreach (System.Collections.DictionaryEntry entry in MapManager.objectMap)
-        {
-            if (((GameObj)entry.Value).name == name)
-            {
-                boss = (GameObj)entry.Value;
-            }
-        }
-        me.transform.position = me.pos = boss.pos + Vector3.left * 3;
-        Start.Frames(90);
-        boss.hp = 1;
-        Start.Hit(me, boss);
-        Until(GameUI.ST_STAGECLEAR);
-    }
-
     [Fact]
     public void TheForestHoldsTheCameraInItsZoneAndHandsOnToTheCliffsSceneWithoutSpawnBoxes()
     {
@@ -328,7 +309,19 @@ public class StageTests
         Player me = Stage(3);
         Bounds train = CameraBound.current.b;
         NoSpawnBoxes();
-        FellBoss(me, "charberfa");
+        GameObj berfa = null;
+        foreach (System.Collections.DictionaryEntry entry in MapManager.objectMap)
+        {
+            if (((GameObj)entry.Value).name == "charberfa")
+            {
+                berfa = (GameObj)entry.Value;
+            }
+        }
+        me.transform.position = me.pos = berfa.pos + Vector3.left * 3;
+        Start.Frames(90);
+        berfa.hp = 1;
+        Start.Hit(me, berfa);
+        Until(GameUI.ST_STAGECLEAR);
         Start.Frames(2);
         Assert.Equal("forest", CameraBound.currentTransition);
         // For the scene's first 320 steps the camera keeps to the zone's depth.
