@@ -623,16 +623,13 @@ public class GameObj : MonoBehaviour
 		control = GetComponent<CharacterController>();
 		// Strips Unity's "(Clone)" suffix and anything after a space, so name checks such as
 		// "trail" and "chareagle" match spawned copies.
-		base.name = base.name.Split('(')[0];
-		base.name = base.name.Split(' ')[0];
+		name = name.Split('(')[0];
+		name = name.Split(' ')[0];
 		hp = maxHP;
-		GameObj gameObj = this;
-		Vector3 position;
-		worldPos = (position = base.transform.position);
-		gameObj.spawnPos = position;
-		pos = base.transform.position;
+		spawnPos = worldPos = transform.position;
+		pos = transform.position;
 		// Start angle is the y rotation in radians, e.g. 90 degrees gives about 1.571.
-		startAngle = base.transform.eulerAngles.y / 180f * (float)Math.PI;
+		startAngle = transform.eulerAngles.y / 180f * (float)Math.PI;
 		// Spawned objects count from the next frame.
 		spawnFrame = Common.FrameCount() + 1;
 	}
@@ -669,11 +666,11 @@ public class GameObj : MonoBehaviour
 		prevDefaultState = defaultState;
 		// A hidden first renderer means the object was hidden; any state change shows every
 		// renderer again, except on the object named "chareagle".
-		if (render != null && render.Length > 0 && render[0] != null && !render[0].enabled && base.name != "chareagle")
+		if (render != null && render.Length > 0 && render[0] != null && !render[0].enabled && name != "chareagle")
 		{
 			for (int i = 0; i < render.Length; i++)
 			{
-				if ((bool)render[i])
+				if (render[i])
 				{
 					render[i].enabled = true;
 				}
@@ -688,7 +685,7 @@ public class GameObj : MonoBehaviour
 		{
 			GetComponent<Animation>().Stop();
 		}
-		if ((bool)areaAttack)
+		if (areaAttack)
 		{
 			areaAttack.SetActive(false);
 		}
@@ -732,19 +729,19 @@ public class GameObj : MonoBehaviour
 		velDamp = new Vector3(1f, 1f, 1f);
 		walkVelDamp = new Vector3(1f, 1f, 1f);
 		hurtImpact = new Vector3(0.09f, 0.09f, 0f);
-		if (teamID == 1 && (bool)GetComponent<Player>())
+		if (teamID == 1 && GetComponent<Player>())
 		{
 			GetComponent<Player>().initDamage();
 		}
-		if ((bool)objSwoosh1)
+		if (objSwoosh1)
 		{
-			UnityEngine.Object.Destroy(objSwoosh1.GetComponent<XWeaponTrail>().mMeshObj);
-			UnityEngine.Object.Destroy(objSwoosh1);
+			Destroy(objSwoosh1.GetComponent<XWeaponTrail>().mMeshObj);
+			Destroy(objSwoosh1);
 		}
-		if ((bool)objSwoosh2)
+		if (objSwoosh2)
 		{
-			UnityEngine.Object.Destroy(objSwoosh2.GetComponent<XWeaponTrail>().mMeshObj);
-			UnityEngine.Object.Destroy(objSwoosh2);
+			Destroy(objSwoosh2.GetComponent<XWeaponTrail>().mMeshObj);
+			Destroy(objSwoosh2);
 		}
 		if (state != S_LOWATTACK && state != S_BLOCK && standBoxSize.x > 0f)
 		{
@@ -756,7 +753,7 @@ public class GameObj : MonoBehaviour
 		// from it if it was a child.
 		if (state == hurtState || state == dieState || state == fallState || state == S_GRABBED)
 		{
-			if ((bool)objMount)
+			if (objMount)
 			{
 				if (objMount.state != AI_BIKEFALL)
 				{
@@ -764,9 +761,9 @@ public class GameObj : MonoBehaviour
 				}
 				objMount.teamID = -1;
 				objMount.transform.parent = MapManager.rootRoom.transform;
-				if (base.transform.parent == objMount.transform)
+				if (transform.parent == objMount.transform)
 				{
-					base.transform.parent = objMount.transform.parent;
+					transform.parent = objMount.transform.parent;
 				}
 				objMount = null;
 			}
@@ -789,7 +786,7 @@ public class GameObj : MonoBehaviour
 					GameUI.setBoss(this, nickName);
 				}
 			}
-			GetComponent<BoxCollider>().gameObject.SetActive(value: true);
+			GetComponent<BoxCollider>().gameObject.SetActive(true);
 			if (isBoss)
 			{
 				GameUI.setBoss(this, nickName);
@@ -802,7 +799,7 @@ public class GameObj : MonoBehaviour
 			// Team ids of 10 and up are recorded once in deadMap by objectID.
 			if (teamID >= 10 && !MapManager.deadMap.ContainsKey(objectID))
 			{
-				MapManager.deadMap.Add(objectID, value: true);
+				MapManager.deadMap.Add(objectID, true);
 			}
 		}
 	}
@@ -839,12 +836,12 @@ public class GameObj : MonoBehaviour
 		}
 		// Area attacks are de-duplicated by attacker id plus attack id, so one swing that overlaps
 		// several frames only hurts once.
-		string text = objAttack.objectID + objAttack.areaAttackID;
+		string attackKey = objAttack.objectID + objAttack.areaAttackID;
 		if (objAttack.areaAttackID > 0)
 		{
 			for (int i = 0; i < attackerList.Length; i++)
 			{
-				if (attackerList[i] == text)
+				if (attackerList[i] == attackKey)
 				{
 					return;
 				}
@@ -852,7 +849,7 @@ public class GameObj : MonoBehaviour
 			// attackerList is a ring of 4 slots; a fifth distinct attack overwrites the oldest, so
 			// an old attack id can hit again after four newer ones.
 			attackListID = (attackListID + 1) % attackerList.Length;
-			attackerList[attackListID] = text;
+			attackerList[attackListID] = attackKey;
 		}
 		if (objAttack.damage <= 0f)
 		{
@@ -874,15 +871,15 @@ public class GameObj : MonoBehaviour
 		}
 		shakeDelay = objAttack.shakeDelay;
 		hurtVel.y = objAttack.hurtImpact.y;
-		dirX = ((!(objAttack.pos.x < pos.x)) ? 1 : (-1));
-		dirZ = ((!(objAttack.pos.z < pos.z)) ? 1 : (-1));
+		dirX = (objAttack.pos.x < pos.x) ? -1 : 1;
+		dirZ = (objAttack.pos.z < pos.z) ? -1 : 1;
 		hurtVel.x = dirX * (0f - objAttack.hurtImpact.x) * 0.8f;
-		bool flag = true;
-		// flag controls whether hp is changed and the new state sent; a remote player's copy takes
+		bool applyHit = true;
+		// applyHit controls whether hp is changed and the new state sent; a remote player's copy takes
 		// no local damage, as its owner applies it.
 		if (isOtherPlayer)
 		{
-			flag = false;
+			applyHit = false;
 		}
 		// Remote players only react to hits from the local player.
 		if (isOtherPlayer && objAttack != Player.GetMyPlayer())
@@ -891,18 +888,18 @@ public class GameObj : MonoBehaviour
 		}
 		// The AI blocks by chance: aiBlockPercent 40 means a roll of 0-39 out of 100 blocks, and
 		// only while isBlockReady.
-		bool flag2 = isBlockReady && (float)Common.Rnd(100) < aiBlockPercent;
-		GameObject gameObject = objAttack.areaAttack;
+		bool isBlocked = isBlockReady && Common.Rnd(100) < aiBlockPercent;
+		GameObject hitArea = objAttack.areaAttack;
 		if (objAttack.GetComponent<SpinningChain>() != null && objAttack.GetComponent<SpinningChain>().areaAttack.GetActive())
 		{
-			gameObject = objAttack.GetComponent<SpinningChain>().areaAttack;
+			hitArea = objAttack.GetComponent<SpinningChain>().areaAttack;
 		}
 		// Crawling or already blocking always blocks.
 		if (state == S_CRAWL || state == S_BLOCK)
 		{
-			flag2 = true;
+			isBlocked = true;
 		}
-		if (flag2)
+		if (isBlocked)
 		{
 			Common.PlaySound("block0");
 			setState(S_BLOCK);
@@ -912,7 +909,7 @@ public class GameObj : MonoBehaviour
 				vel.x *= item.aiSlideRatio;
 			}
 			sendAction();
-			if (flag)
+			if (applyHit)
 			{
 				// A blocked hit still costs 30% of the scaled damage, e.g. 20 damage with
 				// hurtRatio 1 takes 6 hp; if that kills, the code falls through to the full-damage
@@ -923,13 +920,13 @@ public class GameObj : MonoBehaviour
 			{
 				if (objAttack.areaAttack != null)
 				{
-					GameObject gameObject2 = UnityEngine.Object.Instantiate(position: gameObject.transform.position + Vector3.back + Vector3.up * 0.5f, original: MapManager.GetInstance().fxList[1], rotation: Quaternion.identity);
+					GameObject blockFx = Instantiate(MapManager.GetInstance().fxList[1], hitArea.transform.position + Vector3.back + Vector3.up * 0.5f, Quaternion.identity);
 					// dirX of 0 would give a zero rotation, so the effect is forced to face right.
 					if (dirX == 0f)
 					{
 						dirX = 1f;
 					}
-					gameObject2.transform.eulerAngles = new Vector3(0f, dirX * 90f, 0f);
+					blockFx.transform.eulerAngles = new Vector3(0f, dirX * 90f, 0f);
 				}
 				if (objAttack.reboundAnim != null)
 				{
@@ -939,7 +936,7 @@ public class GameObj : MonoBehaviour
 			}
 		}
 		weaponHP--;
-		if (flag && objAttack.teamID == 1)
+		if (applyHit && objAttack.teamID == 1)
 		{
 			// Objects with maxHP of 1 or less count a flat 10 toward stage damage rather than the
 			// raw hit.
@@ -954,7 +951,7 @@ public class GameObj : MonoBehaviour
 		}
 		if (objAttack.areaAttack != null)
 		{
-			GameObject obj = UnityEngine.Object.Instantiate(MapManager.GetInstance().spawnList[7], pos + Vector3.up * 2f, Quaternion.identity);
+			GameObject obj = Instantiate(MapManager.GetInstance().spawnList[7], pos + Vector3.up * 2f, Quaternion.identity);
 			obj.GetComponentInChildren<TMPro.TextMeshPro>().text = string.Empty + Mathf.CeilToInt(objAttack.damage);
 			if (teamID == 1)
 			{
@@ -964,15 +961,15 @@ public class GameObj : MonoBehaviour
 			// pick one of seven random effects from fxList[5..11], the rest fxList[4].
 			if (objAttack.damage >= objAttack.baseDamage * 2.5f)
 			{
-				obj = UnityEngine.Object.Instantiate(MapManager.GetInstance().fxList[2], gameObject.transform.position + Vector3.back + Vector3.up * 0.5f, Quaternion.identity);
+				obj = Instantiate(MapManager.GetInstance().fxList[2], hitArea.transform.position + Vector3.back + Vector3.up * 0.5f, Quaternion.identity);
 			}
 			else if (Common.Rnd(100) < 30)
 			{
-				obj = UnityEngine.Object.Instantiate(MapManager.GetInstance().fxList[5 + Common.Rnd(7)], gameObject.transform.position + Vector3.back + Vector3.up * 0.5f, Quaternion.identity);
+				obj = Instantiate(MapManager.GetInstance().fxList[5 + Common.Rnd(7)], hitArea.transform.position + Vector3.back + Vector3.up * 0.5f, Quaternion.identity);
 			}
 			else
 			{
-				obj = UnityEngine.Object.Instantiate(MapManager.GetInstance().fxList[4], gameObject.transform.position + Vector3.back + Vector3.up * 0.5f, Quaternion.identity);
+				obj = Instantiate(MapManager.GetInstance().fxList[4], hitArea.transform.position + Vector3.back + Vector3.up * 0.5f, Quaternion.identity);
 			}
 			if (dirX == 0f)
 			{
@@ -990,13 +987,13 @@ public class GameObj : MonoBehaviour
 		{
 			Common.PlaySound("hit" + Common.Rnd(4));
 		}
-		if ((bool)objMount)
+		if (objMount)
 		{
 			objMount.setState(AI_BIKEFALL);
 			objMount.sendAction();
 		}
 		hurtPos = objAttack.transform.position;
-		if (flag)
+		if (applyHit)
 		{
 			hp -= objAttack.damage * hurtRatio;
 			if (Player.GetMyPlayer() == objAttack)
@@ -1037,11 +1034,11 @@ public class GameObj : MonoBehaviour
 			invFrame = Common.FrameCount() + invFrameHurt;
 			// Flash length rounds invFrameHurt down to a multiple of 5 and adds 2: 20 frames gives
 			// 22, 12 gives 12.
-			int num2 = 2 + invFrameHurt / 5 * 5;
+			int flashLength = 2 + invFrameHurt / 5 * 5;
 			// Flashing is only extended when it has nearly run out, so rapid hits do not stack it.
 			if (flashFrame <= 2)
 			{
-				flashFrame += num2;
+				flashFrame += flashLength;
 			}
 			// An invulnerable-fall attack gives 160 frames of invulnerability and empties
 			// fallPoint so the fall below always follows.
@@ -1060,7 +1057,7 @@ public class GameObj : MonoBehaviour
 				hurtVel.x = dirX * (0f - objAttack.hurtImpact.x);
 				setState(fallState);
 				vel = hurtVel;
-				if (flag)
+				if (applyHit)
 				{
 					sendAction();
 				}
@@ -1079,7 +1076,7 @@ public class GameObj : MonoBehaviour
 				{
 					vel.y = 0f;
 				}
-				if (flag)
+				if (applyHit)
 				{
 					sendAction();
 				}
@@ -1121,10 +1118,10 @@ public class GameObj : MonoBehaviour
 			delayFrame = frames;
 			if (animName != string.Empty)
 			{
-				Animation component = GetComponent<Animation>();
-				if ((bool)component)
+				Animation anim = GetComponent<Animation>();
+				if (anim)
 				{
-					component[animName].normalizedSpeed = 0f;
+					anim[animName].normalizedSpeed = 0f;
 				}
 			}
 		}
@@ -1154,11 +1151,11 @@ public class GameObj : MonoBehaviour
 		// The position alternates each frame between shakePos and 0.05 units to the right.
 		if (shakeFrame % 2 < 1)
 		{
-			base.transform.position = shakePos;
+			transform.position = shakePos;
 		}
 		else
 		{
-			base.transform.position = shakePos + Vector3.right * 0.05f;
+			transform.position = shakePos + Vector3.right * 0.05f;
 		}
 		// When the shake ends the animation resumes at its set speed; an animSpeed of 0 keeps it
 		// frozen.
@@ -1181,30 +1178,30 @@ public class GameObj : MonoBehaviour
 		{
 			return;
 		}
-		GameObj component = col.gameObject.GetComponent<GameObj>();
-		Player component2 = col.gameObject.GetComponent<Player>();
-		Ladder component3 = col.gameObject.GetComponent<Ladder>();
+		GameObj other = col.gameObject.GetComponent<GameObj>();
+		Player player = col.gameObject.GetComponent<Player>();
+		Ladder ladder = col.gameObject.GetComponent<Ladder>();
 		// A one-way ladder is only taken when the body is no more than 4 units above the ladder's
 		// origin, so falling past its top does not latch on; dead objects never grab ladders.
-		if (hp > 0f && (bool)component3 && (!component3 || !component3.isOneWay || !(base.transform.position.y > component3.transform.position.y + 4f)))
+		if (hp > 0f && ladder && (!ladder || !ladder.isOneWay || !(transform.position.y > ladder.transform.position.y + 4f)))
 		{
-			objLadder = component3;
+			objLadder = ladder;
 		}
 		// Two fireballs from different teams cancel out: both get an attack frame and each
 		// fireball's box collider is turned off, so neither goes on to damage anything.
-		if ((bool)component && (isHitFireball || isFireball) && ((bool)component && component.isFireball && component.teamID != teamID))
+		if (other && (isHitFireball || isFireball) && (other && other.isFireball && other.teamID != teamID))
 		{
-			component.attackFrame = Common.FrameCount() + 1;
+			other.attackFrame = Common.FrameCount() + 1;
 			attackFrame = Common.FrameCount() + 1;
-			BoxCollider component5 = GetComponent<BoxCollider>();
+			BoxCollider box = GetComponent<BoxCollider>();
 			if (isFireball)
 			{
-				component5.enabled = false;
+				box.enabled = false;
 			}
-			component5 = component.GetComponent<BoxCollider>();
-			if (component.isFireball)
+			box = other.GetComponent<BoxCollider>();
+			if (other.isFireball)
 			{
-				component5.enabled = false;
+				box.enabled = false;
 			}
 		}
 		else
@@ -1212,34 +1209,34 @@ public class GameObj : MonoBehaviour
 			// Ignore anything that cannot be hurt: no GameObj, itself, a zero hurtState, a
 			// fireball hit by something that is neither a fireball nor isHitFireball, or an
 			// enemy-immune target hit by an enemy.
-			if (!component || component == this || component.hurtState == 0 || (!isHitFireball && component.isFireball && !isFireball) || (component.isEnemyImmune && isEnemy))
+			if (!other || other == this || other.hurtState == 0 || (!isHitFireball && other.isFireball && !isFireball) || (other.isEnemyImmune && isEnemy))
 			{
 				return;
 			}
 			// Hits land only across teams, once the target's invulnerability window has passed,
 			// from a non-negative team, and never from an object named "trail".
-			if (component.teamID != teamID && component.invFrame < Common.FrameCount() && teamID >= 0 && base.name != "trail")
+			if (other.teamID != teamID && other.invFrame < Common.FrameCount() && teamID >= 0 && name != "trail")
 			{
-				BoxCollider component6 = component.GetComponent<BoxCollider>();
-				if (!component6 || !component6.enabled)
+				BoxCollider otherBox = other.GetComponent<BoxCollider>();
+				if (!otherBox || !otherBox.enabled)
 				{
 					return;
 				}
 				// A set grabAnim turns the contact into a grab instead of damage, and only against
 				// targets with maxHP of at least 5; anything lighter is ignored by a grabber.
-				if (grabAnim != null && grabAnim != string.Empty && component.maxHP >= 5f)
+				if (grabAnim != null && grabAnim != string.Empty && other.maxHP >= 5f)
 				{
-					// component2 is the Player on the same object; the grab needs it to be a
+					// player is the Player on the same object; the grab needs it to be a
 					// character and past its blockGrabFrame.
-					if ((bool)component2 && component2.isChar && Common.FrameCount() > component2.blockGrabFrame)
+					if (player && player.isChar && Common.FrameCount() > player.blockGrabFrame)
 					{
-						component2.onGrabbed(this);
+						player.onGrabbed(this);
 					}
 				}
 				else
 				{
-					component.onHurt(this);
-					onAttack(component);
+					other.onHurt(this);
+					onAttack(other);
 				}
 			}
 		}
@@ -1247,8 +1244,8 @@ public class GameObj : MonoBehaviour
 
 	private void OnTriggerExit(Collider col)
 	{
-		Ladder component = col.gameObject.GetComponent<Ladder>();
-		if (objLadder == component)
+		Ladder ladder = col.gameObject.GetComponent<Ladder>();
+		if (objLadder == ladder)
 		{
 			// Blocks grabbing a ladder again for 20 frames after leaving it.
 			blockLadderFrame = Common.FrameCount() + 20;
