@@ -10,7 +10,7 @@ public class FX : GameObj {
         
         //-speed-----------------------------------------------------------
 
-        pos = base.transform.position;
+        pos = transform.position;
         fadeSpeed = -0.01f;
         // With the default alpha of 0.5 falling by 0.01 per step, the effect is destroyed after
         // about 49 steps. By then the 1.01 growth has scaled it by about 1.63.
@@ -33,7 +33,7 @@ public class FX : GameObj {
             }
         }
         if (name == "charbuffyheart"){
-            base.transform.LookAt(MyCamera.getInstance().transform.position);
+            transform.LookAt(MyCamera.getInstance().transform.position);
             spin = Vector3.zero;
             vel.y = 0.1f;
             vel.x = -0.1f;
@@ -46,7 +46,7 @@ public class FX : GameObj {
         if (name == "charhangersonicfx"){
             fadeSpeed = -0.01f;
             spin = new Vector3(0, 0, 0);
-            vel = base.transform.forward * 0.1f;
+            vel = transform.forward * 0.1f;
             velDamp = new Vector3(0.98f, 0.98f, 0.98f);
             grow = new Vector3(1.03f, 1.03f, 1.03f);
         }
@@ -75,8 +75,7 @@ public class FX : GameObj {
                 for (int b = 0; b < render.Length; b++){
                     for (int c = 0; c < render[b].materials.Length; c ++){
                         Color col = render[b].materials[c].color;
-                        Color col2 = new Color(col.r - 0.8f, col.g - 1.5f, col.b + 0.2f, 0.6f);
-                        render[b].materials[c].color = col2;
+                        render[b].materials[c].color = new Color(col.r - 0.8f, col.g - 1.5f, col.b + 0.2f, 0.6f);
                     }
                 }
             }
@@ -98,26 +97,26 @@ public class FX : GameObj {
             pos.x += -0.2f + Common.Rnd(0.4f);
             pos.y += -0.2f + Common.Rnd(0.4f);
             float size = 1 + Common.Rnd(0.5f);
-            base.transform.localScale = new Vector3(size, size, size);
+            transform.localScale = new Vector3(size, size, size);
         }
         
         if (name == "charangelicaflame"){
             fadeSpeed = -0.06f;
             alpha = 1.1f;
-            vel = base.transform.forward * 0.3f;
+            vel = transform.forward * 0.3f;
             grav.y = 0.004f;
             velDamp.x = 0.7f;
             velDamp.z = 0.7f;
-            base.transform.LookAt(MyCamera.getInstance().transform.position);
+            transform.LookAt(MyCamera.getInstance().transform.position);
             spin = new Vector3(0, 0, 20);
             grow = new Vector3(1.07f, 1.07f, 1.07f);
             pos.x += -0.2f + Common.Rnd(0.4f);
             pos.y += -0.2f + Common.Rnd(0.4f);
-            euler = base.transform.eulerAngles;
+            euler = transform.eulerAngles;
             euler.z = Common.Rnd(360);
-            base.transform.eulerAngles = euler;
+            transform.eulerAngles = euler;
             float size = 1 + Common.Rnd(0.5f);
-            base.transform.localScale = new Vector3(size, size, size);
+            transform.localScale = new Vector3(size, size, size);
         }
     }
 
@@ -131,8 +130,8 @@ public class FX : GameObj {
             meshRender = GetComponentsInChildren<MeshRenderer>();
         }
 
-        base.transform.eulerAngles += spin;
-        base.transform.localScale = new Vector3(base.transform.localScale.x * grow.x, base.transform.localScale.y * grow.y, base.transform.localScale.z * grow.z);
+        transform.eulerAngles += spin;
+        transform.localScale = new Vector3(transform.localScale.x * grow.x, transform.localScale.y * grow.y, transform.localScale.z * grow.z);
 
         alpha += fadeSpeed;
         
@@ -142,20 +141,18 @@ public class FX : GameObj {
         vel.x *= velDamp.x;
         vel.y *= velDamp.y;
         vel.z *= velDamp.z;
-        base.transform.position = pos;
+        transform.position = pos;
    
         if (spriteRender){
             Color col = spriteRender.material.color;
-            Color col2 = new Color(col.r, col.g, col.b, alpha);
-            spriteRender.material.color = col2;
+            spriteRender.material.color = new Color(col.r, col.g, col.b, alpha);
         }
 
         for (int a = 0; a < meshRender.Length; a ++){
             // Renderers destroyed since they were gathered are skipped.
             if (meshRender[a]){
                 Color col = meshRender[a].material.color;
-                Color col2 = new Color(col.r, col.g, col.b, alpha);
-                meshRender[a].material.color = col2;
+                meshRender[a].material.color = new Color(col.r, col.g, col.b, alpha);
             }
         }
 
