@@ -283,13 +283,13 @@ public class MapManager : MonoBehaviour
 		if (rootRoom == null) {
 			return null;
 		}
-		GameObject newChar = (GameObject)Instantiate(weaponList[type], pos, Quaternion.identity);
-		newChar.transform.parent = rootRoom.transform;
-		GameObj m = newChar.GetComponent<GameObj>();
+		GameObject newWeapon = Instantiate(weaponList[type], pos, Quaternion.identity);
+		newWeapon.transform.parent = rootRoom.transform;
+		GameObj m = newWeapon.GetComponent<GameObj>();
 		m.isOtherPlayer = objParent.isOtherPlayer;
 		m.teamID = objParent.teamID;
 		m.angle = objParent.transform.eulerAngles.y / 180.0f * Mathf.PI;
-		newChar.transform.eulerAngles = objParent.transform.eulerAngles;
+		newWeapon.transform.eulerAngles = objParent.transform.eulerAngles;
 		m.objParent = objParent;
 		m.weaponType = type;
 		m.baseDamage = objParent.baseDamage;
@@ -312,7 +312,7 @@ public class MapManager : MonoBehaviour
 		}
 
 		Vector3 pos = defaultSpawnPos;
-		GameObject newChar = (GameObject)Instantiate(charList[skinID], pos, Quaternion.identity);
+		GameObject newChar = Instantiate(charList[skinID], pos, Quaternion.identity);
 		newChar.transform.parent = rootRoom.transform;
 		Player m = newChar.GetComponent<Player>();
 		m.transform.eulerAngles = new Vector3(0, 150.0f, 0);
@@ -433,15 +433,15 @@ public class MapManager : MonoBehaviour
 		}
 		int count = 0;
 		Vector3 camPos = MyCamera.pos;
-		// mi starts low and ma high, but below they are filled the other way round: ma gathers
-		// per-axis minimums and mi per-axis maximums of objects with maxHP above 5.
-		Vector3 mi = new Vector3 (-9999, -9999, -9999);
-		Vector3 ma = new Vector3 (9999, 9999, 9999);
+		// mi gathers per-axis minimums and ma per-axis maximums of objects with maxHP above 5; both
+		// start inverted, as miNotIdle and maNotIdle do.
+		Vector3 ma = new Vector3 (-9999, -9999, -9999);
+		Vector3 mi = new Vector3 (9999, 9999, 9999);
 		
 		// miNotIdle/maNotIdle start inverted (min at +9999, max at -9999) so the first qualifying
 		// fighter overwrites both.
-		Vector3 miNotIdle = ma;
-		Vector3 maNotIdle = mi;
+		Vector3 miNotIdle = mi;
+		Vector3 maNotIdle = ma;
 
 		foreach (DictionaryEntry pair in objectMap) {
 			GameObj o = (GameObj)pair.Value;
@@ -469,55 +469,55 @@ public class MapManager : MonoBehaviour
 						}
 					}
 					if (o.maxHP > 5) {
-						if (o.pos.x < ma.x) {
-							ma.x = o.pos.x;
-						}
-						if (o.pos.y < ma.y) {
-							ma.y = o.pos.y;
-						}
-						if (o.pos.z < ma.z) {
-							ma.z = o.pos.z;
-						}
-						if (o.pos.x > mi.x) {
+						if (o.pos.x < mi.x) {
 							mi.x = o.pos.x;
 						}
-						if (o.pos.y > mi.y) {
+						if (o.pos.y < mi.y) {
 							mi.y = o.pos.y;
 						}
-						if (o.pos.z > mi.z) {
+						if (o.pos.z < mi.z) {
 							mi.z = o.pos.z;
+						}
+						if (o.pos.x > ma.x) {
+							ma.x = o.pos.x;
+						}
+						if (o.pos.y > ma.y) {
+							ma.y = o.pos.y;
+						}
+						if (o.pos.z > ma.z) {
+							ma.z = o.pos.z;
 						}
 					}
 				}
 			}
 			
 			// This block sits inside the foreach, so the clamp runs after every object; with one
-			// object it matches a post-loop pass, and in the else branch ma and mi end as the
+			// object it matches a post-loop pass, and in the else branch mi and ma end as the
 			// fighter box, which stays inverted (±9999) when no fighter qualified.
 			if (GameUI.is1V1 || (!GameUI.hasIdleWait && GameUI.is2dMap(GameUI.mapID))) {
 				// Keeps the framed box at least 3 units past the fighter box on x, so fighters
 				// stay in view even when wider-spread objects are present.
-				if (ma.x < miNotIdle.x - 3) {
-					ma.x = miNotIdle.x - 3;
+				if (mi.x < miNotIdle.x - 3) {
+					mi.x = miNotIdle.x - 3;
 				}
-				if (ma.y < miNotIdle.y) {
-					ma.y = miNotIdle.y;
+				if (mi.y < miNotIdle.y) {
+					mi.y = miNotIdle.y;
 				}
-				if (ma.z < miNotIdle.z) {
-					ma.z = miNotIdle.z;
+				if (mi.z < miNotIdle.z) {
+					mi.z = miNotIdle.z;
 				}
-				if (mi.x > maNotIdle.x + 3) {
-					mi.x = maNotIdle.x + 3;
+				if (ma.x > maNotIdle.x + 3) {
+					ma.x = maNotIdle.x + 3;
 				}
-				if (mi.y > maNotIdle.y) {
-					mi.y = maNotIdle.y;
+				if (ma.y > maNotIdle.y) {
+					ma.y = maNotIdle.y;
 				}
-				if (mi.z > maNotIdle.z) {
-					mi.z = maNotIdle.z;
+				if (ma.z > maNotIdle.z) {
+					ma.z = maNotIdle.z;
 				}
 			} else {
-				ma = miNotIdle;
-				mi = maNotIdle;
+				mi = miNotIdle;
+				ma = maNotIdle;
 			}
 		}
 
@@ -525,7 +525,7 @@ public class MapManager : MonoBehaviour
 			if (GameUI.state != GameUI.ST_STAGECLEAR || GameUI.hasIdleWait) {
 				// The target is the midpoint of the box plus camOffset; a box from x=0 to x=10
 				// with offset (0,16,-32) gives x=5, y and z from the box centre plus 16 and -32.
-				targetCamPos = (mi * 0.5f) + (ma * 0.5f) + camOffset;
+				targetCamPos = (ma * 0.5f) + (mi * 0.5f) + camOffset;
 			}
 		}
 
