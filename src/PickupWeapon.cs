@@ -82,7 +82,7 @@ public class PickupWeapon : GameObj {
 		Transform temp = this.transform.Find("areaattack");
 
 		if (temp==null) {
-			areaAttack = (GameObject)Instantiate(MapManager.GetInstance().spawnList[5], this.transform.position, this.transform.rotation);
+			areaAttack = Instantiate(MapManager.GetInstance().spawnList[5], this.transform.position, this.transform.rotation);
 			areaAttack.transform.parent = this.transform;
 			// The area-attack box takes the centre and size of the last non-trigger box collider.
 			BoxCollider[] boxes = this.GetComponents<BoxCollider>();
@@ -93,11 +93,11 @@ public class PickupWeapon : GameObj {
 				}
 			}
 
-			((MeshRenderer)areaAttack.GetComponent<MeshRenderer>()).enabled = false;
+			areaAttack.GetComponent<MeshRenderer>().enabled = false;
 			areaAttack.SetActive(false);
 		} else {
 			areaAttack = temp.gameObject;
-			((MeshRenderer)areaAttack.GetComponent<MeshRenderer>()).enabled = false;
+			areaAttack.GetComponent<MeshRenderer>().enabled = false;
 		}
 
 		control = this.GetComponent<CharacterController>();
@@ -130,7 +130,7 @@ public class PickupWeapon : GameObj {
 		int count = 0;
 		for (int i = 0; i < bombList.Count; i++) {
 			GameObj gameObj = (GameObj)bombList[i];
-			if (gameObj && ((GameObj)bombList[i]).name == "itembomb")
+			if (gameObj && gameObj.name == "itembomb")
 				count++;
 		}
 		return count;
@@ -252,7 +252,7 @@ public class PickupWeapon : GameObj {
 			}
 
 			if (objDie) {
-				GameObject particle = (GameObject)Instantiate(objDie, transform.position, transform.rotation);
+				GameObject particle = Instantiate(objDie, transform.position, transform.rotation);
 				if (particle.GetComponent<GameObj>()) {
 					particle.GetComponent<GameObj>().damage = damage;
 					particle.GetComponent<GameObj>().baseDamage = baseDamage;
@@ -269,11 +269,11 @@ public class PickupWeapon : GameObj {
 			transform.eulerAngles = startEuler;
 			MeshRenderer[] rends = GetComponentsInChildren<MeshRenderer>();
 			for (int i = 0; i < rends.Length; i++) {
-				((MeshRenderer)rends[i]).enabled = true;
+				rends[i].enabled = true;
 			}
 			BoxCollider[] boxes = GetComponents<BoxCollider>();
 			for (int i = 0; i < boxes.Length; i++) {
-				((BoxCollider)boxes[i]).enabled = true;
+				boxes[i].enabled = true;
 			}
 			setState(defaultState);
 
@@ -323,7 +323,7 @@ public class PickupWeapon : GameObj {
 
 		// With ammo and weapon hp both spent, the held weapon is removed and the holder's attack
 		// state is set so a pickup does not take the queue.
-		if (((Player)g).ammo <= 0 && ((Player)g).weaponHP<=0 && isCarry) { //gun
+		if (g.ammo <= 0 && g.weaponHP<=0 && isCarry) { //gun
 			g.attackState = S_ATTACK; //bugfix: otherwise pickup takes queue
 			MapManager.GetInstance().removeObject(this);
 			return;

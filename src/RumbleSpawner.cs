@@ -76,7 +76,7 @@ public class RumbleSpawner : GameObj
         //対象キャラ取得
         int charID = GameUI.getCharID("char" + GameUI.currentMission.charList[spawnID]);
         GameObject c = MapManager.GetInstance().charList[charID];
-        GameObject chr = (GameObject)Instantiate(c, transform.position, transform.rotation);
+        GameObject chr = Instantiate(c, transform.position, transform.rotation);
         go = chr.GetComponent<GameObj>();
         go.isAI = true;
         go.teamID = 10 + Common.Rnd(10, this);

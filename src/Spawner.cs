@@ -134,8 +134,8 @@ public class Spawner : GameObj
 		// spawnID.
 		if (MapManager.objectMap.ContainsKey(strPlayerID) || MapManager.objectMap.ContainsKey(strBikeID)) return;
 
-		GameObject spawner = (GameObject)Instantiate(objSpawn[0], pos, transform.rotation);
-		Mount m = spawner.GetComponent<Mount>();
+		GameObject bike = Instantiate(objSpawn[0], pos, transform.rotation);
+		Mount m = bike.GetComponent<Mount>();
 
 		m.transform.eulerAngles = euler;
 		Player p = m.gameObject.GetComponentInChildren<Player>();

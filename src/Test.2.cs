@@ -5,7 +5,7 @@ public class Test : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Instantiates the prefab and logs how many MeshRenderers it contains.
-		GameObject spawner = (GameObject)Instantiate(objSpawn);
+		GameObject spawner = Instantiate(objSpawn);
 
 		var list = spawner.GetComponentsInChildren<MeshRenderer>();
 		print("list=" + list.Length);

@@ -62,7 +62,7 @@ public class spawnerBasic : MonoBehaviour
             objectID = "sp" + specialID;
             specialID++;
         }
-        GameObject go = (GameObject)Instantiate(MapManager.GetInstance().charList[GameUI.getCharID("char" + name)], transform.position, transform.rotation);
+        GameObject go = Instantiate(MapManager.GetInstance().charList[GameUI.getCharID("char" + name)], transform.position, transform.rotation);
         go.transform.parent = MapManager.rootRoom.transform;
         Player p = go.GetComponent<Player>();
         p.isAI = true;
