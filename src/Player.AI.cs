@@ -51,8 +51,8 @@ public partial class Player : Character
 			// Faces 225° (toward −x) by default, or 135° (toward +x) when the main player is on
 			// the +x side.
 			transform.eulerAngles = new Vector3(0,225,0);
-			Player player1 = GetMainPlayer();
-			if (player1 && player1.pos.x > pos.x) {
+			Player mainPlayer = GetMainPlayer();
+			if (mainPlayer && mainPlayer.pos.x > pos.x) {
 				transform.eulerAngles = new Vector3(0,135,0);
 			}
 			
@@ -457,13 +457,11 @@ public partial class Player : Character
 				sendAction();
 			}
 
-			GameObj objCarry = grabbedObj;
-			
 			// The object is held 2.2 units above the feet, scaled with the actor: at localScale.y
 			// 1.5 that is 3.3 units. Both its transform and its pos field are written.
 			Vector3 carryPos = transform.position + new Vector3(0, 2.2f, 0) * transform.localScale.y;
 			grabbedObj.transform.position = carryPos;
-			objCarry.pos = carryPos;
+			grabbedObj.pos = carryPos;
 			grabbedObj.transform.eulerAngles = transform.eulerAngles;
 			if (control.isGrounded) {
 				vel.y = 0;

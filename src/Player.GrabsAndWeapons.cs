@@ -345,17 +345,17 @@ public partial class Player : Character
 				setState(defaultState);
 				return;
 			}
-			Transform gun = transform.Find("weaponLoaded");
+			Transform bike = transform.Find("weaponLoaded");
 			// Stick pushes add to velocity, and the 0.96 damping caps the speed; in platformer
 			// mode only x is driven.
-			if(GameUI.joyDist[controllerID]>10){ // Activate flame
-				gun.GetComponent<Animation>().Play("itembikeanim");
+			if(GameUI.joyDist[controllerID]>STICK_DEAD){ // Activate flame
+				bike.GetComponent<Animation>().Play("itembikeanim");
 				vel.x+=Mathf.Sin(GameUI.joyAngle[controllerID])*0.007f;
 				if(!isPlatformer){
 					vel.z+=Mathf.Cos(GameUI.joyAngle[controllerID])*0.007f;
 				}
 			}else{
-				gun.GetComponent<Animation>().Stop();
+				bike.GetComponent<Animation>().Stop();
 			}
 			if(control.isGrounded && kPressB==1){ // Jump
 				vel.y = 0.28f;
@@ -396,7 +396,7 @@ public partial class Player : Character
 				setState(defaultState);
 				return;
 			}
-			if(GameUI.joyDist[controllerID]>10){ // Accelerate
+			if(GameUI.joyDist[controllerID]>STICK_DEAD){ // Accelerate
 				vel.x+=Mathf.Sin(GameUI.joyAngle[controllerID])*0.02f;
 				if(!isPlatformer){
 					vel.z+=Mathf.Cos(GameUI.joyAngle[controllerID])*0.02f;
@@ -415,8 +415,8 @@ public partial class Player : Character
 				Vector3 spawnPos = pos+Vector3.up*2+transform.forward*1.5f;
 				// Spawns the shell from spawnList index 4, on this player's team so teammates are
 				// not hit.
-				GameObject tank = Instantiate(MapManager.GetInstance().spawnList[4], spawnPos, transform.rotation) as GameObject;
-				GameObj gameObj = tank.GetComponent<GameObj>();
+				GameObject shell = Instantiate(MapManager.GetInstance().spawnList[4], spawnPos, transform.rotation);
+				GameObj gameObj = shell.GetComponent<GameObj>();
 				gameObj.teamID = teamID;
 				gameObj.fallDamage = 100;
 				gameObj.damage = baseDamage;

@@ -58,8 +58,8 @@ public partial class Player : Character
 		}
 		else if( kPressA == 1 && Common.FrameCount() > GameUI.blockAttackFrame )
 		{
-			angle = dirX * 3.1415926538f * 0.5f;
-			transform.eulerAngles = new Vector3( 0, angle * 180f / 3.1415926538f );
+			angle = dirX * Mathf.PI * 0.5f;
+			transform.eulerAngles = new Vector3( 0, angle * 180f / Mathf.PI );
 			playSound( "swoosh" + Common.Rnd(3) );
 			setState( attackState );
 
@@ -84,7 +84,7 @@ public partial class Player : Character
 			if( Common.getDist3( vel ) > walkSpeed * 0.5f )
 			{
 				angle = Mathf.Atan2( vel.x, vel.z );
-				transform.eulerAngles = new Vector3( 0, angle * 180f / 3.1415926538f );
+				transform.eulerAngles = new Vector3( 0, angle * 180f / Mathf.PI );
 				doAnim( walkAnim, 1 );
 			}
 			else if( stateFrame > 1 )
@@ -94,7 +94,7 @@ public partial class Player : Character
 			}
 
 			if( isPlatformer )
-				angle = dirX * 3.1415926538f * 0.5f;
+				angle = dirX * Mathf.PI * 0.5f;
 		}
 
 		// Comparing against the last sent velocity, not last frame's, means slow drift still
@@ -209,7 +209,7 @@ public partial class Player : Character
 			doAnim( walkAnim );
 
 			grav = Vector3.zero;
-			angle = transform.eulerAngles.y / 180f * 3.1415926538f;
+			angle = transform.eulerAngles.y / 180f * Mathf.PI;
 		}
 
 		// Speeds of 0.01 or more keep walking; below that, from frame 2 on, velocity is zeroed and
@@ -440,7 +440,7 @@ public partial class Player : Character
 			dirZ = 0;
 			// In platformer mode the character always faces straight along X: dirX of 1 gives a
 			// quarter turn (90 degrees), -1 gives -90.
-			angle = dirX * 3.1415926538f * 0.5f;
+			angle = dirX * Mathf.PI * 0.5f;
 			transform.eulerAngles = new Vector3( 0f, dirX * 90f, 0f );
 		}
 
@@ -638,11 +638,11 @@ public partial class Player : Character
 		// its current pickup is grabbed at once and the grab is sent to other players.
 		if( state != AI_CARRY && defaultState != ST_DOG )
 		{
-			GameObj temp = PickupWeapon.getClosestBomb( pos );
-			if( temp && Mathf.Abs( temp.pos.x - MapManager.targetCamPos.x ) < 7 )
-				targetPos = temp.pos;
+			GameObj bomb = PickupWeapon.getClosestBomb( pos );
+			if( bomb && Mathf.Abs( bomb.pos.x - MapManager.targetCamPos.x ) < 7 )
+				targetPos = bomb.pos;
 
-			if( temp == objPickup && objPickup && objPickup.control.isGrounded )
+			if( bomb == objPickup && objPickup && objPickup.control.isGrounded )
 			{
 				grabbedID = objPickup.objectID;
 				objPickup = null;

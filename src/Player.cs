@@ -208,10 +208,10 @@ public partial class Player : Character
 	{
 		// setState may reset velocity, so the current velocity is saved and restored to carry
 		// momentum into the drop.
-		Vector3 v3 = vel;
+		Vector3 savedVel = vel;
 		setState(S_DROP);
 		grav.y = -0.013f;
-		vel = v3;
+		vel = savedVel;
 	}
 	void onCycleComplete()
 	{
@@ -520,7 +520,6 @@ public partial class Player : Character
 		{
 			if (kPressB == 1 && state == S_JUMP)
 			{
-				Vector3 v3 = vel;
 				//jump again
 				playSound("jump"+Common.Rnd(3));
 				setState(S_DOUBLEJUMP);
@@ -531,9 +530,9 @@ public partial class Player : Character
 			else if (kPressA == 1 && state != S_DROP)
 			{
 				playSound("swoosh"+Common.Rnd(3));
-				Vector3 v3 = vel;
+				Vector3 savedVel = vel;
 				setState(S_JUMPATTACK);
-				vel = v3;
+				vel = savedVel;
 				sendAction();
 				return;
 			}
@@ -545,7 +544,7 @@ public partial class Player : Character
 			if (isHuman)
 			{
 				playSound("land"+Common.Rnd(3));
-				GameObject obj = Instantiate(MapManager.GetInstance().fxList[12], pos, transform.rotation);
+				Instantiate(MapManager.GetInstance().fxList[12], pos, transform.rotation);
 			}
 			setState(defaultState);
 		}
@@ -714,11 +713,11 @@ public partial class Player : Character
 		// scale.
 		if (!transform.Find("body/rightarm/rightelbow/weapon2"))
 		{
-			GameObject obj2 = new GameObject("weapon2");
-			obj2.transform.parent = transform.Find("body/rightarm/rightelbow");
-			obj2.transform.localPosition = new Vector3(0, 0, 0);
-			obj2.transform.localScale = new Vector3(1, 1, 1);
-			obj2.transform.localEulerAngles = new Vector3(0, 0, 0);
+			GameObject weaponMount = new GameObject("weapon2");
+			weaponMount.transform.parent = transform.Find("body/rightarm/rightelbow");
+			weaponMount.transform.localPosition = new Vector3(0, 0, 0);
+			weaponMount.transform.localScale = new Vector3(1, 1, 1);
+			weaponMount.transform.localEulerAngles = new Vector3(0, 0, 0);
 		}
 
 		if (go.name.StartsWith("weapon"))
@@ -946,11 +945,11 @@ public partial class Player : Character
 				// level 2 that is 20 + 20 = 40, and the total is clamped to maxHP below.
 				float addAmount = maxHP*0.2f+GameSave.instance.weaponLevel[3]*10;
 				hp += addAmount;
-				GameObject obj2 = Instantiate(MapManager.GetInstance().spawnList[7], 
+				GameObject healText = Instantiate(MapManager.GetInstance().spawnList[7], 
 				                              pos+Vector3.up, 
 				                              Quaternion.identity);
-				obj2.GetComponentInChildren<TextMeshPro>().text = "+"+Mathf.CeilToInt(addAmount);
-				obj2.GetComponent<FloatingText>().colorID = 2;
+				healText.GetComponentInChildren<TextMeshPro>().text = "+"+Mathf.CeilToInt(addAmount);
+				healText.GetComponent<FloatingText>().colorID = 2;
 				if (hp > maxHP)
 					hp = maxHP;
 				
