@@ -491,12 +491,12 @@ public class Weapon : GameObj
 				GameObject boom = Instantiate(objDie, transform.position, transform.rotation);
 				boom.transform.eulerAngles = Vector3.zero;
 
-				GameObj objRocket = boom.GetComponent<GameObj>();
+				GameObj objBoom = boom.GetComponent<GameObj>();
 				// The explosion takes over the rocket's team and damage so it hits the same side
 				// for the same amount.
-				objRocket.baseDamage = baseDamage;
-				objRocket.damage = damage;
-				objRocket.teamID = teamID;
+				objBoom.baseDamage = baseDamage;
+				objBoom.damage = damage;
+				objBoom.teamID = teamID;
 			}
 			MapManager.GetInstance().removeObject(this);
 		}
@@ -572,8 +572,8 @@ public class Weapon : GameObj
 
 		if (stateFrame % 5 == 1) {
 			// Requires at least one entry in objSpawn.
-			GameObject up = Instantiate(objSpawn[0], transform.position, transform.rotation);
-			up.transform.eulerAngles = new Vector3(0, 0, 0);
+			GameObject puff = Instantiate(objSpawn[0], transform.position, transform.rotation);
+			puff.transform.eulerAngles = new Vector3(0, 0, 0);
 		}
 
 		if (attackFrame > 0 || stateFrame > 60 || hitSomething) {
@@ -597,17 +597,17 @@ public class Weapon : GameObj
 		transform.eulerAngles = new Vector3(0, 0, 0);
 
 		if (stateFrame % 1 == 0) {
-			GameObject up = Instantiate(objSpawn[0], transform.position, transform.rotation);
+			GameObject puff = Instantiate(objSpawn[0], transform.position, transform.rotation);
 			// Each trail puff is jittered by ±0.5 on X and Y and scaled between 0.3 and 0.9. It
 			// drifts at 80% of the ball's speed and slows by 10% per tick.
-			up.transform.position += Vector3.right * (-0.5f + Common.Rnd(1f));
-			up.transform.position += Vector3.up * (-0.5f + Common.Rnd(1f));
-			up.transform.eulerAngles = new Vector3(0, 0, 0);
+			puff.transform.position += Vector3.right * (-0.5f + Common.Rnd(1f));
+			puff.transform.position += Vector3.up * (-0.5f + Common.Rnd(1f));
+			puff.transform.eulerAngles = new Vector3(0, 0, 0);
 			float scale = 0.3f + Common.Rnd(0.6f);
-			up.transform.localScale = new Vector3(scale, scale, scale);
-			up.GetComponent<FX>().vel = vel * 0.8f;
-			up.GetComponent<FX>().velDamp = new Vector3(0.9f, 0.9f, 0.9f);
-			up.GetComponentInChildren<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);
+			puff.transform.localScale = new Vector3(scale, scale, scale);
+			puff.GetComponent<FX>().vel = vel * 0.8f;
+			puff.GetComponent<FX>().velDamp = new Vector3(0.9f, 0.9f, 0.9f);
+			puff.GetComponentInChildren<SpriteRenderer>().color = new Color(1, 1, 1, 0.5f);
 		}
 
 		bool hitSomething = (control.collisionFlags & CollisionFlags.Sides) != 0;
