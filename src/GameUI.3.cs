@@ -8,19 +8,19 @@ using Rewired;
 
 public partial class GameUI : MonoBehaviour {
 
-	public static void setOutfit(UnityEngine.GameObject obj,int outfitID){
-		UnityEngine.Transform trHead = obj.transform.Find("body/head");
-		UnityEngine.Transform trBody = obj.transform.Find("body");
+	public static void setOutfit(GameObject obj,int outfitID){
+		Transform trHead = obj.transform.Find("body/head");
+		Transform trBody = obj.transform.Find("body");
 		if(!trBody) {
 			return;
 		}
-		UnityEngine.Transform trOutfitHead = obj.transform.Find("body/head/outfithead");
-		UnityEngine.Transform trOutfitBody = obj.transform.Find("body/outfitbody");
+		Transform trOutfitHead = obj.transform.Find("body/head/outfithead");
+		Transform trOutfitBody = obj.transform.Find("body/outfitbody");
 		if(trOutfitHead) {
-			UnityEngine.Object.Destroy(trOutfitHead.gameObject);
+			Destroy(trOutfitHead.gameObject);
 		}
 		if(trOutfitBody) {
-			UnityEngine.Object.Destroy(trOutfitBody.gameObject);
+			Destroy(trOutfitBody.gameObject);
 		}
 		// The body mesh is turned back on before any early return, so outfitID below zero (no
 		// outfit) always leaves the plain body visible.
@@ -30,12 +30,12 @@ public partial class GameUI : MonoBehaviour {
 		}
 		// outfitID must be a valid index into MapManager's outfitList; there is no bounds check.
 		// The prefab's name prefix decides whether it is mounted on the head or replaces the body.
-		UnityEngine.GameObject objOutfit = UnityEngine.Object.Instantiate(MapManager.GetInstance().outfitList[outfitID],UnityEngine.Vector3.zero,UnityEngine.Quaternion.identity);
+		GameObject objOutfit = Instantiate(MapManager.GetInstance().outfitList[outfitID],Vector3.zero,Quaternion.identity);
 		if(objOutfit.name.StartsWith("outfithead")) {
 			objOutfit.transform.parent = trHead;
-			objOutfit.transform.localPosition = UnityEngine.Vector3.zero;
-			objOutfit.transform.localEulerAngles = UnityEngine.Vector3.zero;
-			objOutfit.transform.localScale = new UnityEngine.Vector3(1.0f,1.0f,1.0f);
+			objOutfit.transform.localPosition = Vector3.zero;
+			objOutfit.transform.localEulerAngles = Vector3.zero;
+			objOutfit.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
 			objOutfit.name = "outfithead";
 		}
 		if(objOutfit.name.StartsWith("outfitbody")) {
@@ -45,11 +45,11 @@ public partial class GameUI : MonoBehaviour {
 			// later setOutfit on the same object then fails at the GetComponent<MeshRenderer>()
 			// call above, so repeat dressing is only safe on ST_OUTFITS.
 			if(state != ST_OUTFITS) {
-				UnityEngine.Object.Destroy(trBody.GetComponent<MeshRenderer>());
+				Destroy(trBody.GetComponent<MeshRenderer>());
 			}
-			objOutfit.transform.localPosition = UnityEngine.Vector3.zero;
-			objOutfit.transform.localEulerAngles = UnityEngine.Vector3.zero;
-			objOutfit.transform.localScale = new UnityEngine.Vector3(1.0f,1.0f,1.0f);
+			objOutfit.transform.localPosition = Vector3.zero;
+			objOutfit.transform.localEulerAngles = Vector3.zero;
+			objOutfit.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
 			objOutfit.name = "outfitbody";
 		}
 	}
@@ -86,7 +86,7 @@ public partial class GameUI : MonoBehaviour {
 				MyCamera.getInstance().wallPaper[i].GetComponent<SpriteRenderer>().enabled = false;
 			}
 		}
-		if (GameObjectExtensions.GetActive(GetInstance().uiLetterBox)){
+		if (GetInstance().uiLetterBox.GetActive()){
 			GetInstance().uiLetterBox.GetComponent<Animation>().Play("fadeoutLetterbox");
 		}
 
@@ -117,8 +117,8 @@ public partial class GameUI : MonoBehaviour {
 		// diff is divided by 4.0f, so the result stays fractional even if diff is an integer. Diff
 		// 1 with one player yields 0.
 		float automatic_ratio = (currentMission.diff - 1) / 4.0f;
-		float playerCount = getPlayerCount() - 1;
-		automatic_ratio += (playerCount) * 0.15f;
+		float extraPlayers = getPlayerCount() - 1;
+		automatic_ratio += (extraPlayers) * 0.15f;
 		if (automatic_ratio > 1.2f){
 			automatic_ratio = 1.2f;
 		}
@@ -128,7 +128,7 @@ public partial class GameUI : MonoBehaviour {
 		bossStunRatio = 1.0f;
 		// Boss stun chance drops 20 points per extra player and is floored at 40, reached from 4
 		// extra players on.
-		bossStunPercent = 100-playerCount * 20;
+		bossStunPercent = 100-extraPlayers * 20;
 		if (bossStunPercent < 40){
 			bossStunPercent = 40;
 		}
@@ -136,36 +136,36 @@ public partial class GameUI : MonoBehaviour {
 		aiWalkRatio = 0.35f + automatic_ratio * 0.3f;
 		aiThinkRatio = 4f - automatic_ratio * 3f;
 		aiBaseDamageRatio = aiDamageRatio = 0.6f + automatic_ratio * 0.4f;
-		aiHPRatio = 1f + automatic_ratio * 1.2f + playerCount * 0.1f;
+		aiHPRatio = 1f + automatic_ratio * 1.2f + extraPlayers * 0.1f;
 		bossHPRatio = 1f + automatic_ratio * 1.5f;
-		bossStunRatio = 1 - playerCount * 0.2f;
+		bossStunRatio = 1 - extraPlayers * 0.2f;
 		if (bossStunRatio < 0.5f){
 			bossStunRatio = 0.5f;
 		}
 		// Later mode blocks (2D map, 1v1, FFA, bomb FFA, rumble) run in this order and overwrite
 		// earlier values. The last matching block wins for every field it sets.
 		if (mapID == 23){
-			aiHPRatio = 0.8f + automatic_ratio * 1.0f + playerCount*0.1f;
+			aiHPRatio = 0.8f + automatic_ratio * 1.0f + extraPlayers*0.1f;
 		}
 		if (is2dMap(currentMission.mapID)){
 			aiBaseDamageRatio = aiDamageRatio = 0.6f + automatic_ratio * 1f;
 			aiStunRatio = 1.2f - automatic_ratio * 0.4f;
 			aiWalkRatio = 0.3f + automatic_ratio * 1f;
 			aiThinkRatio = 3f - automatic_ratio * 0.6f;
-			bossHPRatio = 1.2f + automatic_ratio * 1.8f + playerCount * 0.2f;
+			bossHPRatio = 1.2f + automatic_ratio * 1.8f + extraPlayers * 0.2f;
 		}
 		if (is1V1){
-			bossHPRatio = 1.3f + automatic_ratio * 2.2f + playerCount * 0.2f;
-			aiHPRatio = 0.9f + automatic_ratio * 1f + playerCount * 0.1f;
+			bossHPRatio = 1.3f + automatic_ratio * 2.2f + extraPlayers * 0.2f;
+			aiHPRatio = 0.9f + automatic_ratio * 1f + extraPlayers * 0.1f;
 			aiBaseDamageRatio = aiDamageRatio = 0.7f + automatic_ratio * 1.5f;
 			aiStunRatio = 1.2f - automatic_ratio * 0.6f;
 			aiWalkRatio = 0.7f + automatic_ratio * 1.4f;
-			aiThinkRatio = 4f - automatic_ratio * 3f - playerCount * 0.2f;
-			bossStunPercent = 100-playerCount * 25;
+			aiThinkRatio = 4f - automatic_ratio * 3f - extraPlayers * 0.2f;
+			bossStunPercent = 100-extraPlayers * 25;
 			if (bossStunPercent < 40){
 				bossStunPercent = 40;
 			}
-			bossStunRatio = 1.2f - playerCount * 0.15f;
+			bossStunRatio = 1.2f - extraPlayers * 0.15f;
 			if (bossStunRatio < 0.5f){
 				bossStunRatio = 0.5f;
 			}
@@ -190,10 +190,10 @@ public partial class GameUI : MonoBehaviour {
 		}
 		if (isRumble){
 			bossHPRatio = 1f + automatic_ratio * 1.2f;
-			// A single player (playerCount 0) gets aiHPRatio 0.5; three players give 0.5 + 2*0.1 =
+			// A single player (extraPlayers 0) gets aiHPRatio 0.5; three players give 0.5 + 2*0.1 =
 			// 0.7.
-			aiHPRatio = 0.5f + playerCount * 0.1f;
-			aiBaseDamageRatio = aiDamageRatio = 0.7f + automatic_ratio * 0.4f + playerCount * 0.05f;
+			aiHPRatio = 0.5f + extraPlayers * 0.1f;
+			aiBaseDamageRatio = aiDamageRatio = 0.7f + automatic_ratio * 0.4f + extraPlayers * 0.05f;
 			aiStunRatio = 1.5f - automatic_ratio * 0.5f;
 			aiWalkRatio = 0.3f + automatic_ratio*0.2f;
 			aiThinkRatio = 5f - automatic_ratio*1.5f;
@@ -332,7 +332,7 @@ public partial class GameUI : MonoBehaviour {
 		}
 	}
 
-	public static void fix(string a_name) {
+	public static void enableObjsWithName(string a_name) {
 		var gos = Resources.FindObjectsOfTypeAll<GameObject>().Where(obj => obj.name == a_name);
 		foreach(GameObject go in gos) {
 			go.SetActive(true);
@@ -480,18 +480,18 @@ public partial class GameUI : MonoBehaviour {
 			Destroy(objLargeText);
 			objUI.SetActive(false);
 			if (mapID != 23){
-				objLargeText = Instantiate(objKO,Vector3.zero,Quaternion.identity) as UnityEngine.GameObject;
+				objLargeText = Instantiate(objKO,Vector3.zero,Quaternion.identity);
 				uiLetterBox.SetActive(true);
 				uiLetterBox.GetComponent<Animation>().Play("fadeinLetterbox");
 				GameObject.Find("rewardlayer").SetActive(isMulti);
 				if (isMulti){
 					//reward
-					GameSave.instance.myCoin += Mathf.CeilToInt((float)( ((float)currentMission.reward) * 0.6f ));
+					GameSave.instance.myCoin += Mathf.CeilToInt(currentMission.reward * 0.6f);
 					//xp
-					addXP((float)currentMission.reward * 0.6f);
+					addXP(currentMission.reward * 0.6f);
 					addXPChar(myCharID,prevReward * 0.2f);
-					float someValue = (float)currentMission.reward / (float)(getMaxXP(GameSave.instance.myLevel));
-					int percent = Mathf.RoundToInt(someValue * 100);
+					float rewardXPRatio = (float)currentMission.reward / getMaxXP(GameSave.instance.myLevel);
+					int percent = Mathf.RoundToInt(rewardXPRatio * 100);
 					GameObject.Find("txtRewardXP").GetComponent<Text>().text = percent + "%";
 					GameObject.Find("txtRewardMoney").GetComponent<Text>().text = "" + currentMission.reward;
 					GameUI.saveRecord();
@@ -604,8 +604,8 @@ public partial class GameUI : MonoBehaviour {
 				UnityEngine.Object.Destroy(objOverlay);
 			}
 		}
-		int _stateFrame = isMulti ? 420 : 180;
-		if(stateFrame == _stateFrame && !objOverlay) {
+		int continueFrame = isMulti ? 420 : 180;
+		if(stateFrame == continueFrame && !objOverlay) {
 			doContinue = true;
 		}
 
@@ -617,10 +617,10 @@ public partial class GameUI : MonoBehaviour {
 				return;
 			}
 			doContinue = false;
-			if (stateFrame == -30 + _stateFrame){
+			if (stateFrame == -30 + continueFrame){
 				targetOpacityWhite = 1.0f;
 			}
-			if (stateFrame == _stateFrame + 5){
+			if (stateFrame == continueFrame + 5){
 				if (GameSave.instance.unlockedStageID[saveRecordID] < stageID + 1){
 					GameSave.instance.unlockedStageID[saveRecordID] = stageID + 1;
 				}
@@ -709,7 +709,7 @@ public partial class GameUI : MonoBehaviour {
 				// full reward is always granted on a solo continue.
 				if (state != ST_STAGECLEAR) {
 					Debug.Log("valvito:" + currentMission.reward + "/" + currentMission.reward);
-					addXP((float)currentMission.reward);
+					addXP(currentMission.reward);
 					GameSave.instance.myCoin += currentMission.reward;
 				}
 			}
