@@ -347,17 +347,17 @@ public partial class GameUI: MonoBehaviour
 			}
 			// This is the strip position at which the comic ends. Group 4 scrolls two extra panels
 			// past its nominal end.
-			float comicTargetX2 = storyEndID * -12;
+			float comicEndX = storyEndID * -12;
 			if (groupID == 4) {
-				comicTargetX2 -= 12 * 2;
+				comicEndX -= 12 * 2;
 			}
 			// Once the strip reaches the end position, fade to white. The next screen is chosen
 			// after at least 40 frames and an almost complete fade.
-			if (comicTargetX <= comicTargetX2) {
+			if (comicTargetX <= comicEndX) {
 				targetOpacityWhite = 1;
 				if (stateFrame > 40 && Mathf.Abs (targetOpacityWhite - opacityWhite) <= 0.05f) {
 					// Story progress becomes 40 plus 20 times groupID. Example: group 2 stores 80.
-					GameSave.instance.nextStoryPercent = 40 + (int)(groupID * 20);
+					GameSave.instance.nextStoryPercent = 40 + groupID * 20;
 					targetOpacityWhite = 0;
 					// A pending draft takes priority over the map. In multiplayer, leaving goes
 					// through ST_LEAVEGAMEMULTI so Photon can disconnect first.
@@ -403,7 +403,7 @@ public partial class GameUI: MonoBehaviour
 						stateFrame = 1;
 						comicMorphRatio = 0;
 						comicTargetX -= 12;
-						if (groupID == 4 && comicTargetX <= comicTargetX2 + 12) {
+						if (groupID == 4 && comicTargetX <= comicEndX + 12) {
 							Common.PlayMusic ("bgmending");
 						}
 						UICanvases.isPressOK = false;
@@ -431,7 +431,7 @@ public partial class GameUI: MonoBehaviour
 				GameObject.Destroy (objUI);
 				MapManager.removeRooms ();
 				objBG = Instantiate (Resources.Load ("maptitle"), new Vector3 (3.3f, -19.7f, 39), Quaternion.identity) as GameObject;
-				objUI = GameObject.Instantiate (objTitle, Vector3.zero, Quaternion.identity) as GameObject;
+				objUI = GameObject.Instantiate (objTitle, Vector3.zero, Quaternion.identity);
 				EnterReward.instance.ShowSelf ();
 				myDeath = 0;
 				loadRecord();
@@ -520,13 +520,12 @@ public partial class GameUI: MonoBehaviour
 				for (int i = 0; i < 4; i++) {
 					GameSave.instance.unlockedStageID [i] = 0;
 				}
-				int resetValue = 0;
-				nextFFA = resetValue;
-				nextRumble = resetValue;
-				nextChallenge = resetValue;
-				nextBombs = resetValue;
-				mapTurn = resetValue;
-				nextGangID = resetValue;
+				nextFFA = 0;
+				nextRumble = 0;
+				nextChallenge = 0;
+				nextBombs = 0;
+				mapTurn = 0;
+				nextGangID = 0;
 				nextMapID = 4;
 				GameSave.instance.myContinue = 3;
 				dialogID = "mapIntro";
@@ -569,13 +568,12 @@ public partial class GameUI: MonoBehaviour
 				for (int i = 0; i < MAX_WEAPON_ID; i++) {
 					GameSave.instance.weaponLevel [i] = 0;
 				}
-				int resetValue = 0;
-				nextFFA = resetValue;
-				nextRumble = resetValue;
-				nextChallenge = resetValue;
-				nextBombs = resetValue;
-				mapTurn = resetValue;
-				nextGangID = resetValue;
+				nextFFA = 0;
+				nextRumble = 0;
+				nextChallenge = 0;
+				nextBombs = 0;
+				mapTurn = 0;
+				nextGangID = 0;
 				nextMapID = 4;
 				for (int i = 0; i < 4; i++) {
 					GameSave.instance.unlockedStageID [i] = 6;
@@ -613,7 +611,6 @@ public partial class GameUI: MonoBehaviour
 			// Controller navigation starts 30 frames in. Later directions in the same frame
 			// override earlier ones.
 			if (stateFrame > 30 && ReInput.isReady && isControllerControl) {
-				Selectable pre = selectedButton;
 				Selectable next = null;
 				if (getButtonDownAny ("UP"))
 					next = selectedButton.FindSelectableOnUp ();
@@ -757,8 +754,8 @@ public partial class GameUI: MonoBehaviour
 					}
 				}
 				string charName = "char" + rareList [rareIndex];
-				int charID2 = getCharID (charName);
-				GameObject go = Instantiate (MapManager.GetInstance ().charList [charID2], (objBG.transform.Find ("draftSpawner"))) as GameObject;
+				int draftCharID = getCharID (charName);
+				GameObject go = Instantiate (MapManager.GetInstance ().charList [draftCharID], (objBG.transform.Find ("draftSpawner")));
 				go.transform.localPosition = Vector3.zero;
 				go.transform.eulerAngles = new Vector3 (0, 180, 0);
 				Vector3 localScale = go.transform.localScale;
@@ -768,8 +765,8 @@ public partial class GameUI: MonoBehaviour
 				go.transform.localScale = localScale;
 				// The award applies only to a character not yet owned. Ownership is counted for
 				// the 5-hero and 20-hero achievements.
-				if (stateFrame == 180 && GameSave.instance.charStatus [charID2] != 2) {
-					GameSave.instance.charStatus [charID2] = 2;
+				if (stateFrame == 180 && GameSave.instance.charStatus [draftCharID] != 2) {
+					GameSave.instance.charStatus [draftCharID] = 2;
 					int heroCount = 0;
 					for (int i = 0; i < MAX_CHAR_ID; i++) {
 						if (GameSave.instance.charStatus [i] == 2) {
@@ -782,10 +779,10 @@ public partial class GameUI: MonoBehaviour
 					if (heroCount >= 20) {
 						unlockAchievement ("YOUR_ACHIEVEMENT_ID_2");
 					}
-					Item itemChar = myItem = new Item (charName);
+					myItem = new Item (charName);
 					// The new hero joins the equipped gang only if its stars still fit within the
 					// gang's star limit.
-					if (equippedStarCount + itemChar.starCount <= getMaxStarCount ()) {
+					if (equippedStarCount + myItem.starCount <= getMaxStarCount ()) {
 						GameSave.instance.equipListChar.Add (charName);
 					}
 
@@ -832,9 +829,9 @@ public partial class GameUI: MonoBehaviour
 			// rumble mode the payout is the share of waves reached instead. Example: 300 damage
 			// gives 60, a loss gives 48, and reaching wave 3 of 5 gives 36.
 			currentMission.reward = Mathf.CeilToInt (stageDamage * 0.2f);
-			float reward2 = isWin ? currentMission.reward : currentMission.reward * 0.8f;
+			float payout = isWin ? currentMission.reward : currentMission.reward * 0.8f;
 			if (isRumble) {
-				reward2 = Mathf.CeilToInt (currentMission.reward * waveID / maxWaveID);
+				payout = Mathf.CeilToInt (currentMission.reward * waveID / maxWaveID);
 			}
 			if (stateFrame == 1) {
 				stopEveryPlayRecording ();
@@ -858,9 +855,9 @@ public partial class GameUI: MonoBehaviour
 				} else {
 					GameObject.Find ("txtStageCleared").GetComponent<UnityEngine.UI.Text> ().text = I2.Loc.ScriptLocalization.Get ("YOUR GANG LOST");
 				}
-				UnityEngine.Debug.Log ("milly2:" + reward2 + "/" + (int)reward2);
-				addXP (reward2);
-				GameSave.instance.myCoin += (int)reward2;
+				UnityEngine.Debug.Log ("milly2:" + payout + "/" + (int)payout);
+				addXP (payout);
+				GameSave.instance.myCoin += (int)payout;
 				// prevXP drives the animated XP bar. It is started 50 below the current XP, or
 				// reset to 0 if it would exceed the current XP after a level-up.
 				if (prevXP == 0 && GameSave.instance.myXP >= 50) {
@@ -889,21 +886,21 @@ public partial class GameUI: MonoBehaviour
 							if (GameSave.instance.equipListChar[i] == MapManager.GetInstance().charList[j].name) {
 								// Each character gets a fifth of the reward, rounded up, times its
 								// star count. On a loss this is halved.
-								float xp = Mathf.CeilToInt (reward2 / 5);
+								float xp = Mathf.CeilToInt (payout / 5);
 								Item item = new Item(GameSave.instance.equipListChar[i]);
-								float xp2 = 0;
+								float starXP = 0;
 								if (isWin) {
-									xp2 = xp * item.starCount;
+									starXP = xp * item.starCount;
 								} else {
-									xp2 = xp * item.starCount * 0.5f;
+									starXP = xp * item.starCount * 0.5f;
 								}
-								addXPChar (j, xp2);
+								addXPChar (j, starXP);
 								GameObject.Find ("uichar" + i + "/charxpbar2").GetComponent<UnityEngine.UI.Image> ().fillAmount = GameSave.instance.charXP [j] / getMaxCharXP (GameSave.instance.charLevel [j]);
 								GameObject.Find ("uichar" + i + "/txtcharlv").GetComponent<UnityEngine.UI.Text> ().text =
 										I2.Loc.ScriptLocalization.Get ("Lv.") + GameSave.instance.charLevel [j];
-								GameObject ch2 = Instantiate (MapManager.GetInstance ().charList [j], uichar.transform.position, uichar.transform.rotation);
-								ch2.transform.parent = uichar.transform;
-								ch2.transform.localScale = MapManager.GetInstance ().charList [j].transform.localScale;
+								GameObject charModel = Instantiate (MapManager.GetInstance ().charList [j], uichar.transform.position, uichar.transform.rotation);
+								charModel.transform.parent = uichar.transform;
+								charModel.transform.localScale = MapManager.GetInstance ().charList [j].transform.localScale;
 							}
 						}
 					} else {
@@ -944,7 +941,7 @@ public partial class GameUI: MonoBehaviour
 					}
 					prevXP += 2;
 				}
-				if (prevReward < reward2) {
+				if (prevReward < payout) {
 					prevReward += 2;
 				}
 			}
@@ -971,7 +968,7 @@ public partial class GameUI: MonoBehaviour
 		else if (state == ST_OPTIONS) {
 			if (stateFrame == 1) {
 				GameObject.Destroy (objUI);
-				objUI = GameObject.Instantiate (objOptions, Vector3.zero, Quaternion.identity) as GameObject;
+				objUI = GameObject.Instantiate (objOptions, Vector3.zero, Quaternion.identity);
 				GameObject.Find ("txtLanguage").GetComponent<UnityEngine.UI.Text> ().text = "简体中文";
 				// The saved quality button is focused on entry. On frame 2 the saved settings are
 				// replayed by clicking their buttons, so the toggles show their current state.
@@ -1243,9 +1240,9 @@ public partial class GameUI: MonoBehaviour
 				}
 			}
 			if (Input.GetKey (KeyCode.Escape) && blockButtonCount <= 0 && (objPopupOverlay == false)) {
-				GameObject btn0 = GameObject.Find ("btnBack");
-				if (btn0 && btn0.GetComponent<UnityEngine.UI.Button> ()) {
-					(btn0.GetComponent<UnityEngine.UI.Button> ().onClick).Invoke ();
+				GameObject backButton = GameObject.Find ("btnBack");
+				if (backButton && backButton.GetComponent<UnityEngine.UI.Button> ()) {
+					(backButton.GetComponent<UnityEngine.UI.Button> ().onClick).Invoke ();
 				}
 				blockButtonCount = 60;
 			}
@@ -1515,8 +1512,7 @@ public partial class GameUI: MonoBehaviour
 					}
 				}
 			}
-			Transform pointer = null;
-			pointer = objUI.transform.Find ("missionCursor");
+			Transform pointer = objUI.transform.Find ("missionCursor");
 			if (pointer && selectedButton) {
 				pointer.GetComponent<UnityEngine.UI.Image> ().transform.position = selectedButton.GetComponent<UnityEngine.UI.Image> ().transform.position;
 				// The cursor pulses by ±6% with a sine wave.
@@ -1524,9 +1520,9 @@ public partial class GameUI: MonoBehaviour
 				pointer.GetComponent<UnityEngine.UI.Image> ().transform.localScale = new Vector3 (cursorScale, cursorScale, cursorScale);
 			}
 			if (stateFrame > 20 && dialogID == string.Empty && Input.GetKey (KeyCode.Escape) && blockButtonCount <= 0 && (objPopupOverlay == false)) {
-				GameObject btn0 = GameObject.Find ("btnBack");
-				if (btn0 && btn0.GetComponent<UnityEngine.UI.Button> ()) {
-					(btn0.GetComponent<UnityEngine.UI.Button> ().onClick).Invoke ();
+				GameObject backButton = GameObject.Find ("btnBack");
+				if (backButton && backButton.GetComponent<UnityEngine.UI.Button> ()) {
+					(backButton.GetComponent<UnityEngine.UI.Button> ().onClick).Invoke ();
 				}
 				blockButtonCount = 60;
 			}
@@ -1654,7 +1650,7 @@ public partial class GameUI: MonoBehaviour
 							} else {
 								if (GameSave.instance.charStatus [i] == 1) {
 									(uiChar.GetComponent<UnityEngine.UI.Image> ()).color = new Color (1, 1, 1, 0.6f);
-									GameObject coinImage = GameObject.Instantiate (objCharSelectCoin, Vector3.zero, Quaternion.identity) as GameObject;
+									GameObject coinImage = GameObject.Instantiate (objCharSelectCoin, Vector3.zero, Quaternion.identity);
 									coinImage.transform.position = uiChar.position + new Vector3 (17, -17, 0);
 									coinImage.transform.parent = uiChar.parent.transform;
 									coinImage.transform.localScale = new Vector3 (1.2f, 1.2f, 1.2f);
@@ -1675,10 +1671,10 @@ public partial class GameUI: MonoBehaviour
 				for (int i = 0; i < controllers.Length; i++) {
 					UnityEngine.Debug.Log ("make cursor" + i);
 					controllerDone [i] = false;
-					GameObject cursor2 = GameObject.Instantiate (cursor, cursor.transform.position, Quaternion.identity);
-					cursor2.name = "cursor" + i;
-					cursor2.transform.parent = cursor.transform.parent;
-					cursor2.transform.localScale = new Vector3 (1, 1, 1);
+					GameObject cursorClone = GameObject.Instantiate (cursor, cursor.transform.position, Quaternion.identity);
+					cursorClone.name = "cursor" + i;
+					cursorClone.transform.parent = cursor.transform.parent;
+					cursorClone.transform.localScale = new Vector3 (1, 1, 1);
 				}
 				cursor.GetComponent<UnityEngine.UI.Image> ().enabled = false;
 				for (int i = 0; i < controllers.Length; i++) {
@@ -1997,7 +1993,6 @@ public partial class GameUI: MonoBehaviour
 							if (MapManager.GetInstance().charList[j].name == "char" + selectedBtn[i].name && GameSave.instance.charStatus[j] >= 2) {
 
 
-									Button btnPress = selectedBtn [i].GetComponent<UnityEngine.UI.Button> ();
 									if (isLocalCoop ()) {
 										controllerDone [i] = true;
 									}
@@ -2150,7 +2145,7 @@ public partial class GameUI: MonoBehaviour
 		else if (state == ST_MULTI) {
 			if (stateFrame == 1) {
 				GameObject.Destroy (objUI);
-				objUI = GameObject.Instantiate (objMulti, Vector3.zero, Quaternion.identity) as GameObject;
+				objUI = GameObject.Instantiate (objMulti, Vector3.zero, Quaternion.identity);
 				selectedButton = GameObject.Find ("btnarcade").GetComponent<UnityEngine.UI.Button> ();
 			}
 			if (ReInput.isReady && isControllerControl) {
@@ -2191,7 +2186,7 @@ public partial class GameUI: MonoBehaviour
 					GameSave.instance.equipListChar.Add ("charjimothy");
 				}
 
-				Item itemChar = myItem = new Item (GameSave.instance.equipListChar [0]);
+				myItem = new Item (GameSave.instance.equipListChar [0]);
 				for (int i = 0; i < MapManager.GetInstance ().charList.Length; i++) {
 
 
@@ -2210,7 +2205,7 @@ public partial class GameUI: MonoBehaviour
 				targetOpacityWhite = 0;
 
 				GameObject.DestroyImmediate (objUI);
-				objUI = Instantiate (objLobbyBG, Vector3.zero, Quaternion.identity) as GameObject;
+				objUI = Instantiate (objLobbyBG, Vector3.zero, Quaternion.identity);
 				(objUI.transform.Find ("uiLobby/imagePlayer")).GetComponent<UnityEngine.UI.Image> ().sprite = Resources.Load ("ui" + GameSave.instance.equipListChar [0], typeof(Sprite)) as Sprite;
 				objUI.SetActive (true);
 				PhotonMenu.getInstance().StartLobby();
@@ -2284,7 +2279,7 @@ public partial class GameUI: MonoBehaviour
 				GameObject.Destroy (objOverlay);
 			}
 			if (stateFrame == 30 && (!isMulti && continueCount > 0)) {
-				objOverlay = Instantiate (objContinue, Vector3.zero, Quaternion.identity) as GameObject;
+				objOverlay = Instantiate (objContinue, Vector3.zero, Quaternion.identity);
 				msgBoxStatus = "continue?";
 				// Coins are zero-padded to 4 digits. Example: 42 shows as 0042.
 				if (GameSave.instance.myCoin < 10) {
@@ -2643,7 +2638,7 @@ public partial class GameUI: MonoBehaviour
 					GameObject.Destroy (objUI);
 					Wave.blockWaveFrame = Common.FrameCount () + 120;
 					currentRoomBound = null;
-					objUI = Instantiate (objGameUI, Vector3.zero, Quaternion.identity) as GameObject;
+					objUI = Instantiate (objGameUI, Vector3.zero, Quaternion.identity);
 					(objUI.transform.Find ("uimulti")).gameObject.SetActive (isMulti);
 					int stID = stageID;
 					if (stID == 1) {
@@ -2679,7 +2674,7 @@ public partial class GameUI: MonoBehaviour
 						// Map 1 stages 2 to 5 start at their matching checkpoint.
 						if (mapID == 1 && stageID == 2) {
 							CameraBound.checkPointID = 2;
-							UnityEngine.MonoBehaviour.print ("goto brock");
+							print ("goto brock");
 						}
 						if (mapID == 1 && stageID == 3) {
 							CameraBound.checkPointID = 3;
@@ -2745,13 +2740,13 @@ public partial class GameUI: MonoBehaviour
 						player = gameObj.GetComponent<Player> ();
 					}
 					if (player && player.isAI == false) {
-						int i2 = player.controllerID;
+						int controllerID = player.controllerID;
 						// Holding attack for more than 10 frames shows the charge effect. A charge
 						// longer than 20 frames triggers a release on the next frame.
 						if (player.kPressA > 10) {
-							chargeFrame [i2] = player.kPressA;
+							chargeFrame [controllerID] = player.kPressA;
 							if (!player.objCharge) {
-								player.objCharge = GameObject.Instantiate (MapManager.GetInstance ().fxList [13], player.pos, Quaternion.identity) as GameObject;
+								player.objCharge = GameObject.Instantiate (MapManager.GetInstance ().fxList [13], player.pos, Quaternion.identity);
 								player.objCharge.transform.parent = player.transform;
 							}
 							player.objCharge.transform.position = player.pos + Vector3.up * 1.5f + Vector3.back;
@@ -2759,9 +2754,9 @@ public partial class GameUI: MonoBehaviour
 							if (player.objCharge) {
 								GameObject.Destroy (player.objCharge);
 							}
-							if (chargeFrame [i2] > 20) {
-								chargeFrame [i2] = 0;
-								releaseChargeFrame [i2] = Common.FrameCount () + 1;
+							if (chargeFrame [controllerID] > 20) {
+								chargeFrame [controllerID] = 0;
+								releaseChargeFrame [controllerID] = Common.FrameCount () + 1;
 							}
 						}
 					}
