@@ -1212,7 +1212,7 @@ public partial class GameUI : MonoBehaviour
         }
 
         Vector3 spawnPos = spawnPosList[Common.Rnd(count)];
-        GameObject newObj = Instantiate(MapManager.GetInstance().spawnList[0], spawnPos, Quaternion.identity) as GameObject;
+        GameObject newObj = Instantiate(MapManager.GetInstance().spawnList[0], spawnPos, Quaternion.identity);
         // The crate is parented under the root room only when one exists. Otherwise it stays at
         // the scene root.
         if (MapManager.rootRoom != null && newObj)

@@ -226,7 +226,7 @@ public partial class GameUI : MonoBehaviour {
 			}
 
 		}
-		int litecount = 0;
+		int aliveCount = 0;
 
 		if ((state == ST_READY || state == ST_GAME || state == ST_GAMEOVER || state == ST_STAGECLEAR)) {
 			float mapScale = 0.9f;
@@ -261,10 +261,10 @@ public partial class GameUI : MonoBehaviour {
 				for (int j = 0; j < playerList.Count; j++) {
 					GameObj tempObj = playerList[j] as GameObj;
 					if (mapID == 1) {
-						if (tempObj && tempObj.hp > 0 && tempObj.isHuman) litecount++;
+						if (tempObj && tempObj.hp > 0 && tempObj.isHuman) aliveCount++;
 					}
 					else {
-						if (tempObj && tempObj.hp > 0 && tempObj.teamID == 1) litecount++;
+						if (tempObj && tempObj.hp > 0 && tempObj.teamID == 1) aliveCount++;
 					}
 				}
 			}
@@ -276,7 +276,7 @@ public partial class GameUI : MonoBehaviour {
 				if (MapManager.objectMap.ContainsKey(name)) {
 					GameObj tempObject = MapManager.objectMap[name] as GameObj;
 					if (tempObject.hp > 0) {
-						litecount++;
+						aliveCount++;
 					}
 				}
 			}
@@ -308,7 +308,7 @@ public partial class GameUI : MonoBehaviour {
 				}
 			}
 			GUI.color = alpha100;
-			bool foundLocalJoyController206 = false;
+			bool foundLocalJoyController = false;
 
 			for ( int i = 1; i < controllers.Length; i ++ ) {
 				joyX[i] = joyStartX[i] = 200;
@@ -355,25 +355,25 @@ public partial class GameUI : MonoBehaviour {
 						// push. If any controller moves, touch input is skipped for this pass.
 						if (inputV [0] > 0.5f) {
 							joyY [each] = joyStartY [each] - 50;
-							foundLocalJoyController206 = true;
+							foundLocalJoyController = true;
 						}
 						else if (inputV [0] < -0.5f) {
 							joyY [each] = joyStartY [each] + 50;
-							foundLocalJoyController206 = true;
+							foundLocalJoyController = true;
 						}
 						if (inputH [0] < -0.5f) {
 							joyX [each] = joyStartX [each] - 50;
-							foundLocalJoyController206 = true;
+							foundLocalJoyController = true;
 						}
 						else if (inputH [0] > 0.5f) {
 							joyX [each] = joyStartX [each] + 50;
-							foundLocalJoyController206 = true;
+							foundLocalJoyController = true;
 						}
 					}
 				}
 			}
 
-			if (!foundLocalJoyController206) {
+			if (!foundLocalJoyController) {
 				for (int i=0; i<Input.touchCount; i++) {
 					int touchForWhat = -1;
 					
@@ -572,7 +572,7 @@ public partial class GameUI : MonoBehaviour {
 			}
 
 			if (stateFrame > 300 && state != ST_STAGECLEAR) {
-			if (litecount <= 0)	{
+			if (aliveCount <= 0)	{
 					// Only the master client, or a single-player game, declares game over, so the
 					// loss is sent once.
 					if (PhotonNetwork.player.isMasterClient || !isMulti) {
@@ -604,7 +604,7 @@ public partial class GameUI : MonoBehaviour {
 		if (name == "chareagle2") name = "chareagle";
 		if (name == "charlouise2") name = "charlouise";
 		for (int i = 0; i < MapManager.GetInstance().charList.Length; i++) {
-			GameObject tempObj = MapManager.GetInstance().charList[i] as GameObject;
+			GameObject tempObj = MapManager.GetInstance().charList[i];
 			if (tempObj && tempObj.name == name) {
 				// A status of 2 marks the character as owned, starting at level 1.
 				GameSave.instance.charStatus[i] = 2;
@@ -631,7 +631,7 @@ public partial class GameUI : MonoBehaviour {
 		// Each Lanrazo control records its rect so controller navigation can count and target it
 		// on the next pass.
 		btnList.Add(position);
-		string returnValue = isKeyboardHit(position, TouchScreenKeyboardType.EmailAddress);
+		string returnValue = getKeyboardText(position, TouchScreenKeyboardType.EmailAddress);
 		// A keyboard result replaces the text only when it is not empty, so an empty string never
 		// clears the field.
 		if (returnValue != string.Empty)
@@ -644,7 +644,7 @@ public partial class GameUI : MonoBehaviour {
 	public string LanrazoPasswordField(Rect position, string password, char maskChar, GUIStyle style)
 	{
 		btnList.Add(position);
-		string returnValue = isKeyboardHit(position, TouchScreenKeyboardType.Default);
+		string returnValue = getKeyboardText(position, TouchScreenKeyboardType.Default);
 		if (returnValue != string.Empty)
 		{
 			password = returnValue;

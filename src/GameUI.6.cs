@@ -40,7 +40,7 @@ public partial class GameUI : MonoBehaviour {
     public static bool isControllerControl=false;
     public static bool isKeyboardControl = false;
     public static bool isEscapeOnly = false;
-	private string isKeyboardHit(Rect position, TouchScreenKeyboardType keyboardType)
+	private string getKeyboardText(Rect position, TouchScreenKeyboardType keyboardType)
 	{
 		if (btnList.Count <= controllerSelectedIndex)
 		{
@@ -639,7 +639,7 @@ public partial class GameUI : MonoBehaviour {
         
         if (Everyplay.IsSupported())
         {
-            uiEveryPlayObj=(GameObject) GameObject.Instantiate(uiEveryPlayObj);
+            uiEveryPlayObj=GameObject.Instantiate(uiEveryPlayObj);
         }
     }
 
@@ -701,17 +701,17 @@ public partial class GameUI : MonoBehaviour {
             || GameSave.instance.charStatus[32]==2)
         {
             Debug.Log("already got some char in premium pack");
-            uiPopupActive=(GameObject)GameObject.Instantiate(uiPromoteIAPObj2);
+            uiPopupActive=GameObject.Instantiate(uiPromoteIAPObj2);
             setOverlay(uiPopupActive, "Close");
         }else
         {
             // The int overload excludes the maximum, so this is 0 or 1, an even split.
             if (UnityEngine.Random.Range(0,2)==0)
             {
-                uiPopupActive=(GameObject)GameObject.Instantiate(uiPromoteIAPObj);
+                uiPopupActive=GameObject.Instantiate(uiPromoteIAPObj);
             }else
             {
-                 uiPopupActive=(GameObject)GameObject.Instantiate(uiPromoteIAPObj2);
+                 uiPopupActive=GameObject.Instantiate(uiPromoteIAPObj2);
             }
 
             setOverlay(uiPopupActive, "Close");

@@ -352,7 +352,7 @@ public partial class GameUI : MonoBehaviour
     }
     public void showPopupMessage(string message)
     {
-        GameObject obj = (GameObject)Instantiate(uimessage);
+        GameObject obj = Instantiate(uimessage);
         if (obj)
         {
             obj.gameObject.SetActive(true);
@@ -526,7 +526,7 @@ public partial class GameUI : MonoBehaviour
         Item itemDialog = new Item("char" + name);
         if (!objOverlay)
         {
-            objOverlay = (GameObject)GameObject.Instantiate(GameUI.GetInstance().objDialog, Vector3.zero, Quaternion.identity);
+            objOverlay = GameObject.Instantiate(GameUI.GetInstance().objDialog, Vector3.zero, Quaternion.identity);
         }
         objOverlay.transform.Find("txtName").GetComponent<Text>().text = itemDialog.displayName.ToUpper();
         objOverlay.transform.Find("txtMsg").GetComponent<Text>().text = msg.ToUpper();
