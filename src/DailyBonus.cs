@@ -141,13 +141,11 @@ public class DailyBonus : MonoBehaviour
 		} else { 
 
 			//解析出正常时间
-			string datetime = www.text.Substring (2); 
 			DateTime time = DateTime.MinValue; 
 			// The text after the first two characters is read as milliseconds since 1970; the
 			// epoch is moved to local time before adding, so a reply of "0=1000" gives the local
 			// epoch plus one second.
 			time = TimeZone.CurrentTimeZone.ToLocalTime (new DateTime (1970, 1, 1)).AddMilliseconds (milliseconds);
-			datetime = time.ToString (); 
 			todayDate = time.ToString ("yyyyMMdd");
 
 		}

@@ -270,9 +270,6 @@ public class PhotonMenu:MonoBehaviour {
 			int gameMode = (int)roomInfo.customProperties ["gameMode"];
 
 			int count = roomInfo.playerCount;
-			string s = roomInfo.name;
-			if (s.Length > 12)
-				s = s.Substring (0, 12);
 			string mapName = (string)roomInfo.customProperties ["map"];
 			// The map name needs at least five characters or Substring throws. Exactly five gives
 			// an empty suffix.
@@ -432,7 +429,6 @@ public class PhotonMenu:MonoBehaviour {
 		for (int i = 0; i < PhotonNetwork.playerList.Length; i++) {
 
 			PhotonPlayer player = PhotonNetwork.playerList [i];
-			string id = "p" + player.ID;
 
 			playerList.Add (player);
 
@@ -467,12 +463,12 @@ public class PhotonMenu:MonoBehaviour {
 		enabled = false;
 
 	}
-	public void OnPhotonPlayerDisconnected (PhotonPlayer newPlayer) {
-		string id = "p" + newPlayer.ID;
-		print ("playerLeft " + id + " " + newPlayer.name);
+	public void OnPhotonPlayerDisconnected (PhotonPlayer otherPlayer) {
+		string id = "p" + otherPlayer.ID;
+		print ("playerLeft " + id + " " + otherPlayer.name);
 		for (int i = 0; i < playerList.Count; i++) {
 			PhotonPlayer player = (PhotonPlayer)playerList [i];
-			if (player.ID == newPlayer.ID) {
+			if (player.ID == otherPlayer.ID) {
 				playerList.RemoveAt (i);
 			}
 		}

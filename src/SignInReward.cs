@@ -57,10 +57,8 @@ public class SignInReward : MonoBehaviour {
 		} else {
 			// The text from the third character on is read as milliseconds since 1970-01-01, then
 			// converted to local time.
-			string timestamp=www.text.Substring(2);
 			DateTime dateTimeStart = DateTime.MinValue;
 			dateTimeStart = System.TimeZone.CurrentTimeZone.ToLocalTime (new System.DateTime (1970, 1, 1)).AddMilliseconds (milliseconds);
-			timestamp=dateTimeStart.ToString();
 			todayDate=dateTimeStart.ToString ("yyyyMMdd");
 		}
 		week = ForWeek (todayDate);
@@ -93,71 +91,71 @@ public class SignInReward : MonoBehaviour {
 			Prefab.transform.Find ("DayText").GetComponent<Text> ().text=(i+1)+string.Empty;
 			if(i==13||i==30){
 				if(i==13){
-					Sprite coin1 = Resources.Load("uicharsphinx", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("uicharsphinx", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}else{
-					Sprite coin1 = Resources.Load("uicharsmith", typeof(Sprite)) as Sprite;
+					Sprite icon = Resources.Load("uicharsmith", typeof(Sprite)) as Sprite;
 					// overrideSprite takes precedence over sprite, so setting it later to the coin
 					// replaces the character icon.
-					Prefab.transform.Find("Image").GetComponent<Image>().overrideSprite = coin1;
+					Prefab.transform.Find("Image").GetComponent<Image>().overrideSprite = icon;
 				}
 				Prefab.transform.Find ("NumberText").GetComponent<Text> ().text="x1";
 			}
 			if(i==0||i==2||i==4||i<=5){
 				if(i==0||i==2||i==4){
-					Sprite coin1 = Resources.Load("coin", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("coin", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}else{
-					Sprite coin1 = Resources.Load("exp", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("exp", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}
 				Prefab.transform.Find ("NumberText").GetComponent<Text> ().text="x50";
 			}
 			if((i==7||i==9||i==11||i<=12)&&i>=7){
 				if(i==7||i==9||i==11){
-					Sprite coin1 = Resources.Load("coin", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("coin", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}else{
-					Sprite coin1 = Resources.Load("exp", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("exp", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}
 				Prefab.transform.Find ("NumberText").GetComponent<Text> ().text="x100";	
 			}
 			if(i==14||i==16||i==18||i<=19&&i>=14){
 				if(i==14||i==16||i==18){
-					Sprite coin1 = Resources.Load("coin", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("coin", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}else{
-					Sprite coin1 = Resources.Load("exp", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("exp", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}
 				Prefab.transform.Find ("NumberText").GetComponent<Text> ().text="x150";
 			}
 			if((i==21||i==23||i==25||i==6)||i>=21&&i<=27){
 				if(i==21||i==23||i==25||i==6){
-					Sprite coin1 = Resources.Load("coin", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("coin", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}else{
-					Sprite coin1 = Resources.Load("exp", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("exp", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}
 				Prefab.transform.Find ("NumberText").GetComponent<Text> ().text="x200";
 			}
 			if(i==28||i==29||i==20||i==28||i==20){
 				if(i==28||i==20){
-					Sprite coin1 = Resources.Load("coin", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("coin", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}else{
-					Sprite coin1 = Resources.Load("exp", typeof(Sprite)) as Sprite;
-					Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+					Sprite icon = Resources.Load("exp", typeof(Sprite)) as Sprite;
+					Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				}
 				Prefab.transform.Find ("NumberText").GetComponent<Text> ().text="x300";
 			}
 			// This runs after the 21–27 block and overrides the exp x200 it set for this day. The
 			// icons here must match the amounts in onGetAward.
 			if(i==27){
-				Sprite coin1 = Resources.Load("coin", typeof(Sprite)) as Sprite;
-				Prefab.transform.Find("Image").GetComponent<Image>().sprite = coin1;
+				Sprite icon = Resources.Load("coin", typeof(Sprite)) as Sprite;
+				Prefab.transform.Find("Image").GetComponent<Image>().sprite = icon;
 				Prefab.transform.Find ("NumberText").GetComponent<Text> ().text="x500";
 			}
 			AwardPre[i+week]=Prefab;
@@ -292,13 +290,13 @@ public class SignInReward : MonoBehaviour {
 			SetReplenishNum (0);
 		}
 		if (GetIsSign (13) != 1&&GameSave.instance.charStatus[40] == 2) {
-			Sprite coin1 = Resources.Load("coin", typeof(Sprite)) as Sprite;
-			AwardPre [13+week].transform.Find ("Image").GetComponent<Image> ().overrideSprite = coin1;
+			Sprite icon = Resources.Load("coin", typeof(Sprite)) as Sprite;
+			AwardPre [13+week].transform.Find ("Image").GetComponent<Image> ().overrideSprite = icon;
 			AwardPre [13+week].transform.Find ("NumberText").GetComponent<Text>().text="x200";	
 		}			
 		if (GetIsSign (30) != 1&&GameSave.instance.charStatus[45] == 2 ) {
-			Sprite coin1 = Resources.Load("coin", typeof(Sprite)) as Sprite;
-			AwardPre [30+week].transform.Find ("Image").GetComponent<Image>().overrideSprite=coin1;
+			Sprite icon = Resources.Load("coin", typeof(Sprite)) as Sprite;
+			AwardPre [30+week].transform.Find ("Image").GetComponent<Image>().overrideSprite=icon;
 			AwardPre [30+week].transform.Find ("NumberText").GetComponent<Text>().text="x300";	
 		}
 		if (GetSignData () != todayDate) {

@@ -4,14 +4,14 @@ using TMPro;
 public class StorePrice : MonoBehaviour {
 
     TextMeshProUGUI text = null;
-    UnityEngine.UI.Text text2 = null;
+    UnityEngine.UI.Text uiText = null;
 
     public string IapName;
 
 
 	void Start () {
         text = GetComponent<TextMeshProUGUI>();
-        text2 = GetComponent<UnityEngine.UI.Text>();
+        uiText = GetComponent<UnityEngine.UI.Text>();
         
 	}
 	
@@ -28,7 +28,7 @@ public class StorePrice : MonoBehaviour {
                 }
                 else
                 {
-                    text2.text = Purchaser.m_StoreController.products.WithID(IapName).metadata.localizedPriceString;
+                    uiText.text = Purchaser.m_StoreController.products.WithID(IapName).metadata.localizedPriceString;
                 }
             }
 	}
