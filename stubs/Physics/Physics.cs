@@ -239,14 +239,14 @@ namespace UnityEngine
                 {
                     body |= cc.enabled;
                 }
-                GameObject rb = Body(go);
+                GameObject bodyObject = Body(go);
                 foreach (Collider c in go.GetComponents<Collider>())
                 {
                     if (c.enabled)
                     {
                         colliders.Add(c);
-                        bodies.Add(body || rb != null);
-                        attached.Add(rb);
+                        bodies.Add(body || bodyObject != null);
+                        attached.Add(bodyObject);
                     }
                 }
             }
@@ -321,11 +321,11 @@ namespace UnityEngine
 
         static void Send(Collider self, Collider other, string message)
         {
-            GameObject rb = Body(self.gameObject);
+            GameObject bodyObject = Body(self.gameObject);
             Deliver(self.gameObject, other, message);
-            if (rb != null && rb != self.gameObject)
+            if (bodyObject != null && bodyObject != self.gameObject)
             {
-                Deliver(rb, other, message);
+                Deliver(bodyObject, other, message);
             }
         }
 
