@@ -196,8 +196,6 @@ public static class PhotonServer
         }
     }
 
-
-
     // The clients in a lobby hear that its list of rooms changed.
     internal static void ListChanged(string lobby)
     {

@@ -3,7 +3,6 @@
 // in the file GPG_SNAPSHOT_FILE names, so that runs of the host share it. As the service does, it
 // answers a request later: its events are raised at the end of the frame.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -79,7 +78,6 @@ public static class GPGManager
             saveSnapshotSucceededEvent?.Invoke();
         });
     }
-
 }
 
 public class GPGSnapshot
