@@ -276,7 +276,6 @@ public class CameraBound : MonoBehaviour
             // The zone is sent to Common using the spawn point chosen on entry. The zone's own
             // startTransition then begins once this scene is finished.
             CameraBound bnd = CameraBound.current;
-            Bounds sBnds = bnd.spawnBound ? bnd.spawnBound.GetComponent<MeshRenderer>().bounds : new Bounds(MapManager.defaultSpawnPos, Vector3.zero);
             Common.GetInstance().sendZone(bnd.b, MapManager.defaultSpawnPos);
 
             if (CameraBound.current.startTransition != null)
@@ -583,7 +582,6 @@ public class CameraBound : MonoBehaviour
         if (stateFrame == startFrame + 360)
         {
             CameraBound bnd = CameraBound.current;
-            Bounds sBnds = bnd.spawnBound ? bnd.spawnBound.GetComponent<MeshRenderer>().bounds : new Bounds(MapManager.defaultSpawnPos, Vector3.zero);
             Common.GetInstance().sendZone(bnd.b, MapManager.defaultSpawnPos);
 
             if (CameraBound.current.startTransition != null)
@@ -871,7 +869,6 @@ public class CameraBound : MonoBehaviour
         if (stateFrame == startFrame + 220)
         {
             CameraBound bnd = CameraBound.current;
-            Bounds sBnds = bnd.spawnBound ? bnd.spawnBound.GetComponent<MeshRenderer>().bounds : new Bounds(MapManager.defaultSpawnPos, Vector3.zero);
             Common.GetInstance().sendZone(bnd.b, MapManager.defaultSpawnPos);
 
 
@@ -1095,7 +1092,6 @@ public class CameraBound : MonoBehaviour
             MapManager.rootRoom.transform.Find("bootclubcampaign/bootclubstreet").gameObject.SetActive(false);
 
             CameraBound bnd = CameraBound.current;
-            Bounds sBnds = bnd.spawnBound ? bnd.spawnBound.GetComponent<MeshRenderer>().bounds : new Bounds(MapManager.defaultSpawnPos, Vector3.zero);
             Common.GetInstance().sendZone(bnd.b, MapManager.defaultSpawnPos);
         }
     }
